@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+
+namespace MelteZo.Extension
+{
+    public static class CollectionExtension
+    {
+        /// <summary>
+        /// tf must be sorted ascending by selector under Comparer&lt;U&gt;.Default. Returns the
+        /// match index, or the complement of the insertion point. For example, keys [2,4,6]
+        /// searching 5 give ~2 = -3, and an empty list gives -1. With duplicates, any matching
+        /// index may be returned.
+        /// </summary>
+        public static int BinarySearch<T, U>(this IList<T> tf, U target, Func<T, U> selector)
+        {
+            var lower = 0;
+            var upper = tf.Count - 1;
+            var comparer = Comparer<U>.Default;
+
+            while (lower <= upper)
+            {
+                // Taking half the distance from lower avoids the int overflow that lower + upper
+                // could hit.
+                var middle = lower + ((upper - lower) >> 1);
+
+                var reference = selector(tf[middle]);
+
+                var result = comparer.Compare(reference, target);
+
+                switch (result)
+                {
+                    case < 0:
+                        lower = middle + 1;
+                        continue;
+                    case 0:
+                        return middle;
+                    default:
+                        upper = middle - 1;
+                        continue;
+                }
+            }
+            return ~lower;
+        }
+
+        /// <summary>
+        /// Swaps in place and returns the same list for chaining. An out-of-range index throws from
+        /// the indexer.
+        /// </summary>
+        public static IList<T> Swap<T>(this IList<T> list, int indexA, int indexB)
+        {
+            var tmp = list[indexA];
+            list[indexA] = list[indexB];
+            list[indexB] = tmp;
+            return list;
+        }
+    }
+}

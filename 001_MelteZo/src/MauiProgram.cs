@@ -1,0 +1,71 @@
+using Autofac;
+using Autofac.Extensions.DependencyInjection;
+using CommunityToolkit.Maui;
+using MelteZo.Handlers;
+using MelteZo.Hosting;
+using MelteZo.Platforms.Android.Handlers;
+using MelteZo.Platforms.Android.Ioc;
+using MelteZo.Ux;
+using Maui.GoogleMaps;
+using Maui.GoogleMaps.Android;
+using MR.Gestures;
+using Plugin.Fingerprint;
+using Sharpnado.CollectionView;
+using PanCardView;
+
+namespace MelteZo;
+
+public static class MauiProgram
+{
+    public static MauiApp CreateMauiApp()
+    {
+        var builder = MauiApp.CreateBuilder();
+        builder.UseMauiApp<App>()
+            .ConfigureMRGestures()
+            .UseMauiCommunityToolkit()
+            .UseCardsView()
+            .UseSharpnadoCollectionView(loggerEnable: false)
+            .ConfigureMauiHandlers(handlers =>
+            {
+                // Custom handlers map these controls to their platform views; a control without a
+                // registration here gets no custom rendering.
+                handlers.AddHandler<NearbyPageMap, NearbyPageMapHandler>();
+                handlers.AddHandler<ItineraryMap, ItineraryMapHandler>();
+                handlers.AddHandler<VeltalixEntry, VeltalixEntryHandler>();
+            })
+            .ConfigureFonts(fonts =>
+            {
+                fonts.AddFont("OpenSans-Regular.ttf", "OpenSansRegular");
+                fonts.AddFont("OpenSans-Semibold.ttf", "OpenSansSemibold");
+                fonts.AddFont("Montserrat-Bold.ttf", "MontserratBold");
+                fonts.AddFont("Montserrat-Medium.ttf", "MontserratMedium");
+                fonts.AddFont("Montserrat-Regular.ttf", "MontserratRegular");
+                fonts.AddFont("Montserrat-SemiBold.ttf", "MontserratSemiBold");
+                fonts.AddFont("Raleway-Bold.ttf", "RalewayBold");
+                fonts.AddFont("Raleway-ExtraBold.ttf", "RalewayExtraBold");
+                fonts.AddFont("Raleway-Medium.ttf", "RalewayMedium");
+                fonts.AddFont("Raleway-Regular.ttf", "RalewayRegular");
+                fonts.AddFont("Raleway-SemiBold.ttf", "RalewaySemiBold");
+            })
+            .ConfigureContainer(
+                new AutofacServiceProviderFactory(),
+                autofacBuilder =>
+                {
+                    // Relies on MainActivity.Instance, which is only set inside
+                    // MainActivity.OnCreate; if this runs earlier the container receives null.
+                    var container = new AndroidContainer(MainActivity.Instance);
+                    // The fingerprint plugin asks for the current activity on each call instead of
+                    // keeping one captured at startup.
+                    CrossFingerprint.SetCurrentActivityResolver(() => Microsoft.Maui.ApplicationModel.Platform.CurrentActivity);
+                    container.Build(autofacBuilder);
+                });
+
+        // Google Maps is set up after the handlers above are registered and before the app is
+        // built.
+        builder.UseGoogleMaps(new PlatformConfig());
+
+        //Remove border VeltalixEntry
+        VeltalixEntry.RemoveBorders();
+        return builder.Build();
+    }
+}

@@ -1,0 +1,34 @@
+using Android.Webkit;
+
+using MelteZo.Core.ApiConstants.Response;
+using MelteZo.Model;
+using MelteZo.Model.Core;
+using MelteZo.Store.EventHandlers;
+using MelteZo.Ux.Pages.Service_Stations_Components.ViewModelExtensions;
+using MelteZoModel.Stores.ServiceStation;
+using MelteZoModel.Stores.ServiceStation.Dao;
+using Flurl.Http;
+using Java.Net;
+using Java.Util.Regex;
+using NGettext;
+using System.Net.Http.Json;
+using VueSharp;
+using VueSharp.Forms;
+using WebView = Microsoft.Maui.Controls.WebView;
+
+namespace MelteZo.Ux;
+
+public partial class NearbyPageServiceStation : StackLayout, LocalizableElement
+{
+    /// <summary>
+    /// The panel's visibility phase: Showing and Hiding mark a transition in progress, Shown and
+    /// Hidden the settled states they end in.
+    /// </summary>
+    private enum VisualStatus
+    {
+        Showing,
+        Shown,
+        Hiding,
+        Hidden
+    }
+}

@@ -1,0 +1,5 @@
+namespace MelteZo.Ux;
+
+public partial class SignupTermsAndConditions : WizardStep, MelteZo.Model.Core.LocalizableElement
+{
+}

@@ -1,0 +1,55 @@
+using System;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Internals;
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Graphics;
+using System.Diagnostics.CodeAnalysis;
+
+namespace MelteZo.Ux
+{
+    [XamlFilePath("Ux/Popups/Snackbar.xaml")]
+    public partial class Snackbar : StackLayout
+    {
+        private Action ActOnClose
+        {
+            get => dcd;
+            set
+            {
+                // Assigning the same delegate again returns early, so no property-changed
+                // notification fires for a repeated Configure call.
+                if (Equals(dcd, value)) return;
+                dcd = value;
+                OnPropertyChanged();
+            }
+        }
+
+        private Action dcd;
+
+        public Snackbar()
+        {
+            InitializeComponent();
+        }
+
+        public void Configure(Action actOnClose, bool isInfo = false)
+        {
+            ActOnClose = actOnClose;
+            // Only the info style overrides the background; otherwise the red set in XAML stays,
+            // and a grey bar never turns back to red.
+            if (isInfo)
+            {
+                BackgroundColor = Colors.DarkGray;
+            }
+        }
+        
+        public void Initialize(string text)
+        {
+            Text.Text = text;
+        }
+
+        private void CloseTapped(object sender, EventArgs e)
+        {
+            // Does nothing until Configure supplies an action.
+            ActOnClose?.Invoke();
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using VueSharp;
+using MelteZo.Ux;
+using MelteZo.Provider.Core;
+using NGettext;
+
+namespace MelteZo.Vue
+{
+    /// <summary>
+    /// Popup asking the user to log in before opening a section; the task resolves to true for
+    /// login and false when closed.
+    /// </summary>
+    public class AutenticationRequiredComponent : MountableComponent
+    {
+        private AbsoluteLayout? _parent;
+        private string? _requestedTab;
+
+        public AutenticationRequiredComponent(Router router, CatalogProvider catalogProvider)
+        {
+            Router = router;
+            CatalogProvider = catalogProvider;
+            AuthenticationRequiredPopup = new Popup();
+            AuthenticationRequiredPopup.Configure(
+                null, 
+                HandleDoneButtonClicked, 
+                HandleClosePopupClicked, 
+                null);
+        }
+
+        public void ApplyLocalization(ICatalog catalog)
+        {
+            var title = catalog.GetString("Accesso necessario");
+            // The requested section name is put in bold inside the text, so it must be set before
+            // localization runs.
+            var text = catalog.GetString("Per visualizzare la sezione <b>{0}</b> devi prima effettuare l’accesso", _requestedTab!);
+            var doneButtonText = catalog.GetString("Accedi").ToUpper();
+            AuthenticationRequiredPopup.Initialize(_parent!, title, text, false, false, null, true, "lock_icon.png", 80.0, 
+                false, null, true, doneButtonText, true);
+        }
+
+        /// <summary>
+        /// Parent and tab are stored before localizing because ApplyLocalization reads them.
+        /// </summary>
+        public Task<bool> Present(AbsoluteLayout parent, string requestedTab)
+        {
+            TaskCompletionSource = new TaskCompletionSource<bool>();
+            _parent = parent;
+            _requestedTab = requestedTab;
+            // Runs async void and is not awaited, so Show can happen before the texts are applied.
+            ApplyLocalization();
+            AuthenticationRequiredPopup.Show();
+            return TaskCompletionSource.Task;
+        }
+
+        private Router Router { get; }
+        private CatalogProvider CatalogProvider { get; }
+        private Popup AuthenticationRequiredPopup { get; set; }
+        private TaskCompletionSource<bool>? TaskCompletionSource { get; set; }
+
+        public VisualElement OwnLayout => AuthenticationRequiredPopup;
+
+        public Task OnDestroyed()
+        {
+            return Task.CompletedTask;
+        }
+
+        public Task OnMounted(object? state)
+        {
+            return Task.CompletedTask;
+        }
+
+        public Task OnMounting()
+        {
+            return Task.CompletedTask;
+        }
+
+        private async void ApplyLocalization()
+        {
+            ApplyLocalization(await CatalogProvider.GetLocalCatalog());
+        }
+
+        /// <summary>
+        /// The popup is hidden before the result is set, so the caller continues with the popup
+        /// already gone.
+        /// </summary>
+        private void LoginOrCancel(bool shouldLogin)
+        {
+            AuthenticationRequiredPopup.Hide();
+            TaskCompletionSource?.TrySetResult(shouldLogin);
+        }
+
+        private void HandleDoneButtonClicked()
+        {
+            LoginOrCancel(true);
+        }
+
+        private void HandleClosePopupClicked()
+        {
+            LoginOrCancel(false);
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace MelteZo.Core;
+
+public class Resource : _Microsoft.Android.Resource.Designer.Resource {
+}

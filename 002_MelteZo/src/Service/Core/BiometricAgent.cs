@@ -1,0 +1,38 @@
+using System.Threading.Tasks;
+
+namespace MelteZo.Service.Core;
+
+public interface BiometricAgent
+{
+    Task<BiometricAuthenticationType> GetSupportedAuthenticationType();
+
+	Task<BiometricAuthenticationResult> PerformAuthentication(string message);
+
+    Task<bool> IsBiometricSensorAvailable();
+
+    /// <summary>
+    /// The nullable flag lets the caller leave the denial choice unset; null is not the same as
+    /// false.
+    /// </summary>
+    Task<bool> SecurelyStoreBiometryChoice(bool shouldUseBiometricLogin, bool? nullableDeniesUseOfBiometricLogin);
+}
+
+public enum BiometricAuthenticationType
+{
+	None,
+	Fingerprint,
+	Face
+}
+
+public enum BiometricAuthenticationStatus
+{
+	Unknown,
+	Succeeded,
+	FallbackRequested,
+	Failed,
+	Canceled,
+	TooManyAttempts,
+	UnknownError,
+	NotAvailable,
+	Denied
+}

@@ -1,0 +1,13 @@
+namespace VueSharp;
+
+/// <summary>
+/// Tracks the front screen and mounts or pushes screens by type.
+/// </summary>
+public interface Router
+{
+    public Component ForemostComponent { get; }
+    
+    public Task MountComponent<Tc>(object state) where Tc : MountableComponent;
+    public Task MountComponent(MountableComponent component, object state);
+    public Task<TR> PushComponent<TC, TR>(object state) where TC : PushableComponent<TR>;
+}
