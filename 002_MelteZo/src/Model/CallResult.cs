@@ -16,5 +16,27 @@ public enum CallResult
 	Forbidden,
 	NotFound,
 	BadRequest,
-	Gone
+	Gone,
+
+	// The same results under the names the screens use.
+	Success = Ok,
+	Successful = Ok,
+	SUCCESS = Ok,
+	Neutral = Unknown,
+	MissingResponseOrSuccessValue = Unknown,
+	Error = ServerError,
+	ERROR = ServerError,
+	GenericError = ServerError,
+	ServerOverloaded = ServerError,
+	FuelCardTransactionsLoadingError = ServerError,
+	NoInternet = NoConnection,
+	NO_NETWORK = NoConnection,
+	ServerNotReachable = ServerUnreachable,
+	NOT_REACHABLE = ServerUnreachable,
+	INVALID_CREDENTIALS = Unauthorized,
+	USER_NOT_FOUND = NotFound,
+	CardNotFound = NotFound,
+	FuelCardNotAssociated = NotFound,
+	EMAIL_ALREADY_USED = Conflict,
+	COUPON_EXPIRED = Expired
 }

@@ -7,5 +7,15 @@ public enum ChargingPointStatus
 	/// </summary>
 	Occupied,
 	Available,
-	Maintenance
+	Maintenance,
+	/// <summary>
+	/// No connector of a group reports a known status.
+	/// </summary>
+	NONE,
+
+	// The same statuses under the names the station views use.
+	OCCUPIED = Occupied,
+	BUSY = Occupied,
+	AVAILABLE = Available,
+	MAINTENANCE = Maintenance
 }

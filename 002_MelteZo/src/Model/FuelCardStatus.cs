@@ -12,5 +12,14 @@ public enum FuelCardStatus
 	Shipping,
 	InProduction,
 	Produced,
-	PendingAuthorization
+	PendingAuthorization,
+	Cancelled,
+	Full,
+
+	// The same states under the names the card views use; a card the backend reports inactive
+	// waits for authorization.
+	Inactive = PendingAuthorization,
+	TemporallyBlocked = Suspended,
+	InShipping = Shipping,
+	PendingEmision = InProduction
 }

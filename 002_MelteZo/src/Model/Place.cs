@@ -17,7 +17,7 @@ public readonly struct Place
     /// </summary>
     public string NameAndSubspecification => $"{Name}*{SubSpecification}";
 
-    public Place(string id, string name, string subSpecification, double? latitude, double? longitude, double? distance)
+    public Place(string id, string name, string subSpecification, double? latitude, double? longitude, double? distance = null)
     {
         Id = id;
         Name = name;

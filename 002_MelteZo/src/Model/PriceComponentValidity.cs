@@ -27,11 +27,11 @@ public class PriceComponentValidity
     public int? TimeAfterSessionStartInMinutes { get; }
     public IList<ValidityAggregate> OptimalValidity { get; }
 
-    public PriceComponentValidity(bool isTimeBoundPrice, bool isValidOnMonday, bool isValidOnTuesday,
+    public PriceComponentValidity(bool isTimeBound, bool isValidOnMonday, bool isValidOnTuesday,
         bool isValidOnWednesday, bool isValidOnThursday, bool isValidOnFriday, bool isValidOnSaturday,
         bool isValidOnSunday, int startTimeInMinutes, int endTimeInMinutes, int? timeAfterSessionStartInMinutes)
     {
-        IsTimeBoundPrice = isTimeBoundPrice;
+        IsTimeBoundPrice = isTimeBound;
         IsValidOnMonday = isValidOnMonday;
         IsValidOnTuesday = isValidOnTuesday;
         IsValidOnWednesday = isValidOnWednesday;

@@ -9,7 +9,7 @@ public interface AgreementProvider
     /// <summary>
     /// Each call pairs a CallResult with the data; check it before using the list.
     /// </summary>
-    Task<(CallResult, IEnumerable<Agreement>)> GetAgreements();
+    Task<(CallResult CallResult, IEnumerable<Agreement> Agreements)> GetAgreements();
 
-    Task<(CallResult, IEnumerable<Consent>)> GetConsents(string customerId);
+    Task<(CallResult CallResult, IEnumerable<Consent> Consents)> GetConsents(string customerId);
 }

@@ -16,7 +16,7 @@ public interface ServiceStationProvider : Injectable
 
     Task<(CallResult, IList<ServiceStation>?)> GetServiceStations(double latitude, double longitude, double distance, int page, int size, bool isEv);
 
-    Task<(CallResult, IList<ServiceStation>?)> GetServiceStations(double latitude, double longitude, double distance, int page, int size, IEnumerable<String> fuelBrandIds, String fuelTypeId);
+    Task<(CallResult CallResult, IList<ServiceStation>? ServiceStations)> GetServiceStations(double latitude, double longitude, double distance, int page, int size, IEnumerable<String> fuelBrandIds, String fuelTypeId);
 
     /// <summary>
     /// Availability is fetched by station id, apart from the station lists.
@@ -25,5 +25,5 @@ public interface ServiceStationProvider : Injectable
 
     Task<(CallResult, IList<ServiceStation>?)> GetServiceStations(IEnumerable<string> ids, bool isShowingEv);
 
-    Task<(CallResult, IList<ServiceStation>?)> GetChargingStations(double latitude, double longitude, double distance, int page, int size);
+    Task<(CallResult CallResult, IList<ServiceStation>? ServiceStations)> GetChargingStations(double latitude, double longitude, double distance, int page, int size);
 }

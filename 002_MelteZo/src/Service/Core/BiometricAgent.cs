@@ -21,7 +21,15 @@ public enum BiometricAuthenticationType
 {
 	None,
 	Fingerprint,
-	Face
+	Face,
+
+	// The same sensor types under the names the sign-in and settings pages use.
+	NONE = None,
+	NoAuthentication = None,
+	TouchId = Fingerprint,
+	FingerprintAuthentication = Fingerprint,
+	FaceId = Face,
+	FaceAuthentication = Face
 }
 
 public enum BiometricAuthenticationStatus

@@ -1,0 +1,8 @@
+namespace MelteZo.Model.Core;
+
+/// <summary>
+/// Outcome of a selector popup; the app's SelectorResult carries the chosen item.
+/// </summary>
+public interface ISelectorResult
+{
+}

@@ -1,0 +1,29 @@
+using MelteZo.Model;
+using MelteZo.Model.Core;
+using System.Threading.Tasks;
+
+namespace MelteZo.Provider.Core;
+
+/// <summary>
+/// Keeps the current utilizer, the customers known on this device and the session credentials
+/// on the device, across starts.
+/// </summary>
+public interface UtilizerProvider
+{
+    /// <summary>
+    /// The customer last stored on this device under that id, or null.
+    /// </summary>
+    Customer? GetCustomer(string customerId);
+
+    /// <summary>
+    /// The signed-in customer merged with what this device keeps for that account (favourite card,
+    /// biometric choice).
+    /// </summary>
+    Task<Customer> GetDeviceCustomer(Customer customer);
+
+    void SetCustomer(Customer customer);
+
+    Task SetCustomerCredentials(CustomerCredentials customerCredentials);
+
+    void SetUtilizer(Utilizer utilizer);
+}
