@@ -7,7 +7,7 @@ public interface Router
 {
     public Component ForemostComponent { get; }
     
-    public Task MountComponent<Tc>(object state) where Tc : MountableComponent;
-    public Task MountComponent(MountableComponent component, object state);
-    public Task<TR> PushComponent<TC, TR>(object state) where TC : PushableComponent<TR>;
+    public Task MountComponent<Tc>(object? props = null) where Tc : MountableComponent;
+    public Task MountComponent(MountableComponent component, object? state = null);
+    public Task<TR> PushComponent<TC, TR>(object? state = null) where TC : PushableComponent<TR>;
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace MelteZo.Extension
 {
@@ -52,6 +54,22 @@ namespace MelteZo.Extension
             list[indexA] = list[indexB];
             list[indexB] = tmp;
             return list;
+        }
+
+        /// <summary>
+        /// Runs body for every item, at most maxDegreeOfParallelism at a time; cancellation stops
+        /// items not yet started and ends the run with OperationCanceledException.
+        /// </summary>
+        public static Task ParallelForEachAsync<T>(this IEnumerable<T> source, int maxDegreeOfParallelism,
+            CancellationToken cancellationToken, Func<T, CancellationToken, Task> body)
+        {
+            var options = new ParallelOptions
+            {
+                MaxDegreeOfParallelism = maxDegreeOfParallelism,
+                CancellationToken = cancellationToken
+            };
+
+            return Parallel.ForEachAsync(source, options, async (item, token) => await body(item, token));
         }
     }
 }

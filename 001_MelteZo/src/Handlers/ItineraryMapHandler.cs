@@ -1,6 +1,5 @@
 using System;
 using Android.Gms.Maps;
-using Maui.GoogleMaps;
 using Maui.GoogleMaps.Handlers;
 
 namespace MelteZo.Handlers

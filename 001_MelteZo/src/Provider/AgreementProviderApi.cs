@@ -1,7 +1,5 @@
-using MelteZo.Constant;
 using MelteZo.Dto;
 using MelteZo.Extension;
-using MelteZo.Helpers;
 using MelteZo.Model;
 using MelteZo.Provider.Core;
 using MelteZo.Store;

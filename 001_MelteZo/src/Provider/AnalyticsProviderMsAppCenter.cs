@@ -1,5 +1,4 @@
 using MelteZo.Provider.Core;
-using Microsoft.AppCenter.Analytics;
 
 namespace MelteZo.Provider;
 

@@ -1,7 +1,6 @@
 using MelteZo.Model;
 using MelteZo.Provider.Core;
 using MelteZo.Store;
-using MelteZo.Store.Extension;
 using MelteZo.Ux;
 
 namespace MelteZo.Provider;

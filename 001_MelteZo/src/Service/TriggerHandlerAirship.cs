@@ -1,5 +1,4 @@
 using AirshipDotNet;
-using AirshipDotNet.Analytics;
 using MelteZo.Push.Model;
 using MelteZo.Push.Service;
 

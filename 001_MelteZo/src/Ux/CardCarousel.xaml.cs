@@ -1,5 +1,3 @@
-using CommunityToolkit.Maui.Layouts;
-using MelteZo.Constant;
 using MelteZo.Model;
 using MelteZo.Model.Core;
 using NGettext;

@@ -4,8 +4,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Layouts;
 using NGettext;
 using MelteZo.Model.Core;
-using MelteZo.Model.Extensions;
-using CommunityToolkit.Maui.Extensions;
 namespace MelteZo.Ux
 {
 	public partial class CardCoverFlowDataTemplate : ContentView,LocalizableElement

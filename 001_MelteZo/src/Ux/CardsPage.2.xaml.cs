@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelteZo.Model.Core;
-using MelteZo.Ux.Components.Transaction;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Controls.Internals;
 using MelteZo.Ux.Pages.Cards_Components;
-using MelteZo.Ux.Components;
 
 namespace MelteZo.Ux;
 

@@ -1,14 +1,6 @@
 namespace MelteZo.Ux;
 
-using MelteZo.Business.Notifications.Models;
-using MelteZo.Business.Store.Modules.Cards;
-using MelteZo.Business.UserNotice.Service;
 using MelteZo.Model.Core;
-using MelteZo.Model.Services;
-using MelteZo.Rest.Cards;
-using MelteZo.Service.Services;
-using MelteZo.Ux.Cards;
-using MelteZo.Ux.Modals;
 using Newtonsoft.Json.Linq;
 
 public partial class CardsPage : ContentPage, LocalizableElement, PopupContainer

@@ -2,7 +2,6 @@ using MelteZo.Model.Core;
 using MelteZo.Extension;
 using MelteZo.Model;
 using MelteZo.Service.Core;
-using Maui.Skeleton;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;

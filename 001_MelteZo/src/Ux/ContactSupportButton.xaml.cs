@@ -5,8 +5,6 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using NGettext;
 using MelteZo.Model.Core;
-using MelteZo.Model.Extensions;
-using Cui = CommunityToolkit.Maui;
 namespace MelteZo.Ux
 {
 	public partial class ContactSupportButton : AbsoluteLayout,LocalizableElement

@@ -1,6 +1,5 @@
 using MelteZo.Model;
 using MelteZo.Store;
-using MelteZo.Ux.Map;
 using Microsoft.Maui.Controls;
 using PropertyChanged;
 using VueSharp;

@@ -1,13 +1,10 @@
 using Autofac;
-using CommunityToolkit.Maui.Converters;
-using DebounceThrottle;
 using MelteZo.Extension;
 using MelteZo.Model;
 using MelteZo.Model.Core;
 using MelteZo.Model.Extension;
 using MelteZo.Provider.Core;
 using MelteZo.Service.Core;
-using MelteZo.Store.Extension;
 using Maui.GoogleMaps;
 using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Graphics;

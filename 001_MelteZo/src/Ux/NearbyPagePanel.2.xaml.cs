@@ -1,12 +1,9 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Views;
-using MelteZo.Configuration;
 using MelteZo.Model;
 using MelteZo.Model.Core;
-using MelteZo.Resources.Localization;
 using MelteZo.Service.Core;
 using MelteZo.Store;
 using MelteZo.Ux.Popups;

@@ -1,25 +1,10 @@
 #nullable disable
 
 using Timer = System.Timers.Timer;
-using MelteZo.Model.Events;
-using PanCardView.EventArgs;
-using Vuex;
-using MelteZo.Utils;
 using MelteZo.ViewModel;
-using MelteZo.Ux.Helpers;
 using MelteZo.Model.Core;
 using MelteZo.Model;
-using MelteZo.Bll.Services;
-using MelteZo.Model.Commons;
-using MelteZo.Interfaces;
-using static MelteZo.Services.AppLayoutService;
-using MelteZo.Utils.Vuex;
-using MelteZo.Model.Dto;
 using Flurl;
-using MR.Gestures;
-using MelteZo.Model.Enums;
-using MelteZo.Core.Utils;
-using MelteZo.Core.Configs;
 using Frame = Microsoft.Maui.Controls.Frame;
 using Label = Microsoft.Maui.Controls.Label;
 using StackLayout = Microsoft.Maui.Controls.StackLayout;

@@ -9,8 +9,6 @@ using Autofac;
 using MelteZo.Model;
 using MelteZo.Model.Core;
 using MelteZo.Service.Core;
-using MelteZo.Controller.Core;
-using MelteZo.Preference.Core;
 using MelteZo.Provider;
 using MelteZo.Provider.Core;
 using Microsoft.Maui;

@@ -1,11 +1,8 @@
-using CommunityToolkit.Maui.Alerts;
 using MelteZo.Model;
 using MelteZo.Model.Core;
 using System.Runtime.CompilerServices;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Platform;
-using VueSharp.Core;
-using VueSharp.Events;
 
 namespace MelteZo.Ux;
 

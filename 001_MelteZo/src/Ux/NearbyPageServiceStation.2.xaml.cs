@@ -1,15 +1,10 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Android.Content;
-using MelteZo.DataBinding;
 using MelteZo.Model;
 using MelteZo.Model.Core;
 using MelteZo.Resources;
 using MelteZo.Store;
-using MelteZo.Ux.IView;
-using MelteZo.Ux.Lib;
-using static MelteZo.Model.ServiceStationServiceCodes;
-using Vue = MelteZo.DataBinding.Vue<MelteZo.Ux.NearbyPageServiceStation.Context>;
 
 namespace MelteZo.Ux;
 

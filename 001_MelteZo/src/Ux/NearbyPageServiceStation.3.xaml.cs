@@ -1,19 +1,13 @@
 using Android.Webkit;
 
-using MelteZo.Core.ApiConstants.Response;
 using MelteZo.Model;
 using MelteZo.Model.Core;
-using MelteZo.Store.EventHandlers;
-using MelteZo.Ux.Pages.Service_Stations_Components.ViewModelExtensions;
-using MelteZoModel.Stores.ServiceStation;
-using MelteZoModel.Stores.ServiceStation.Dao;
 using Flurl.Http;
 using Java.Net;
 using Java.Util.Regex;
 using NGettext;
 using System.Net.Http.Json;
 using VueSharp;
-using VueSharp.Forms;
 using WebView = Microsoft.Maui.Controls.WebView;
 
 namespace MelteZo.Ux;

@@ -1,7 +1,4 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using MelteZo.Model.Core;
-using MelteZo.ViewModels;
-using MelteZo.ViewModels.Controls;
 using NGettext;
 
 namespace MelteZo.Ux;

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Layouts;
 using MelteZo.Model.Core;
 using Microsoft.Maui.Controls.Internals;
 using NGettext;

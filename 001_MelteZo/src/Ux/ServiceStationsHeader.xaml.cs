@@ -1,8 +1,6 @@
-using MelteZo.Extensions;
 using MelteZo.Model;
 using MelteZo.Model.Core;
 using System.Runtime.CompilerServices;
-using static MelteZo.Style.Extensions;
 
 namespace MelteZo.Ux;
 

@@ -2,7 +2,6 @@ using MelteZo.Model;
 using MelteZo.Model.Core;
 using MelteZo.Provider.Core;
 using MelteZo.Service.Core;
-using MelteZo.Support;
 using NGettext;
 
 namespace MelteZo.Ux

@@ -1,7 +1,4 @@
 using MelteZo.Model.Core;
-using MelteZo.Services;
-using MelteZo.Services.Authentication;
-using MelteZo.Services.App;
 using MelteZo.Core;
 using Microsoft.Maui.Layouts;
 

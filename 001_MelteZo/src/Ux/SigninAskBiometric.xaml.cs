@@ -1,5 +1,4 @@
 using MelteZo.Model;
-using MelteZo.Ux.Core;
 using MelteZo.Service.Core;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Devices;

@@ -1,30 +1,9 @@
-using MelteZo.Misc;
 using MelteZo.Model;
-using MelteZo.Settings;
-using MelteZo.Ui.Controls;
-using MelteZo.Ui.Resources.Fonts;
 using MelteZo.Model.Core;
-using MelteZo.Domain.Model;
-using MelteZo.Ui.Resources.Icons.Temp;
-using MelteZo.Store.Core;
 using NGettext;
-using Plugin.Fingerprint;
-using Plugin.Fingerprint.Abstractions;
 using Flurl;
-using MelteZo.Ui.Localization;
-using MelteZo.Misc.Alerts;
-using MelteZo.Ux.Shared;
-using MelteZo.Helpers;
-using MelteZo.Logging;
 using MelteZo.Resources;
 using MelteZo.Store;
-using VeltalixCl.MelteZo.Store.Store.Dsl;
-using VeltalixCl.MelteZo.Store.Store.Modules;
-using MelteZo.Store.State;
-using MelteZo.Store.Module;
-using static MelteZo.Util.Constants;
-using MelteZo.Misc.Features;
-using MelteZo.Util.Adapters;
 
 namespace MelteZo.Ux;
 

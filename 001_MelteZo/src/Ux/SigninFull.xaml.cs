@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.Views.InputMethods;
-using CommunityToolkit.Maui.Views;
 using MelteZo.Extension;
 using MelteZo.Model;
 using MelteZo.Model.Core;
 using MelteZo.Service.Core;
-using MelteZo.Ux.ViewsUtility;
-using MelteZo.Ux.ViewsUtility.Navigation;
 using Microsoft.Maui.ApplicationModel;
 
 namespace MelteZo.Ux;

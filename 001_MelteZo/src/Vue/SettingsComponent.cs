@@ -1,7 +1,6 @@
 using Autofac;
 
 using MelteZo.Extension;
-using MelteZo.Messages;
 using MelteZo.Model;
 using MelteZo.Model.Core;
 using MelteZo.Provider.Core;

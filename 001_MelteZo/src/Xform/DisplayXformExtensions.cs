@@ -4,13 +4,11 @@ using System.Globalization;
 using System.Linq;
 using System;
 using System.Collections.ObjectModel;
-using MelteZo.Core.Module.Preferences;
 using MelteZo.Model;
 using MelteZo.Push;
 using MelteZo.Push.State;
 using MelteZo.ViewModel;
 using NGettext;
-using MelteZo.Core.Utils;
 
 namespace MelteZo.Xform
 {

@@ -11,6 +11,6 @@ namespace MelteZo.Provider.Core
     /// </summary>
     public interface ChargingPriceProvider
     {
-        public Task<(CallResult, IEnumerable<ChargingPrice>)> GetChargingPrices(DisplayChargingStation chargingStation, CancellationToken cancellationToken);
+        public Task<(CallResult result, IEnumerable<ChargingPrice> prices)> GetChargingPrices(DisplayChargingStation chargingStation, CancellationToken cancellationToken);
     }
 }

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Views;
 using MelteZo.ViewModel;
 using System.Collections.ObjectModel;
 using NGettext;
