@@ -16,7 +16,7 @@ public class NavigatorGoogle : Navigator
     /// Requests fail unless this holds a valid Directions API key.
     /// </summary>
     private const string ApiKey = "YOUR_GOOGLE_MAPS_API_KEY";
-    private const string GoogleDirectionsApiRoot = "https://maps.googleapis.com/maps/api/directions";
+    private static string GoogleDirectionsApiRoot => Variables.GoogleMapsApiRoot.AppendPathSegment("directions");
 
     public async Task<Directions> GetDirections(Itinerary itinerary)
     {
