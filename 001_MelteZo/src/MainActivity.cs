@@ -67,7 +67,9 @@ public class MainActivity : MauiAppCompatActivity
         // only kept in the field.
         _container = InitializeContainer();
 
+#if ANDROID
         Microsoft.Maui.ApplicationModel.Platform.Init(this, savedInstanceState);
+#endif
     }
 
     private IContainer InitializeContainer()

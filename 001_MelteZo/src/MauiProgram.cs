@@ -30,7 +30,9 @@ public static class MauiProgram
                 // registration here gets no custom rendering.
                 handlers.AddHandler<NearbyPageMap, NearbyPageMapHandler>();
                 handlers.AddHandler<ItineraryMap, ItineraryMapHandler>();
+#if ANDROID
                 handlers.AddHandler<VeltalixEntry, VeltalixEntryHandler>();
+#endif
             })
             .ConfigureFonts(fonts =>
             {
@@ -55,7 +57,11 @@ public static class MauiProgram
                     var container = new AndroidContainer(MainActivity.Instance);
                     // The fingerprint plugin asks for the current activity on each call instead of
                     // keeping one captured at startup.
+#if ANDROID
                     CrossFingerprint.SetCurrentActivityResolver(() => Microsoft.Maui.ApplicationModel.Platform.CurrentActivity);
+#else
+                    CrossFingerprint.SetCurrentActivityResolver(() => MainActivity.Instance);
+#endif
                     container.Build(autofacBuilder);
                 });
 

@@ -29,11 +29,13 @@ namespace MelteZo.Hosting
                 handlers.AddTransient(typeof(ItineraryMap), h => new ItineraryMapHandler());
             });
 
+#if ANDROID
             appBuilder.ConfigureLifecycleEvents(events =>
             {
                 // Runs on every activity OnCreate, with that activity and its saved-state bundle.
                 events.AddAndroid(android => android.OnCreate((activity, bundle) => MauiGoogleMaps.Init(activity, bundle, config)));
             });
+#endif
             return appBuilder;
         }
     }

@@ -238,6 +238,7 @@ public partial class ChangeEmail : WizardStep, LocalizableElement
 
     private void CloseKeyboard()
     {
+#if ANDROID
         var activity = Platform.CurrentActivity;
 
         if (activity is not null)
@@ -252,6 +253,7 @@ public partial class ChangeEmail : WizardStep, LocalizableElement
                 inputMethodManager.HideSoftInputFromWindow(heightView, Android.Views.InputMethods.HideSoftInputFlags.None);
             }
         }
+#endif
     }
 
     private void HandleEmailFocused(object sender, FocusEventArgs e)

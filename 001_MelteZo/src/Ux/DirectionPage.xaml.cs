@@ -286,6 +286,7 @@ public partial class DirectionPage : PushablePage, DirectionVisual, LocalizableE
 
     private void CloseKeyboard()
     {
+#if ANDROID
         var activity = Platform.CurrentActivity;
         if (activity != null)
         {
@@ -299,6 +300,7 @@ public partial class DirectionPage : PushablePage, DirectionVisual, LocalizableE
                     currentFocus, 0);
             }
         }
+#endif
     }
 
     public override void OnPushed()

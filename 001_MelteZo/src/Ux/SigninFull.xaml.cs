@@ -367,6 +367,7 @@ public partial class SigninFull: WizardStep, LocalizableElement
 
     private void CloseKeyboard()
     {
+#if ANDROID
         var androidActivity = Platform.CurrentActivity;
 
         if ( androidActivity != null )
@@ -380,5 +381,6 @@ public partial class SigninFull: WizardStep, LocalizableElement
             if ( ( token != null ) && ( inputMethodManager != null ) )
                 _ = inputMethodManager.HideSoftInputFromWindow( token, 0 );
         }
+#endif
     }
 }

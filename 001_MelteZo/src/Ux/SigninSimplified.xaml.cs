@@ -380,6 +380,7 @@ public partial class SigninSimplified : WizardStep, LocalizableElement
     
     private void CloseKeyboard()
     {
+#if ANDROID
         var activity = Platform.CurrentActivity;
 
         if (activity != null)
@@ -394,6 +395,7 @@ public partial class SigninSimplified : WizardStep, LocalizableElement
                 inputMethodService.HideSoftInputFromWindow(windowToken, HideSoftInputFlags.None);
             }
         }
+#endif
     }
 
 }

@@ -63,6 +63,7 @@ namespace MelteZo.Ux
         /// </summary>
         public static void RemoveBorders()
         {
+#if ANDROID
             EntryHandler.Mapper.AppendToMapping("IsBorderless", (handler, view) =>
             {
                 // Clearing the drawable removes the Android underline; the transparent colour and
@@ -71,6 +72,7 @@ namespace MelteZo.Ux
                 handler.PlatformView.SetBackgroundColor(Android.Graphics.Color.Transparent);
                 handler.PlatformView.BackgroundTintList = ColorStateList.ValueOf(Android.Graphics.Color.Transparent);
             });
+#endif
         }
     }
 }

@@ -17,7 +17,11 @@ namespace MelteZo.Platforms.Android.Handlers
         {
             var tcs = new TaskCompletionSource<string>();
 
+#if ANDROID
             var activity = Platform.CurrentActivity;
+#else
+            var activity = MainActivity.Instance;
+#endif
             if (activity == null)
             {
                 tcs.SetResult(null);

@@ -1,3 +1,4 @@
+#if ANDROID
 using AndroidX.AppCompat.Widget;
 using Android.Views.InputMethods;
 using MelteZo.Ux;
@@ -89,3 +90,4 @@ public class VeltalixEntryHandler : EntryHandler
         _nativeEntry.SetHighlightColor(entry.HighlightColor.ToAndroid());
     }
 }
+#endif
