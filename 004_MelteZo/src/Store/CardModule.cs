@@ -1,5 +1,4 @@
 using VuexSharp;
-using VuexSharp.Core;
 
 namespace MelteZo.Store;
 

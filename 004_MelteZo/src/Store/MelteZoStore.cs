@@ -1,10 +1,14 @@
 using VuexSharp;
-using VuexSharp.Core;
 
 namespace MelteZo.Store;
 
 public class MelteZoStore : VuexSharp.Store<MelteZoState>
 {
+    /// <summary>
+    /// The name of the Signout action, for Dispatch.
+    /// </summary>
+    public const string Signout = MelteZoActions.Signout;
+
     public ProfileModule ProfileModule { get; private set; }
     public CardModule CardModule { get; private set; }
     public DirectionModule DirectionModule { get; private set; }

@@ -26,4 +26,20 @@ public interface UtilizerProvider
     Task SetCustomerCredentials(CustomerCredentials customerCredentials);
 
     void SetUtilizer(Utilizer utilizer);
+
+    /// <summary>
+    /// The current utilizer last kept by SetUtilizer or SetCustomer, or an Anonymous when none is
+    /// kept.
+    /// </summary>
+    Task<Utilizer> GetUtilizer();
+
+    /// <summary>
+    /// The credentials last kept by SetCustomerCredentials, or null when none are kept.
+    /// </summary>
+    Task<CustomerCredentials?> GetCustomerCredentials();
+
+    /// <summary>
+    /// Forgets the kept credentials, so GetCustomerCredentials gives null.
+    /// </summary>
+    Task DeleteCustomerCredentials();
 }
