@@ -13,6 +13,7 @@ public readonly struct CustomerCredentials
     public DateTimeOffset AccessTokenExpiryDate { get; }
     public DateTimeOffset RefreshTokenExpiryDate { get; }
 
+    [Newtonsoft.Json.JsonConstructor]
     public CustomerCredentials(
         string customerId,
         string accessToken,
