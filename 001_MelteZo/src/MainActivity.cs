@@ -6,6 +6,7 @@ using Autofac;
 using MelteZo.Platforms.Android.Ioc;
 using UrbanAirship;
 using Build = Android.OS.Build;
+using IContainer = Autofac.IContainer;
 using Context = Android.Content.Context;
 using UiModeManager = Android.App.UiModeManager;
 

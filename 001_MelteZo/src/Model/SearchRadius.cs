@@ -46,12 +46,10 @@ namespace MelteZo.Model
             }
         }
         
-        [DependsOn(nameof(Value))]
-        [DependsOn(nameof(UnitOfMeasure))]
+        [DependsOn(nameof(Value), nameof(UnitOfMeasure))]
         public string Id => $"{Value}{UnitOfMeasure}";
 
-        [DependsOn(nameof(Value))]
-        [DependsOn(nameof(UnitOfMeasure))]
+        [DependsOn(nameof(Value), nameof(UnitOfMeasure))]
         public string Description => $"{Value} {UnitOfMeasure}";
 
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)

@@ -7,7 +7,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace MelteZo.Ux
 {
-    [XamlFilePath("Ux/Popups/Snackbar.xaml")]
     public partial class Snackbar : StackLayout
     {
         private Action ActOnClose
