@@ -1,5 +1,7 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using PropertyChanged;
 
 #pragma warning disable
@@ -7,8 +9,13 @@ using PropertyChanged;
 namespace MelteZo.Model
 {
     [AddINotifyPropertyChangedInterface]
-    public class DisplayCustomer
+    public class DisplayCustomer : INotifyPropertyChanged
     {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void OnPropertyChanged([CallerMemberName] string propertyName = null) =>
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+
         public string Id { get; internal set; }
         
         public string Email { get; internal set; }

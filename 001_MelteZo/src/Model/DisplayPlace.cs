@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel;
 using MelteZo.Model.Core;
+using Maui.GoogleMaps;
+using Microsoft.Maui.Devices.Sensors;
 
 namespace MelteZo.Model
 {
@@ -186,5 +188,16 @@ namespace MelteZo.Model
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
+
+        protected void OnPropertyChanged(string propertyName) => RaisePropertyChanged(propertyName);
+
+        /// <summary>
+        /// Null while the place has no coordinates.
+        /// </summary>
+        public Location GetLocation() =>
+            Latitude != null && Longitude != null ? new Location(Latitude.Value, Longitude.Value) : null;
+
+        public Position? GetPosition() =>
+            Latitude != null && Longitude != null ? new Position(Latitude.Value, Longitude.Value) : null;
     }
 }

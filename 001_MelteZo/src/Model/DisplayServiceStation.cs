@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using MelteZo.Model.Core;
 using MelteZo.ViewModel;
 using Microsoft.Maui.Graphics;
@@ -1089,4 +1090,6 @@ public partial class DisplayServiceStation : LocalizableElement, GeotaggedEntity
 	}
 
 	protected void RaisePropertyChanged(string propertyName) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+
+	protected void OnPropertyChanged([CallerMemberName] string propertyName = null) => RaisePropertyChanged(propertyName);
 }

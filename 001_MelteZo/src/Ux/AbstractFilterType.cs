@@ -131,7 +131,7 @@ namespace MelteZo.Ux
             }
         }
 
-        public static AbstractFilterType FromDisplayFuelType(DisplayFuelType displayFuelType, ICommand tappedCommand)
+        public static AbstractFilterType FromDisplayFuelType(DisplayFuelType displayFuelType, ICommand tappedCommand = null)
         {
             return new AbstractFuelType
             {
@@ -142,7 +142,7 @@ namespace MelteZo.Ux
             };
         }
 
-        public static AbstractFilterType FromDisplayFuelBrand(DisplayFuelBrand displayFuelBrand, ICommand tappedCommand)
+        public static AbstractFilterType FromDisplayFuelBrand(DisplayFuelBrand displayFuelBrand, ICommand tappedCommand = null)
         {
             return new AbstractFuelBrand
             {
@@ -153,7 +153,7 @@ namespace MelteZo.Ux
             };
         }
 
-        public static AbstractFilterType FromDisplayChargingType(DisplayChargingType displayChargingType, ICommand tappedCommand)
+        public static AbstractFilterType FromDisplayChargingType(DisplayChargingType displayChargingType, ICommand tappedCommand = null)
         {
             return new AbstractChargingType
             {
@@ -164,7 +164,7 @@ namespace MelteZo.Ux
             };
         }
 
-        public static AbstractFilterType FromDisplayConnectorType(DisplayConnectorType displayConnectorType, ICommand tappedCommand)
+        public static AbstractFilterType FromDisplayConnectorType(DisplayConnectorType displayConnectorType, ICommand tappedCommand = null)
         {
             return new AbstractChargingType
             {
@@ -176,7 +176,7 @@ namespace MelteZo.Ux
             };
         }
 
-        public static AbstractFilterType FromSearchRadius(SearchRadius searchRadius, ICommand tappedCommand)
+        public static AbstractFilterType FromSearchRadius(SearchRadius searchRadius, ICommand tappedCommand = null)
         {
             return new AbstractSearchRadius
             {
@@ -187,7 +187,7 @@ namespace MelteZo.Ux
             };
         }
 
-        public static AbstractFilterType FromDirectionRadius(DirectionRadius directionRadius, ICommand tappedCommand)
+        public static AbstractFilterType FromDirectionRadius(DirectionRadius directionRadius, ICommand tappedCommand = null)
         {
             return new AbstractSearchRadius
             {
@@ -208,6 +208,11 @@ namespace MelteZo.Ux
                 handler.Invoke(this, eventArgs);
             }
         }
+
+        protected void OnPropertyChanged(string propertyName) =>
+            OnNotifyPropertyChanged(new PropertyChangedEventArgs(propertyName));
+
+        protected void RaisePropertyChanged(string propertyName) => OnPropertyChanged(propertyName);
 
         /// <summary>
         /// Shared event-args instances avoid an allocation on every change. Each string must match
