@@ -35,13 +35,13 @@ public readonly struct SearchContext
         SearchTrigger trigger,
         Location center,
         SearchFilterConfiguration searchFilterConfiguration,
-        DisplayServiceStation originatingServiceStation,
-        DisplayPlace originatingPlace,
-        int numberOfRequestedResult,
-        CallResult? callResult,
-        IList<ServiceStation> results,
-        NearbyPagePanelVisualState? nearbyPagePanelVisualState)
-        : this(Guid.NewGuid().ToString(), searchStartTime, searchEndTime, trigger, center, searchFilterConfiguration, originatingServiceStation, originatingPlace, numberOfRequestedResult, callResult, results, nearbyPagePanelVisualState)
+        DisplayServiceStation originatingServiceStation = null,
+        DisplayPlace originatingPlace = null,
+        int numberOfRequestedResults = 0,
+        CallResult? callResult = null,
+        IList<ServiceStation> results = null,
+        NearbyPagePanelVisualState? nearbyPagePanelVisualState = null)
+        : this(Guid.NewGuid().ToString(), searchStartTime, searchEndTime, trigger, center, searchFilterConfiguration, originatingServiceStation, originatingPlace, numberOfRequestedResults, callResult, results, nearbyPagePanelVisualState)
     {
         SearchStartTime = searchStartTime;
         SearchEndTime = searchEndTime;
@@ -50,7 +50,7 @@ public readonly struct SearchContext
         SearchFilterConfiguration = searchFilterConfiguration;
         OriginatingServiceStation = originatingServiceStation;
         OriginatingPlace = originatingPlace;
-        NumberOfRequestedResult = numberOfRequestedResult;
+        NumberOfRequestedResult = numberOfRequestedResults;
         CallResult = callResult;
         Results = results;
         NearbyPagePanelVisualState = nearbyPagePanelVisualState;

@@ -551,7 +551,7 @@ public partial class CardsPage : ContentPage, LocalizableElement, PopupContainer
             {
                 // Drops a balance that belongs to a card other than the selected one, e.g. a late
                 // reply after the user swiped. On error the message is shown whatever the card.
-                if (!hasError && cardInfo?.FuelCardId != App.Current.Store.FuelCardSelectedId)
+                if (!hasError && cardInfo?.FuelCardId != GetSelectedCardFromCarousel()?.Id)
                 {
                     return;
                 }
@@ -559,7 +559,7 @@ public partial class CardsPage : ContentPage, LocalizableElement, PopupContainer
                 if (!hasError)
                 {
                     CardInfoElement.IsLoading = false;
-                    CardInfoElement.UpdateBalance(cardInfo, cardInfoReferenceDate);
+                    CardInfoElement.Update(cardInfo, cardInfoReferenceDate);
                     
                     // For electric the balance is shown with its currency; otherwise the plain
                     // formatted balance is used.

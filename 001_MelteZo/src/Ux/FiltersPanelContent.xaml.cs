@@ -20,7 +20,7 @@ public abstract partial class FiltersPanelContent : ScrollView
     public abstract double ExpectedHeight { get; }
     public abstract List<AbstractFilterType> Filters { get; set; }
     
-    public abstract void Configure(List<AbstractFilterType> filters, Action actOnSelection, Action actOnDeselect);
+    public abstract void Configure(List<AbstractFilterType> filters, Action actOnSelection = null, Action actOnDeselect = null);
 
     public List<FilterElementButton> FilterButtons
     {

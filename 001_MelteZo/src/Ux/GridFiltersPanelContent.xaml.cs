@@ -75,7 +75,7 @@ public partial class GridFiltersPanelContent : FiltersPanelContent
     /// Filters and callbacks must be set before BuildGrid, which reads Filters and wires buttons to
     /// DidSelectItem and DidDeselectItem.
     /// </summary>
-    public override void Configure(List<AbstractFilterType> filters, Action actOnSelection, Action actOnDeselect)
+    public override void Configure(List<AbstractFilterType> filters, Action actOnSelection = null, Action actOnDeselect = null)
     {
         Filters = filters;
         ActOnSelection = actOnSelection;

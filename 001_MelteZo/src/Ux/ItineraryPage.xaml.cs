@@ -27,7 +27,7 @@ public partial class ItineraryPage : PushablePage, LocalizableElement
 
     private SearchFilterConfiguration cag;
 
-    private double cah;
+    private double? cah;
 
     private TimeSpan cai;
 
@@ -112,7 +112,7 @@ public partial class ItineraryPage : PushablePage, LocalizableElement
     }
 
     /// <summary> Gets or Sets MapZoomLevel </summary>
-    public double MapZoomLevel
+    public double? MapZoomLevel
     {
         get => cah;
         private set
@@ -288,7 +288,7 @@ public partial class ItineraryPage : PushablePage, LocalizableElement
         ServiceStations.Update(serviceStations);
     }
 
-    public void Update(Bounds bounds, double padding)
+    public void Update(Bounds bounds, double padding = 20)
     {
         var update = CameraUpdateFactory.NewBounds(bounds, 20);
         Map?.MoveCamera(update);

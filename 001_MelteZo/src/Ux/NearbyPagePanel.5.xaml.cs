@@ -48,7 +48,7 @@ public partial class NearbyPagePanel : Frame, LocalizableElement
 			}
 		};
 		frame.SetBinding(VisualElement.BackgroundColorProperty, "BackgroundColor");
-		frame.SetBinding(Frame.BorderColorProperty, "BorderColor");
+		frame.SetBinding(Microsoft.Maui.Controls.Frame.BorderColorProperty, "BorderColor");
 		frame.SetBinding(View.MarginProperty, "Margin");
 		Grid.SetColumn(frame, 0);
 

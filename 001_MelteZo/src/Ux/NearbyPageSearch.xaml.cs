@@ -191,7 +191,7 @@ public partial class NearbyPageSearch : StackLayout, LocalizableElement
             Content = SearchResultScrollable
         };
         SearchResultFrame.SetValue(VisualElement.BackgroundColorProperty, FindStaticResource("white"));
-        SearchResultFrame.SetValue(Frame.BorderColorProperty, FindStaticResource("whiteThree"));
+        SearchResultFrame.SetValue(Microsoft.Maui.Controls.Frame.BorderColorProperty, FindStaticResource("whiteThree"));
         Children.Add(SearchResultFrame);
     }
 

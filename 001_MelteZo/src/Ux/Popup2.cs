@@ -101,7 +101,7 @@ public partial class Popup2 : AbsoluteLayout
 		Action actOnCancelButton,
 		Action actOnDoneButton,
 		Action actOnClosePopup,
-		Action actOnLinkTapped,
+		Action actOnLinkTapped = null,
 		VisualConfiguration visualConfiguration = null)
 	{
 		ActOnCancelButton = actOnCancelButton;
@@ -132,7 +132,7 @@ public partial class Popup2 : AbsoluteLayout
 		string cancelButtonText,
 		bool hasDoneButton,
 		string doneButtonText,
-		bool isClosable)
+		bool isClosable = false)
 	{
 		Container = container;
 		

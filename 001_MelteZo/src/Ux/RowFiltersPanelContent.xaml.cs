@@ -62,7 +62,7 @@ public partial class RowFiltersPanelContent : FiltersPanelContent
     
     #region Public Instance Methods
     
-    public override void Configure(List<AbstractFilterType> filters, Action actOnSelection, Action actOnDeselect)
+    public override void Configure(List<AbstractFilterType> filters, Action actOnSelection = null, Action actOnDeselect = null)
     {
         // The callbacks are stored before building, so the buttons created below can act on
         // selection straight away.

@@ -109,7 +109,7 @@ public partial class SegmentedControl : Border, LocalizableElement
     /// <summary>
     /// Replaces any earlier callback; only one is held at a time.
     /// </summary>
-    internal void Configure(Func<bool, Task> actOnValueChanged)
+    internal void Configure(Func<bool, Task> actOnValueChanged = null)
     {
         ActOnValueChanged = actOnValueChanged;
     }

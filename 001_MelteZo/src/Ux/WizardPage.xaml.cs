@@ -35,7 +35,7 @@ namespace MelteZo.Ux
 
             foreach (var step in Steps)
             {
-                step.ApplyLocalization(catalog);
+                (step as LocalizableElement)?.ApplyLocalization(catalog);
             }
         }
 

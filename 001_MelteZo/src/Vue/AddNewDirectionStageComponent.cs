@@ -190,8 +190,8 @@ namespace MelteZo.Vue
             var catalog = await CatalogProvider.GetLocalCatalog();
             var displayItineraryPlace = new DisplayItineraryPlace
             {
-                Latitude = UtilizerLocations.MapAnchorLocation.Latitude,
-                Longitude = UtilizerLocations.MapAnchorLocation.Longitude,
+                Latitude = UtilizerLocations.Value.MapAnchorLocation.Latitude,
+                Longitude = UtilizerLocations.Value.MapAnchorLocation.Longitude,
                 IndexInItinerary = -1,
                 IsCurrentUtilizerPosition = true,
                 ItineraryDenomination = catalog.GetString("La tua posizione"),
@@ -204,8 +204,8 @@ namespace MelteZo.Vue
         {
             return await PlacesProvider.GetPlaces(
                 query, 
-                UtilizerLocations!.AddressSearchAnchorLocation.Latitude, 
-                UtilizerLocations!.AddressSearchAnchorLocation.Longitude);
+                UtilizerLocations!.Value.AddressSearchAnchorLocation.Latitude, 
+                UtilizerLocations!.Value.AddressSearchAnchorLocation.Longitude);
         }
 
         /// <summary>

@@ -184,7 +184,7 @@ namespace MelteZo.Vue
 					preferredFuelCardId = currentCustomer.CurrentCardId;
 				}
 
-				if (_pageWasDestroyed == false) CardsPage?.Update(MelteZoStore.State.CardState.Cards, preferredFuelCardId, isFailed: !loadCardsDidSucceed);
+				if (_pageWasDestroyed == false) CardsPage?.Update(MelteZoStore.State.CardState.Cards, preferredFuelCardId, !loadCardsDidSucceed);
 			}
 
 			// Card info and transactions depend on the carousel. When skipLoadCards is true,
@@ -217,7 +217,7 @@ namespace MelteZo.Vue
 
 						var currentDateTimeOfLoading = DateTime.Now;
 
-						if (_pageWasDestroyed == false) CardsPage?.Update(cardInfo, currentDateTimeOfLoading, isFailed: !loadCardInfoDidSucceed);
+						if (_pageWasDestroyed == false) CardsPage?.Update(cardInfo, currentDateTimeOfLoading, !loadCardInfoDidSucceed);
 					}
 
 					// Transactions load only after card info succeeds. When card info is skipped,
@@ -230,7 +230,7 @@ namespace MelteZo.Vue
 
 						if (_pageWasDestroyed == false)
 						{
-							CardsPage?.Update(transactions, isFailed: !loadTransactionsDidSucceed);
+							CardsPage?.Update(transactions, !loadTransactionsDidSucceed);
 
 							var configuration = await ConfigurationProvider.GetAppConfiguration();
 							var detectedTransactionsCount = transactions?.Count() ?? 0;
@@ -502,7 +502,7 @@ namespace MelteZo.Vue
 								// error snapshot is shown again as failed.
 								var txError = LatestTransactionState == "Error";
 
-								CardsPage?.Update(LatestTransactionElements, isFailed: txError);
+								CardsPage?.Update(LatestTransactionElements, txError);
 
 								if (!txError && !pendingAuth)
 									CardsPage?.SetEnableScrollAnimation(true);
@@ -511,7 +511,7 @@ namespace MelteZo.Vue
 						else if (!pendingAuth)
 						{
 							// La prima carica è fallita, quindi ricarichiamo con stato di errore
-							CardsPage?.Update(transactionsDataList: null, isFailed: true);
+							CardsPage?.Update(null, true);
 							CardsPage?.SetEnableScrollAnimation(false);
 						}
 

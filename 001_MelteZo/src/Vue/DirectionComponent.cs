@@ -341,7 +341,7 @@ public class DirectionComponent : PushableComponent<ItineraryInput>, Component, 
         var actualLocation = await Geolocation.GetLocationAsync(
             new GeolocationRequest
             {
-                Accuracy = GeolocationAccuracy.Default,
+                DesiredAccuracy = GeolocationAccuracy.Default,
                 Timeout = TimeSpan.FromSeconds(appConfiguration.GpsTimeoutS)
             });
 

@@ -360,13 +360,13 @@ namespace MelteZo.Vue
 		{
 			var chargingPointList = chargingPoints.ToList();
 
-			if (chargingPointList.Any(x => x.Status == (int)ChargingPointAvailabilityStatus.Busy))
-				return (int)ChargingPointAvailabilityStatus.Busy;
+			if (chargingPointList.Any(x => x.Status == (int)ChargingPointStatus.BUSY))
+				return (int)ChargingPointStatus.BUSY;
 
-			if (!chargingPointList.Any(x => x.Status == (int)ChargingPointAvailabilityStatus.Free))
-				return (int)ChargingPointAvailabilityStatus.Unknown;
+			if (!chargingPointList.Any(x => x.Status == (int)ChargingPointStatus.AVAILABLE))
+				return (int)ChargingPointStatus.NONE;
 
-			return (int)ChargingPointAvailabilityStatus.Free;
+			return (int)ChargingPointStatus.AVAILABLE;
 		}
 
 		Task HandleRetry () 
@@ -926,9 +926,9 @@ namespace MelteZo.Vue
 
 						if (MelteZoStore.State is {ProfileState: not null, CardState: not null})
 						{
-							await CustomerExtension.SyncFavoriteCard(MelteZoStore.State.ProfileState.CurrentUtilizer, MelteZoStore.State.CardState.Cards, MelteZoStore, UtilizerProvider);
+							await CustomerExtension.SyncFavoriteCard((Customer)MelteZoStore.State.ProfileState.CurrentUtilizer, MelteZoStore.State.CardState.Cards, MelteZoStore, UtilizerProvider);
 
-							var currentFuelCardIdFromState = MelteZoStore.State.ProfileState.CurrentUtilizer.CurrentCardId;
+							var currentFuelCardIdFromState = ((Customer)MelteZoStore.State.ProfileState.CurrentUtilizer).CurrentCardId;
 
 							if (MelteZoStore.State.CardState.Cards != null)
 							{
@@ -1381,7 +1381,7 @@ namespace MelteZo.Vue
 		{
 			
 			if (this.MelteZoStore.State?.ProfileState != null)
-				await this.MelteZoStore.State.ProfileState.CurrentUtilizer.SyncFavoriteCard (selectedCardId, this.MelteZoStore);
+				await ((Customer)this.MelteZoStore.State.ProfileState.CurrentUtilizer).SyncFavoriteCard (selectedCardId, this.MelteZoStore);
 
 #pragma warning disable CS8625 // Cannot convert null literal to non-nullable reference type.
 			// Clearing the cached balance makes BootstrapHeader fetch the balance of the newly

@@ -146,6 +146,10 @@ public class DisplayFuelCardBalance : LocalizableElement, INotifyPropertyChanged
     /// </summary>
     public string FormattedAvailableAmount => AvailableAmount.ToString(@"0.00", CultureInfo.CurrentCulture) + @"€";
 
+    public string FormatBalance() => AvailableAmount.ToString(@"0.00", CultureInfo.CurrentCulture);
+
+    public string FormatBalanceWithCurrency() => FormattedAvailableAmount;
+
     public string FormattedConsumedAmount => ConsumedAmount.ToString(@"0.00", CultureInfo.CurrentCulture)+ @"€";
 
     public string FormattedMonthlyLimit
