@@ -24,6 +24,13 @@ namespace MelteZo.Extension
         }
 
         /// <summary>
+        /// The property of that name on the object's type or a base type, public or not; null when
+        /// there is none.
+        /// </summary>
+        public static PropertyInfo GetPropertyInfo(this object obj, string propertyName) =>
+            GetPropertyInfo(obj.GetType(), propertyName);
+
+        /// <summary>
         /// Throws ArgumentNullException for a null object and ArgumentOutOfRangeException when no
         /// property of that name exists anywhere in the hierarchy.
         /// </summary>
