@@ -1,0 +1,6 @@
+// Stands in for Maui.Skeleton.Animations.BaseAnimation: the type of Skeleton.Animation.
+namespace Maui.Skeleton.Animations;
+
+public abstract class BaseAnimation
+{
+}

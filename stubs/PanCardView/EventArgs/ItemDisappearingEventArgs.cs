@@ -1,0 +1,6 @@
+// Stands in for PanCardView.EventArgs.ItemDisappearingEventArgs: what CardsView.ItemDisappearing carries.
+namespace PanCardView.EventArgs;
+
+public class ItemDisappearingEventArgs : System.EventArgs
+{
+}
