@@ -462,7 +462,7 @@ public static class DtoXformExtension
             data.allowed_locales.ToArray(),
             data.address_search_trigger_time_ms,
             data.address_search_trigger_min_length,
-            data.address_search_trigger_time_ms,
+            data.address_search_timeout_ms,
             data.pin_display_self_destruction_timer_ms,
             data.disclaimer_message,
             webPagesBaseUri
