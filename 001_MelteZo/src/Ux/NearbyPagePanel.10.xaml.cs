@@ -18,7 +18,7 @@ public partial class NearbyPagePanel : Frame, LocalizableElement
     /// <summary>
     /// The loading row shows only an empty stack that fills the cell.
     /// </summary>
-    ViewCell LoadDataTemplate() => new ViewCell
+    ViewCell LoadServiceStationPlaceholderTemplate() => new ViewCell
     {
         View = new StackLayout
         {

@@ -10,7 +10,6 @@ using Microsoft.Maui.Controls;
 
 namespace MelteZo.Ux;
 
-[XamlFilePath("Ux/Pages/Service Stations Components/Controls/NearbyPagePanel.xaml")]
 public partial class NearbyPagePanel : Frame, LocalizableElement
 {
     internal class Context : INotifyPropertyChanged

@@ -8,7 +8,7 @@ public partial class NearbyPagePanel : Frame, LocalizableElement
 	/// Builds a new pill for each item. Every binding path is resolved against that item as the
 	/// binding context.
 	/// </summary>
-	private static object LoadDataTemplate()
+	private static object LoadFuelTypeTemplate()
 	{
 		// These resource lookups throw if the key is missing from the application resources.
 		Grid grid = new Grid()

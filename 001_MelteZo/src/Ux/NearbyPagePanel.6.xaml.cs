@@ -15,7 +15,7 @@ public partial class NearbyPagePanel : Frame, LocalizableElement
     /// Builds the cell of a nearby service station: name, distance, address,
     /// list prices per fuel and the additional services.
     /// </summary>
-    private object LoadServiceStationTemplate()
+    private object LoadServiceStationItemTemplate()
     {
         var cell = new ViewCell();
         var nameScope = new NameScope();

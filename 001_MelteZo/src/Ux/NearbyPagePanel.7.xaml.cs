@@ -4,7 +4,6 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace MelteZo.Ux;
 
-[XamlFilePath("Ux/Pages/Service Stations Components/Controls/NearbyPagePanel.xaml")]
 public partial class NearbyPagePanel : Frame, LocalizableElement
 {
     private sealed partial class PanelScope

@@ -16,17 +16,12 @@ namespace MelteZo.Ux;
 
 public partial class NearbyPagePanel : Frame, LocalizableElement
 {
-	public NearbyPagePanel()
-	{
-		InitializeComponent();
-	}
-
 	/// <summary>
 	/// Builds one row of the station list in code. Bindings are by property name on the row's
 	/// binding context, so renaming a property on the station item breaks the row with no compile
 	/// error.
 	/// </summary>
-	private ViewCell LoadServiceStationCell()
+	private ViewCell LoadChargingStationItemTemplate()
 	{
 		var container = new StackLayout
 		{

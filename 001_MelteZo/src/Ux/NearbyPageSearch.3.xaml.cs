@@ -54,17 +54,4 @@ public partial class NearbyPageSearch : StackLayout, LocalizableElement
 
         return itemGrid;
     }
-
-    /// <summary>
-    /// Looks in this control's resources first, then the application's, and returns null when
-    /// neither holds the key.
-    /// </summary>
-    private object FindStaticResource(string key)
-    {
-        if (Resources.TryGetValue(key, out var value))
-            return value;
-        if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
-            return value;
-        return null;
-    }
 }

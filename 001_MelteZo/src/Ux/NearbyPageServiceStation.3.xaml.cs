@@ -1,10 +1,6 @@
-using Android.Webkit;
-
 using MelteZo.Model;
 using MelteZo.Model.Core;
 using Flurl.Http;
-using Java.Net;
-using Java.Util.Regex;
 using NGettext;
 using System.Net.Http.Json;
 using VueSharp;
