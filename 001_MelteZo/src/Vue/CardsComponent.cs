@@ -148,6 +148,11 @@ namespace MelteZo.Vue
 		{
 		}
 
+		public void ApplyLocalization(ICatalog catalog)
+		{
+			CardsPage?.ApplyLocalization(catalog);
+		}
+
 		// ---
 		private async Task Load(bool skipLoadCards, bool skipLoadCardInfo)
 		{

@@ -352,6 +352,21 @@ public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent
   }
 
   /// <summary>
+  /// Run by the "action:ActOnContactUs" link of the change-email step. The support page gets the
+  /// favourite card when the cards are loaded, and null otherwise.
+  /// </summary>
+  private async Task ActOnContactUs()
+  {
+    DisplayFuelCard? favoriteCard = null;
+    if (MelteZoStore.State?.ProfileState?.CurrentUtilizer is Customer customer)
+    {
+      favoriteCard = MelteZoStore.State?.CardState?.Cards?.FirstOrDefault(c => c.Id == customer.CurrentCardId);
+    }
+
+    await Router.PushComponent<ContactSupportComponent, bool>(favoriteCard);
+  }
+
+  /// <summary>
   /// IsActing blocks re-entry while a credentials request is in flight, so a second tap does not
   /// send a duplicate request. It is cleared at the end of the normal path.
   /// </summary>
