@@ -4,6 +4,8 @@ using MelteZo.Store;
 using MelteZo.Vue;
 using Flurl.Http;
 using Flurl.Http.Newtonsoft;
+using Microsoft.AppCenter;
+using Microsoft.AppCenter.Analytics;
 using VueSharp;
 
 namespace MelteZo;
@@ -38,6 +40,7 @@ public partial class App : Application
         _triggerHandler = triggerHandler;
 
         FlurlHttp.Clients.UseNewtonsoft();
+        AppCenter.Start("YOUR_APPCENTER_APP_SECRET", typeof(Analytics));
 
         _stateProvider = stateProvider;
     }
