@@ -20,6 +20,11 @@ public class ModalAddressChoice
     public Position Position { get; }
 
     /// <summary>
+    /// A list without a row template for choices shows this text.
+    /// </summary>
+    public override string ToString() => Item.AddressComplete;
+
+    /// <summary>
     /// One choice for each entity that has both coordinates, in the order given. A place is
     /// written as its address and municipality, e.g. "Via Roma 1, Milano"; any other entity as
     /// its address.
