@@ -8,7 +8,6 @@ using NGettext;
 
 namespace MelteZo.Ux
 {
-    [XamlFilePath("Ux/Pages/Settings Components/SettingsIndex.xaml")]
     public partial class SettingsIndex  : WizardStep, LocalizableElement
     {
         Action<AbsoluteLayout, bool> actOnSubmitOrBack;

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using NGettext;
 namespace MelteZo.Ux.Popups;
 
-public partial class InfoPopup : Popup
+public partial class InfoPopup : CommunityToolkit.Maui.Views.Popup
 {
 
     private ObservableCollection<DisplayAdditionalService> _additionalServices;
