@@ -113,6 +113,38 @@ public sealed class Phone
         foreach (var child in element.GetVisualChildren())
             foreach (var childText in VisibleTexts(child))
                 yield return childText;
+
+        // A list draws its rows from its items and template only on a platform; here they are
+        // built the same way to be read.
+        foreach (var row in Rows(element))
+            foreach (var rowText in VisibleTexts(row))
+                yield return rowText;
+    }
+
+    /// <summary>
+    /// The rows a ListView or CollectionView shows: its template's content for each item.
+    /// </summary>
+    public static IEnumerable<View> Rows(IVisualTreeElement element)
+    {
+        var (items, template) = element switch
+        {
+            ListView list => (list.ItemsSource, list.ItemTemplate),
+            ItemsView itemsView => (itemsView.ItemsSource, itemsView.ItemTemplate),
+            _ => (null, null)
+        };
+        if (items == null || template == null)
+            yield break;
+
+        foreach (var item in items)
+        {
+            var rowTemplate = template is DataTemplateSelector selector ? selector.SelectTemplate(item, (BindableObject)element) : template;
+            var content = rowTemplate.CreateContent();
+            var view = content is ViewCell cell ? cell.View : content as View;
+            if (view == null)
+                continue;
+            view.BindingContext = item;
+            yield return view;
+        }
     }
 
     private void SetDevice()

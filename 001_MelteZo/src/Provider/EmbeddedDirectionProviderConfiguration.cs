@@ -1,4 +1,5 @@
 using MelteZo.Model;
+using MelteZo.Model.Core;
 using MelteZo.Provider.Core;
 using MelteZo.Store;
 using MelteZo.Ux;

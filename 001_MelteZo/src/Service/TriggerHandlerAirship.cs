@@ -1,4 +1,5 @@
 using AirshipDotNet;
+using AirshipDotNet.Analytics;
 using MelteZo.Push.Model;
 using MelteZo.Push.Service;
 

@@ -1,3 +1,5 @@
+using Microsoft.Maui.Controls.Shapes;
+
 namespace MelteZo.Ux;
 
 public partial class RowFiltersPanelContent : FiltersPanelContent

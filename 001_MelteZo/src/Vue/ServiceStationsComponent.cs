@@ -29,7 +29,7 @@ using MelteZo.Push.Service;
 namespace MelteZo.Vue
 {
 
-	public class ServiceStationsComponent: TabbedComponent
+	public class ServiceStationsComponent: TabbedComponent, LocalizableElement
 	{
 
 		const int CompatibleVisibleRegionToleranceM = 200;
@@ -255,6 +255,11 @@ namespace MelteZo.Vue
 
 		public override void ConfigureLayout()
 		{		
+		}
+
+		public void ApplyLocalization(ICatalog catalog)
+		{
+			ServiceStationsPage?.ApplyLocalization(catalog);
 		}
 
 		void UpdateLatestSearchConfiguration () 
