@@ -122,10 +122,14 @@ public sealed class Phone
     }
 
     /// <summary>
-    /// The rows a ListView or CollectionView shows: its template's content for each item.
+    /// The rows a ListView or CollectionView shows: a ListView's header view, then its template's
+    /// content for each item.
     /// </summary>
     public static IEnumerable<View> Rows(IVisualTreeElement element)
     {
+        if (element is ListView { Header: View header })
+            yield return header;
+
         var (items, template) = element switch
         {
             ListView list => (list.ItemsSource, list.ItemTemplate),

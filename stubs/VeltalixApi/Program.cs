@@ -3,7 +3,11 @@
 // in memory, seeded from seed.json beside it.
 //
 //   dotnet run --project stubs/VeltalixApi -- --port 5080 [--token-lifetime-seconds 300]
-//       [--refresh-token-lifetime-seconds 2592000]
+//       [--refresh-token-lifetime-seconds 2592000] [--transactions-in-page 5]
+//       [--pin-display-ms 60000]
+//
+// The last two set the remote configuration's number_of_transactions_in_page and
+// pin_display_self_destruction_timer_ms.
 //
 // One-time codes (sign-up, password recovery, change of email) are printed on the console.
 using System.Globalization;
@@ -13,6 +17,8 @@ using VeltalixApi;
 var port = IntOption(args, "--port", 5080);
 var accessTokenLifetime = TimeSpan.FromSeconds(IntOption(args, "--token-lifetime-seconds", 300));
 var refreshTokenLifetime = TimeSpan.FromSeconds(IntOption(args, "--refresh-token-lifetime-seconds", 30 * 24 * 3600));
+var transactionsInPage = IntOption(args, "--transactions-in-page", 5);
+var pinDisplayMs = IntOption(args, "--pin-display-ms", 60000);
 var root = $"http://127.0.0.1:{port}";
 
 var backend = new Backend(Seed.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")), new Jwt(),
@@ -65,7 +71,7 @@ app.MapGet("/configuration", () => Results.Json(new JsonObject
         ["api_call_timeout_s"] = 30,
         ["veltalix_api_root"] = root,
         ["password_regex"] = Backend.PasswordRegex,
-        ["number_of_transactions_in_page"] = 5,
+        ["number_of_transactions_in_page"] = transactionsInPage,
         ["selected_card_delay_ms"] = 500,
         ["privacy_uri"] = $"{root}/privacy",
         ["service_stations_search_radius_m"] = 10000,
@@ -87,7 +93,7 @@ app.MapGet("/configuration", () => Results.Json(new JsonObject
         ["address_search_trigger_time_ms"] = 500,
         ["address_search_trigger_min_length"] = 3,
         ["address_search_timeout_ms"] = 10000,
-        ["pin_display_self_destruction_timer_ms"] = 60000,
+        ["pin_display_self_destruction_timer_ms"] = pinDisplayMs,
         ["disclaimer_message"] = "I prezzi mostrati sono indicativi e possono differire da quelli praticati alla stazione."
     }
 }));

@@ -45,14 +45,14 @@ namespace MelteZo.Extension
         }
 
         /// <summary>
-        /// Matches exactly six digits, or a lone "(" or ")" character.
+        /// Matches exactly six digits.
         /// </summary>
-        [GeneratedRegex(@"^(\(|\)|\d{6})$")]
+        [GeneratedRegex(@"^\d{6}$")]
         private static partial Regex MyRegex();
         /// <summary>
-        /// Matches exactly seventeen digits, or a lone "(" or ")" character.
+        /// Matches exactly seventeen digits.
         /// </summary>
-        [GeneratedRegex(@"^(\(|\)|\d{17})$")]
+        [GeneratedRegex(@"^\d{17}$")]
         private static partial Regex MyRegex1();
     }
 }

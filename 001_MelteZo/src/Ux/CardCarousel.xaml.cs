@@ -34,6 +34,8 @@ public partial class CardCarousel : StackLayout, LocalizableElement, IDisposable
         }
     }
 
+    private ICatalog? _catalog;
+
     private Action<bool>? _actOnLayoutChanged;
 
     /// <summary>
@@ -85,6 +87,7 @@ public partial class CardCarousel : StackLayout, LocalizableElement, IDisposable
         ICatalog catalog)
     {
         ActOnLayoutChanged = actOnLayoutChanged;
+        _catalog = catalog;
         // The BindingContext supplies CurrentState for the state container and the host callbacks
         // used by the event handlers.
         BindingContext = cardCarouselElement;
@@ -189,6 +192,7 @@ public partial class CardCarousel : StackLayout, LocalizableElement, IDisposable
             case FuelCardStatus.Active:
             case FuelCardStatus.Inactive:
             case FuelCardStatus.TemporallyBlocked:
+            case FuelCardStatus.InShipping:
             case FuelCardStatus.Blocked:
             case FuelCardStatus.Cancelled:
             case FuelCardStatus.PendingEmision:
@@ -200,6 +204,7 @@ public partial class CardCarousel : StackLayout, LocalizableElement, IDisposable
                     // card and its position in the item source.
                     cardCarouselElement.ActOnCardChanged(fuelCard, args.Index);
                 }
+                ShowPendingAuthorizationButtons(fuelCard);
                 break;
             default:
                 // Any status not listed above throws. Adding a member to FuelCardStatus without
@@ -207,6 +212,33 @@ public partial class CardCarousel : StackLayout, LocalizableElement, IDisposable
                 throw new ArgumentOutOfRangeException();
         }
 
+    }
+
+    /// <summary>
+    /// Below a card awaiting authorization, the buttons that send a new authorization request and
+    /// contact support; below any other card, nothing. Tells the host whether they were added.
+    /// </summary>
+    /// <param name="fuelCard">The card shown</param>
+    private void ShowPendingAuthorizationButtons(DisplayFuelCard fuelCard)
+    {
+        while (Container.Children.Count > 1)
+        {
+            Container.Children.RemoveAt(1);
+        }
+
+        if (fuelCard.IsPendingAuthorization && BindingContext is CardCarouselElement cardCarouselElement)
+        {
+            var newAuthorizationRequestButton = new NewAuthorizationRequestButton();
+            newAuthorizationRequestButton.Configure(() => cardCarouselElement.ActOnNewAuthorizationRequestButtonTapped(fuelCard));
+            newAuthorizationRequestButton.ApplyLocalization(_catalog!);
+            var contactSupportButton = new ContactSupportButton();
+            contactSupportButton.Configure(() => cardCarouselElement.ActOnSupportContactButtonTapped(fuelCard));
+            contactSupportButton.ApplyLocalization(_catalog!);
+            Container.Children.Add(newAuthorizationRequestButton);
+            Container.Children.Add(contactSupportButton);
+        }
+
+        ActOnLayoutChanged?.Invoke(fuelCard.IsPendingAuthorization);
     }
 
     /// <summary>

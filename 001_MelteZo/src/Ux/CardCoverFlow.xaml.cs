@@ -37,10 +37,10 @@ public partial class CardCoverFlow : CoverFlowView
         {
             this.CardCoverFlowDataTemplate = new CardCoverFlowDataTemplate();
 
-            // The first and third callbacks both open the action sheet; the second asks for PIN
-            // authorization.
+            // The corner icon flips an active card and opens the action sheet of any other; the
+            // back face asks for PIN authorization or opens the action sheet.
             this.CardCoverFlowDataTemplate.Configure(
-                HandleOpenOtherActionsTapped,
+                HandleCardIconTapped,
                 HandleShowPinTapped,
                 HandleOpenOtherActionsTapped
             );

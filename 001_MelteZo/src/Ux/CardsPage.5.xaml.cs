@@ -1,33 +1,5 @@
-using MelteZo.Env;
-using MelteZo.HelpIndication;
 using MelteZo.Model.Core;
-using MelteZo.NativeDevice;
-using MelteZo.Utils;
-using MelteZo.ViewModels;
-using MelteZo.Analytics;
 using Microsoft.Maui.Controls;
-using MelteZo.Swicthers.Mcdonalds;
-using MauiAnimations.Core;
-using Autofac;
-using MelteZo.Mobile.Core.Publications;
-using MelteZo.Reactiveness.EventNotify;
-using MelteZo.Model.Publications;
-using MelteZo.Push;
-using Maui.Skeleton;
-using MauiAnimations.Abstractions;
-using MelteZo.Model.Core.Wallets;
-using MelteZo.ViewModels.Enrollment;
-using MelteZo.Store.Tabs;
-using MelteZo.Model.Core.Mobile;
-using MelteZo.Ux.Core.Navigation;
-using MelteZo.Action;
-using MelteZo.Actions.Cards;
-using MelteZo.Utils.Images;
-using System.Runtime.CompilerServices;
-using MelteZo.Model;
-using MelteZo.Ux.Modals;
-using MelteZo.ViewModels.Events;
-using MelteZo.ApiClient.Models;
 
 namespace MelteZo.Ux;
 
@@ -41,10 +13,4 @@ public partial class CardsPage : ContentPage, LocalizableElement, PopupContainer
     {
         View = new TransactionItem()
     });
-
-    public CardsPage()
-	{
-		// Builds the XAML-declared elements; code that uses named elements must run after this.
-		InitializeComponent();
-    }
 }

@@ -266,6 +266,15 @@ public partial class CardsPage : ContentPage, LocalizableElement, PopupContainer
     {
         InitializeComponent();
 
+        // A ListView's rows are cells: each template the selector picks wraps its row view in a
+        // ViewCell.
+        var transactionsTemplateSelector = (TransactionsTemplateSelector)ListBody.ItemTemplate;
+        transactionsTemplateSelector.TransactionPlaceholderTemplate = CreateTransactionPlaceholderTemplate();
+        transactionsTemplateSelector.TransactionItemTemplate = TransactionItemTemplate;
+        transactionsTemplateSelector.TransactionItemEvTemplate = transactionItemTemplate;
+        transactionsTemplateSelector.EmptyTransactionsTemplate = new DataTemplate(LoadDataTemplate);
+        transactionsTemplateSelector.PendingAuthorizationCardTemplate = CreatePendingAuthorizationItemTemplate();
+
         if (CardsHeaderControl != null)
         {
             CardsHeaderControl.IsEletricChanged += OnIsEletricChanged;
@@ -505,6 +514,9 @@ public partial class CardsPage : ContentPage, LocalizableElement, PopupContainer
 
                         CardCarouselElement.Update(cards, selectedFuelCardId);
                         CardCarouselElement.Update(false, "Success");
+
+                        // The fuel/EV switch shows when a card can also charge.
+                        CardsHeaderControl.ButtonsContainerControl.IsVisible = cards.Any(card => card.IsHybrid);
                     }
                     else
                     {

@@ -229,6 +229,10 @@ namespace MelteZo.Vue
 					// its success flag stays true.
 					if (loadCardInfoDidSucceed == true && isWaitingCard == false)
 					{
+						// The list is filled anew, so its transactions start from the first page.
+						_currentPageEv = 1;
+						_currentPageFuel = 1;
+
 						var (transactionsCallResult, transactions) = await LoadTransactions();
 
 						var loadTransactionsDidSucceed = transactionsCallResult == CallResult.Success;
@@ -448,8 +452,9 @@ namespace MelteZo.Vue
 			{
 				// Every carousel event restamps this time. Only the call whose full delay passes
 				// with no newer event does any work (see the check after the delay). Older calls
-				// find a shorter elapsed time and fall through.
+				// find a newer stamp and fall through.
 				CardChangedEventTimespan = DateTime.Now;
+				var cardChangedEventTimespan = CardChangedEventTimespan;
 
 				// Events that arrive during a Load are dropped. The timestamp above is still
 				// updated, so a call already waiting also stands down.
@@ -474,14 +479,12 @@ namespace MelteZo.Vue
 
 				await Task.Delay(delay);
 
-				var eventDelay = DateTime.Now - CardChangedEventTimespan;
-
 				DisplayFuelCard freshCard = CardsPage?.GetSelectedCardFromCarousel();
 
 				// Example: with SelectedCardDelayMs = 300, a swipe at 0 ms and another at 200 ms.
-				// The first call wakes at 300 ms and sees 100 ms elapsed, so it does nothing. The
-				// second wakes at 500 ms, sees 300 ms and loads.
-				if (eventDelay.TotalMilliseconds >= delay)
+				// The first call wakes at 300 ms and finds the second swipe's stamp, so it does
+				// nothing. The second wakes at 500 ms, finds its own stamp and loads.
+				if (CardChangedEventTimespan == cardChangedEventTimespan)
 				{
 					// A different card needs a full reload, so the snapshot is discarded rather
 					// than restored.
@@ -563,8 +566,7 @@ namespace MelteZo.Vue
 		{
 			var wasFuel = _isShowingFuel;
 			_isShowingFuel = isFuel;
-			// Switching between fuel and EV resets both counters. Choosing the same tab again
-			// reloads from the current counters.
+			// Switching between fuel and EV resets both counters.
 			if (wasFuel != _isShowingFuel)
 			{
 				_currentPageEv = 1;
@@ -716,8 +718,15 @@ namespace MelteZo.Vue
 			this.IsActing = false;
 		}
 
+		/// <summary>
+		/// Shows the card's PIN from the backend on the card's back, and hides it again after the
+		/// configuration's self-destruction time.
+		/// </summary>
 		private async Task HandlePinRequestAuthorization(DisplayFuelCard displayFuelCard)
 		{
+			(_, displayFuelCard.Pin) = await FuelCardProvider.GetCardPin(((Customer)MelteZoStore.State.ProfileState.CurrentUtilizer).Id, displayFuelCard.Id);
+			await Task.Delay((await ConfigurationProvider.GetAppConfiguration()).PinDisplaySelfDestructionTimerMs);
+			displayFuelCard.Pin = null;
 		}
 	}
 }

@@ -1,0 +1,276 @@
+using System.Globalization;
+using Host;
+using MelteZo.Ux;
+using MelteZo.Vue;
+using Microsoft.Maui.Controls;
+using Xunit;
+using AlertDialog = Android.App.AlertDialog;
+
+namespace MelteZo.Tests.App;
+
+public class CardsTests
+{
+    [Fact]
+    public async Task TheCardsTabShowsTheCustomersCardsWithBalanceAndTransactions()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await OpenCards(phone);
+
+        var screen = await WaitFor(phone, "Ultimi movimenti");
+        foreach (var text in new[] { "ROSSI TRASPORTI SRL", "AB123CD", "70 ••••••••••• 5014", "06.28",
+                     "554,70€", "245,30€", "Limite mese 800,00€", $"Saldo aggiornato al {DateTime.Today:dd'/'MM'/'yyyy}",
+                     "GASOLIO • 1,729 €/l", "Veltalix Milano Centrale", "78,15 €", "Via Vittor Pisani 10, Milano",
+                     DateTime.Today.AddDays(-1).ToString("dd MMM yyyy", new CultureInfo("it-IT")).ToLower() })
+            Assert.Contains(text, screen);
+        Assert.DoesNotContain("EV RICARICA", screen);
+
+        await Swipe(phone, 1);
+        Assert.Contains("CARTA BLOCCATA", await WaitFor(phone, "70 ••••••••••• 5022"));
+        await Swipe(phone, 2);
+        Assert.Contains("IN ATTESA DI AUTORIZZAZIONE", await WaitFor(phone, "70 ••••••••••• 5030"));
+    }
+
+    [Fact]
+    public async Task TheToggleShowsFuelOrEvTransactionsAndMoreLoadAtTheEndOfTheList()
+    {
+        await using var world = await World.Start(null, "--transactions-in-page", "3");
+        var phone = world.Phone;
+        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await OpenCards(phone);
+        Assert.DoesNotContain("74,26 €", await WaitFor(phone, "85,95 €"));
+
+        await phone.Looper.Run(() =>
+        {
+            var list = phone.Find<ListView>();
+            var rows = (System.Collections.IList)list.ItemsSource;
+            list.SendCellAppearing(new ViewCell { BindingContext = rows[rows.Count - 1] });
+        });
+        await WaitFor(phone, "74,26 €");
+
+        await phone.TapText("Elettrico");
+        var screen = await WaitFor(phone, "EV RICARICA DC • 0,690 €/kWh");
+        Assert.Contains("EV RICARICA AC • 0,550 €/kWh", screen);
+        Assert.DoesNotContain("GASOLIO", screen);
+    }
+
+    [Fact]
+    public async Task AddingACardLinksOnlyAValidKnownNumber()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await OpenCards(phone);
+        await WaitFor(phone, "Ultimi movimenti");
+        await phone.TapText("Aggiungi");
+        Assert.IsType<AddNewCardComponent>(phone.Foremost);
+
+        var entry = await phone.Looper.Run(() => Task.FromResult(phone.Find<Entry>()));
+        foreach (var (number, isValid) in new[] { ("(", false), (")", false), ("7083100100000599", false), ("70831001000009999", true) })
+        {
+            await phone.Type(entry, number);
+            Assert.Equal(isValid, await phone.Looper.Run(() => Task.FromResult(phone.Find<Button>(b => b.Text == "COLLEGA CARTA").IsEnabled)));
+        }
+        await phone.TapText("COLLEGA CARTA");
+        Assert.Contains("Carta non trovata", await phone.DescribeScreen());
+
+        await phone.Type(entry, "70831001000005998");
+        await phone.TapText("COLLEGA CARTA");
+        await WaitFor(phone, "Ultimi movimenti");
+        await Swipe(phone, 3);
+        Assert.Contains("OP246QR", await WaitFor(phone, "70 ••••••••••• 5998"));
+    }
+
+    [Fact]
+    public async Task RemovingTheOnlyCardLeavesTheEmptyState()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await SignIn(phone, "giulia.bianchi@example.com", "Giulia!2024");
+        await OpenCards(phone);
+        await WaitFor(phone, "Ultimi movimenti");
+
+        await TapCardIcon(phone);
+        await phone.TapText("Altre azioni");
+        await Pick("Rimuovi la carta", phone);
+        await WaitFor(phone, "Rimozione carta completata");
+        await phone.TapText("CONTINUA");
+
+        var screen = await WaitFor(phone, "Aggiungi una nuova\nCarta carburante");
+        Assert.DoesNotContain("5048", screen);
+    }
+
+    [Fact]
+    public async Task LockAndUnlockShowTheCardAndHowToAskForIt()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await OpenCards(phone);
+        await WaitFor(phone, "Ultimi movimenti");
+
+        await TapCardIcon(phone);
+        await phone.TapText("Altre azioni");
+        await Pick("Blocca carta", phone);
+        Assert.IsType<LockCardComponent>(phone.Foremost);
+        var screen = await phone.DescribeScreen();
+        foreach (var text in new[] { "70 ••••••••••• 5014", "AB123CD", "06.28",
+                     "Contatta il tuo referente aziendale e chiedi di bloccare la carta attraverso il portale di amministrazione" })
+            Assert.Contains(text, screen);
+        await phone.TapText("CHIUDI");
+
+        await Swipe(phone, 1);
+        await WaitFor(phone, "CARTA BLOCCATA");
+        await TapCardIcon(phone);
+        await Pick("Sblocca la carta", phone);
+        Assert.IsType<UnlockCardComponent>(phone.Foremost);
+        screen = await phone.DescribeScreen();
+        foreach (var text in new[] { "70 ••••••••••• 5022", "EF456GH", "03.27",
+                     "Contatta il tuo referente aziendale e chiedi di sbloccare la carta attraverso il portale di amministrazione" })
+            Assert.Contains(text, screen);
+    }
+
+    [Fact]
+    public async Task ContactingSupportOpensTheDialerAndTheMailComposer()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await OpenCards(phone);
+        await WaitFor(phone, "Ultimi movimenti");
+
+        await TapCardIcon(phone);
+        await phone.TapText("Altre azioni");
+        await Pick("Contatta l'assistenza", phone);
+        Assert.IsType<ContactSupportComponent>(phone.Foremost);
+        await phone.TapText("CHIAMA L'ASSISTENZA");
+        await phone.TapText("SCRIVI UNA MAIL");
+
+        Assert.Contains("phone 800000000", phone.Launchers.Opened);
+        Assert.Contains("e-mail to support@fuelservice.example subject Assistenza per carta carburante 70831001000005014", phone.Launchers.Opened);
+    }
+
+    [Fact]
+    public async Task ThePinOfAnActiveCardShowsOnItsBackAndHidesAgain()
+    {
+        await using var world = await World.Start(null, "--pin-display-ms", "2500");
+        var phone = world.Phone;
+        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await OpenCards(phone);
+        await WaitFor(phone, "Ultimi movimenti");
+
+        await TapCardIcon(phone);
+        await phone.TapText("MOSTRA IL PIN");
+        Assert.Contains("4821", await phone.DescribeScreen());
+
+        await Task.Delay(2500);
+        await phone.Settle();
+        var screen = await phone.DescribeScreen();
+        Assert.DoesNotContain("4821", screen);
+        Assert.Contains("MOSTRA IL PIN", screen);
+    }
+
+    [Fact]
+    public async Task APendingCardSendsANewAuthorizationRequest()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await OpenCards(phone);
+        await WaitFor(phone, "Ultimi movimenti");
+        await Swipe(phone, 2);
+        await WaitFor(phone, "Carta in attesa di autorizzazione");
+
+        await phone.TapText("NUOVA RICHIESTA DI AUTORIZZAZIONE");
+
+        Assert.Contains("Hai inviato una nuova richiesta di autorizzazione per la carta, controlla la tua casella email",
+            await WaitFor(phone, "Nuova richiesta inviata"));
+    }
+
+    [Fact]
+    public async Task TheChosenFavouriteCardLeadsTheHeaderAndIsKeptForTheNextStart()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await OpenCards(phone);
+        await WaitFor(phone, "Ultimi movimenti");
+        await Swipe(phone, 2);
+        await WaitFor(phone, "Carta in attesa di autorizzazione");
+        await TapCardIcon(phone);
+        await Pick("Imposta come predefinita", phone);
+        await OpenTab(phone, root => root.ServiceStationsPage);
+        await WaitFor(phone, "600,00€");
+
+        await phone.TapText("600,00€");
+        var screen = await phone.DescribeScreen();
+        foreach (var text in new[] { "Seleziona carta carburante", "Saldo disponibile 554,70€", "Saldo disponibile 380,00€" })
+            Assert.Contains(text, screen);
+        await phone.TapText("•• 5022");
+        Assert.Contains("•• 5022", await WaitFor(phone, "380,00€"));
+
+        await world.Restart();
+        await SignIn(world.Phone, "mario.rossi@example.com", "Mario.2024");
+        Assert.Contains("•• 5022", await WaitFor(world.Phone, "380,00€"));
+    }
+
+    /// <summary>
+    /// Signs in from the stations header: the e-mail when the page asks for it, then the password.
+    /// </summary>
+    private static async Task SignIn(Phone phone, string email, string password)
+    {
+        await phone.TapText("ACCEDI");
+        var entries = await phone.Looper.Run(() => Task.FromResult(phone.FindAll<Entry>().ToList()));
+        if (entries.Count > 1)
+            await phone.Type(entries[0], email);
+        await phone.Type(entries[^1], password);
+        await phone.Tap(await phone.Looper.Run(() => Task.FromResult((Element)phone.Find<Button>(b => b.Text == "ACCEDI" && b.IsEnabled))));
+    }
+
+    private static Task OpenCards(Phone phone) => OpenTab(phone, root => root.CardsPage);
+
+    private static async Task OpenTab(Phone phone, Func<RootPage, Page> tab)
+    {
+        await phone.Looper.Run(() =>
+        {
+            var root = (RootPage)Application.Current!.Windows[0].Page!;
+            root.CurrentPage = tab(root);
+        });
+        await phone.Settle();
+    }
+
+    private static async Task Swipe(Phone phone, int index)
+    {
+        await phone.Looper.Run(() => phone.Find<CardCoverFlow>().SwipeTo(index));
+        await phone.Settle();
+    }
+
+    /// <summary>
+    /// The icon in the corner of the card shown.
+    /// </summary>
+    private static async Task TapCardIcon(Phone phone) =>
+        await phone.Tap(await phone.Looper.Run(() =>
+            Task.FromResult((Element)phone.Find<Image>(i => i.Source is FileImageSource { File: "actionable_icon.png" }))));
+
+    /// <summary>
+    /// Taps the item of the action sheet shown.
+    /// </summary>
+    private static async Task Pick(string item, Phone phone)
+    {
+        await phone.Looper.Run(() => AlertDialog.LastShown!.ClickItem(AlertDialog.LastShown.Items.ToList().IndexOf(item)));
+        await phone.Settle();
+    }
+
+    /// <summary>
+    /// The screen once it shows the text (loads and card swipes finish after a delay).
+    /// </summary>
+    private static async Task<string> WaitFor(Phone phone, string text)
+    {
+        var screen = await phone.DescribeScreen();
+        for (var end = DateTime.Now.AddSeconds(15); !screen.Contains(text) && DateTime.Now < end; screen = await phone.DescribeScreen())
+            await Task.Delay(100);
+        Assert.True(screen.Contains(text), screen);
+        return screen;
+    }
+}
