@@ -77,7 +77,7 @@ public class CardsTests
 
         await phone.Type(entry, "70831001000005998");
         await phone.TapText("COLLEGA CARTA");
-        await WaitFor(phone, "Ultimi movimenti");
+        await WaitFor(phone, "78,15 €");
         await Swipe(phone, 3);
         Assert.Contains("OP246QR", await WaitFor(phone, "70 ••••••••••• 5998"));
     }
