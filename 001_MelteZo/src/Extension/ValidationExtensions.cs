@@ -45,9 +45,9 @@ namespace MelteZo.Extension
         }
 
         /// <summary>
-        /// Matches exactly six digits, or a lone "(" or ")" character.
+        /// Matches exactly six digits.
         /// </summary>
-        [GeneratedRegex(@"^(\(|\)|\d{6})$")]
+        [GeneratedRegex(@"^\d{6}$")]
         private static partial Regex MyRegex();
         /// <summary>
         /// Matches exactly seventeen digits, or a lone "(" or ")" character.

@@ -166,6 +166,8 @@ namespace MelteZo.Ux
 
         public void Initialize()
         {
+            _isNavigatingBack = false;
+
             CurrentPassword.SetError(false);
             Password.SetError(false);
             ConfirmPassword.SetError(false);

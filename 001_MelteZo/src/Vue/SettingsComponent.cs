@@ -20,7 +20,7 @@ using static AirshipDotNet.Airship;
 
 namespace MelteZo.Vue;
 
-public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent
+public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent, LocalizableElement
 {
   private CatalogProvider CatalogProvider { get; }
   private readonly IStateProvider StateProvider;
@@ -180,6 +180,11 @@ public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent
 
   public override void ConfigureLayout()
   {
+  }
+
+  public void ApplyLocalization(ICatalog catalog)
+  {
+    SettingsWizardPage?.ApplyLocalization(catalog);
   }
 
   /// <summary>

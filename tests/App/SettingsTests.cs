@@ -1,0 +1,312 @@
+using System.Text.RegularExpressions;
+using AirshipDotNet;
+using Host;
+using MelteZo.Ux;
+using MelteZo.Ux.Pages.Settings_Components;
+using MelteZo.Vue;
+using Microsoft.Maui.Controls;
+using Plugin.Fingerprint;
+using Plugin.Fingerprint.Abstractions;
+using Xunit;
+
+namespace MelteZo.Tests.App;
+
+/// <summary>
+/// The Settings tab of a signed-in customer: the profile, change of email and password,
+/// notification preferences, deletion of the profile, privacy and credits.
+/// </summary>
+public class SettingsTests
+{
+    private const string Email = "mario.rossi@example.com";
+    private const string Password = "Mario.2024";
+    private const string NewEmail = "mario.nuovo@example.com";
+
+    [Fact]
+    public async Task TheSettingsTabShowsTheCustomerAndTheBiometricSwitchAsksForTheCheck()
+    {
+        await using var world = await World.Start(settings => settings.Biometry = "fingerprint");
+        var phone = world.Phone;
+        await SignIn(phone, Email, Password);
+        await phone.TapText("MAGARI PIÙ TARDI");
+        await OpenSettings(phone);
+
+        foreach (var text in new[] { "MR", "Mario Rossi", Email })
+            Assert.NotNull(await On(phone, () => phone.FindText(text)));
+
+        var biometricSwitch = await On(phone, () => phone.Find<Switch>());
+        var checks = CrossFingerprint.Requests.Count;
+        try
+        {
+            CrossFingerprint.AuthenticationOutcome = FingerprintAuthenticationResultStatus.Failed;
+            await phone.Tap(biometricSwitch);
+            Assert.Equal(checks + 1, CrossFingerprint.Requests.Count);
+            Assert.False(await On(phone, () => biometricSwitch.IsToggled));
+
+            CrossFingerprint.AuthenticationOutcome = FingerprintAuthenticationResultStatus.Succeeded;
+            await phone.Tap(biometricSwitch);
+            Assert.Equal(checks + 2, CrossFingerprint.Requests.Count);
+            Assert.True(await On(phone, () => biometricSwitch.IsToggled));
+        }
+        finally
+        {
+            CrossFingerprint.AuthenticationOutcome = FingerprintAuthenticationResultStatus.Succeeded;
+        }
+    }
+
+    [Fact]
+    public async Task TheEmailChangesWithTheCodeSentToTheNewAddressAndTheCustomerIsSignedOut()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await SignIn(phone, Email, Password);
+        await OpenSettings(phone);
+        await phone.TapText("Modifica email");
+
+        var changeEmail = await Step<ChangeEmail>(phone);
+        var confirm = await In<Button>(phone, changeEmail);
+        foreach (var notANewEmail in new[] { "mario.nuovo", Email })
+        {
+            await phone.Type(await In<Entry>(phone, changeEmail), notANewEmail);
+            Assert.False(await On(phone, () => confirm.IsEnabled), notANewEmail);
+        }
+        await phone.Type(await In<Entry>(phone, changeEmail), "giulia.bianchi@example.com");
+        await phone.Tap(confirm);
+        Assert.Contains("Email già utilizzata", await phone.DescribeScreen());
+
+        await phone.Type(await In<Entry>(phone, changeEmail), NewEmail);
+        Assert.True(await On(phone, () => confirm.IsEnabled));
+        await phone.Tap(confirm);
+        var confirmation = await Step<ChangeEmailConfirm>(phone);
+        Assert.Single(Codes(world, NewEmail));
+        await phone.Tap(await In<Label>(phone, confirmation, l => l.FormattedText?.ToString().Contains("Invia di nuovo") == true));
+        Assert.Equal(2, Codes(world, NewEmail).Count);
+
+        await phone.Type(await In<Entry>(phone, confirmation), Codes(world, NewEmail).Last());
+        await phone.Tap(await In<Button>(phone, confirmation));
+        var completed = await Step<ChangeEmailCompleted>(phone);
+        await phone.Tap(await In<Button>(phone, completed));
+
+        await AssertSignedOut(phone);
+        await SignIn(phone, NewEmail, Password);
+        await OpenSettings(phone);
+        Assert.Contains(NewEmail, await phone.DescribeScreen());
+    }
+
+    [Fact]
+    public async Task TheCodePageTakesOnlySixDigitsAndAWrongCodeShowsTheError()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await SignIn(phone, Email, Password);
+        await OpenSettings(phone);
+        await phone.TapText("Modifica email");
+        var changeEmail = await Step<ChangeEmail>(phone);
+        await phone.Type(await In<Entry>(phone, changeEmail), NewEmail);
+        await phone.Tap(await In<Button>(phone, changeEmail));
+
+        var confirmation = await Step<ChangeEmailConfirm>(phone);
+        var code = await In<Entry>(phone, confirmation);
+        var continueButton = await In<Button>(phone, confirmation);
+        foreach (var notACode in new[] { "12345", "1234567", "12a456", "(" })
+        {
+            await phone.Type(code, notACode);
+            Assert.False(await On(phone, () => continueButton.IsEnabled), notACode);
+        }
+
+        var rightCode = Codes(world, NewEmail).Single();
+        await phone.Type(code, ((int.Parse(rightCode) + 1) % 1_000_000).ToString("D6"));
+        await phone.Tap(continueButton);
+        Assert.Contains("Errore del server, attendi qualche secondo", await phone.DescribeScreen());
+        Assert.False(await On(phone, () => Ui.Descendants(phone.Screen()).OfType<ChangeEmailCompleted>().Single().IsVisible));
+
+        await phone.Type(code, rightCode);
+        await phone.Tap(continueButton);
+        Assert.True(await On(phone, () => Ui.Descendants(phone.Screen()).OfType<ChangeEmailCompleted>().Single().IsVisible));
+    }
+
+    [Fact]
+    public async Task ThePasswordChangesWithTheRightCurrentPasswordAndTheNewOneSignsIn()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await SignIn(phone, Email, Password);
+        await OpenSettings(phone);
+        await phone.TapText("Modifica password");
+
+        var passwordChange = await Step<PasswordChange>(phone);
+        await TypePasswords(phone, passwordChange, "Sbagliata.1", "Nuova.2025", "Nuova.2025");
+        var continueButton = await In<Button>(phone, passwordChange);
+        await phone.Tap(continueButton);
+        Assert.Contains("Controlla i dati inseriti e riprova", await phone.DescribeScreen());
+
+        await TypePasswords(phone, passwordChange, Password, "Nuova.2025", "Nuova.2025");
+        await phone.Tap(continueButton);
+        var completed = await Step<PasswordChangeCompleted>(phone);
+        await phone.Tap(await In<Button>(phone, completed));
+
+        await AssertSignedOut(phone);
+        await SignIn(phone, Email, "Nuova.2025");
+        await OpenSettings(phone);
+        Assert.IsType<SettingsComponent>(phone.Foremost);
+    }
+
+    [Fact]
+    public async Task PasswordsOutsideTheRuleOrNotMatchingKeepTheButtonDisabled()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await SignIn(phone, Email, Password);
+        await OpenSettings(phone);
+        await phone.TapText("Modifica password");
+
+        var passwordChange = await Step<PasswordChange>(phone);
+        var continueButton = await In<Button>(phone, passwordChange);
+        await TypePasswords(phone, passwordChange, Password, "Nuova.2025", "Nuova.2026");
+        Assert.False(await On(phone, () => continueButton.IsEnabled));
+        Assert.Contains("Le password non coincidono", await phone.DescribeScreen());
+
+        await TypePasswords(phone, passwordChange, Password, "nuova2025", "nuova2025");
+        Assert.False(await On(phone, () => continueButton.IsEnabled));
+        Assert.Contains("La password non è corretta", await phone.DescribeScreen());
+
+        // Back to the index and in again: the page takes new passwords as the first time.
+        await phone.Tap(await On(phone, () => (Element)passwordChange.FindByName("Back")));
+        await phone.TapText("Modifica password");
+        await TypePasswords(phone, passwordChange, Password, "Nuova.2025", "Nuova.2025");
+        Assert.True(await On(phone, () => continueButton.IsEnabled));
+    }
+
+    [Fact]
+    public async Task NotificationPreferencesAreSentAsContactTagsAndKeptForTheNextStart()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await SignIn(phone, Email, Password);
+        await OpenSettings(phone);
+
+        // The index keeps the "Imposta notifiche" row hidden; its tap handler opens the page.
+        await OpenNotificationSettings(phone);
+        var page = await Step<NotificationSettingsPage>(phone);
+        await phone.Looper.Run(() =>
+        {
+            SwitchOf(page, "FuelSwitch").IsToggled = true;
+            SwitchOf(page, "NorthSwitch").IsToggled = true;
+        });
+        await phone.Tap(await On(phone, () => (Element)page.FindByName("Back")));
+
+        var tags = Airship.Instance.ContactTagGroups;
+        Assert.Equal(["fuel"], tags["product_preferences"]);
+        Assert.Equal(["Nord"], tags["area_preferences"]);
+
+        await world.Restart();
+        phone = world.Phone;
+        await SignIn(phone, Email, Password);
+        await OpenSettings(phone);
+        await OpenNotificationSettings(phone);
+        page = await Step<NotificationSettingsPage>(phone);
+        var toggled = await On(phone, () => new[] { "FuelSwitch", "ChargingSwitch", "NorthSwitch", "CenterSwitch", "SouthSwitch" }
+            .Select(name => SwitchOf(page, name).IsToggled).ToArray());
+        Assert.Equal(new[] { true, false, true, false, false }, toggled);
+    }
+
+    [Fact]
+    public async Task DeletingTheProfileAsksFirstThenDeletesTheCustomerAndSignsOut()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await SignIn(phone, Email, Password);
+        await OpenSettings(phone);
+
+        await phone.TapText("Cancella Profilo");
+        Assert.Contains("Sei sicuro di voler cancellare il tuo profilo?", await phone.DescribeScreen());
+        await phone.TapText("Torna indietro");
+        Assert.IsType<SettingsComponent>(phone.Foremost);
+        Assert.DoesNotContain("Sei sicuro di voler cancellare il tuo profilo?", await phone.DescribeScreen());
+
+        await phone.TapText("Cancella Profilo");
+        await phone.Tap(await In<Label>(phone, await On(phone, () => phone.Find<Popup2>()), l => l.Text == "CONTINUA"));
+
+        await AssertSignedOut(phone);
+        await SignIn(phone, Email, Password);
+        Assert.Contains("Controlla i dati inseriti e riprova", await phone.DescribeScreen());
+    }
+
+    [Fact]
+    public async Task PrivacyOpensTheConfiguredAddressAndCreditsShowTheCreditsPage()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await SignIn(phone, Email, Password);
+        await OpenSettings(phone);
+
+        await phone.TapText("Privacy");
+        Assert.Contains($"browser {world.BackendRoot}/privacy", phone.Launchers.Opened);
+
+        await phone.TapText("Credits");
+        var credits = await Step<CreditsPage>(phone);
+        var html = await On(phone, () => (In(credits).OfType<WebView>().Single().Source as HtmlWebViewSource)?.Html);
+        Assert.Contains("L'app MelteZo usa le seguenti librerie", html);
+    }
+
+    /// <summary>
+    /// Signs in from the stations header's "ACCEDI": the full form, or the password alone on the
+    /// form of the customer the device remembers.
+    /// </summary>
+    private static async Task SignIn(Phone phone, string email, string password)
+    {
+        await phone.TapText("ACCEDI");
+        var entries = await On(phone, () => phone.FindAll<Entry>().ToList());
+        if (entries.Count > 1)
+            await phone.Type(entries[0], email);
+        await phone.Type(entries[^1], password);
+        await phone.Tap(await On(phone, () => phone.Find<Button>(b => b.Text == "ACCEDI" && b.IsEnabled)));
+    }
+
+    /// <summary>
+    /// Back on the stations tab, whose header offers to sign in again.
+    /// </summary>
+    private static async Task AssertSignedOut(Phone phone)
+    {
+        Assert.IsType<ServiceStationsComponent>(phone.Foremost);
+        Assert.Contains("ACCEDI", await phone.DescribeScreen());
+    }
+
+    /// <summary>
+    /// The Settings tab, the root page's third, as a tap on it chooses it.
+    /// </summary>
+    private static async Task OpenSettings(Phone phone)
+    {
+        await phone.Looper.Run(() =>
+        {
+            var root = (TabbedPage)Application.Current!.MainPage!;
+            root.CurrentPage = root.Children[2];
+        });
+        await phone.Settle();
+    }
+
+    private static async Task OpenNotificationSettings(Phone phone) =>
+        await phone.Tap(await On(phone, () => In(phone.Screen()).First(e => Ui.TextOf(e) == "Imposta notifiche")));
+
+    private static async Task TypePasswords(Phone phone, PasswordChange page, params string[] passwords)
+    {
+        var entries = await On(phone, () => In(page).OfType<Entry>().ToList());
+        for (var i = 0; i < passwords.Length; i++)
+            await phone.Type(entries[i], passwords[i]);
+    }
+
+    private static List<string> Codes(World world, string email) =>
+        Regex.Matches(world.BackendConsole.ToString(), $@"\[code\] email code for {Regex.Escape(email)}: (\d{{6}})")
+            .Select(m => m.Groups[1].Value).ToList();
+
+    private static Switch SwitchOf(NotificationSettingsPage page, string name) => (Switch)page.FindByName(name);
+
+    private static Task<T> Step<T>(Phone phone) where T : WizardStep =>
+        On(phone, () => Ui.Descendants(phone.Screen()).OfType<T>().Single(s => s.IsVisible));
+
+    private static Task<T> In<T>(Phone phone, Element within, Func<T, bool>? match = null) where T : Element =>
+        On(phone, () => In(within).OfType<T>().First(e => match?.Invoke(e) ?? true));
+
+    private static IEnumerable<Element> In(Element within) => Ui.Descendants(within);
+
+    private static Task<T> On<T>(Phone phone, Func<T> read) => phone.Looper.Run(() => Task.FromResult(read()));
+}
