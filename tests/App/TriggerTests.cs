@@ -1,0 +1,63 @@
+using AirshipDotNet;
+using MelteZo.Ux;
+using Microsoft.AppCenter.Analytics;
+using Microsoft.Maui.Controls;
+using Xunit;
+
+namespace MelteZo.Tests.App;
+
+/// <summary>
+/// What the app reports to Airship (push-registration and marketing triggers) and to analytics.
+/// </summary>
+public class TriggerTests
+{
+    private static int Count(string eventName) => Airship.Instance.CustomEvents.Count(e => e.EventName == eventName);
+
+    [Fact]
+    public async Task EveryStartAndResumeSendsThePushRegistrationWithItsStateKeptOnTheDevice()
+    {
+        var before = Count("push_registration");
+        await using var world = await World.Start();
+        Assert.Equal(before + 1, Count("push_registration"));
+
+        await world.Phone.Resume();
+        Assert.Equal(before + 2, Count("push_registration"));
+
+        var preferences = await File.ReadAllTextAsync(Path.Combine(world.Phone.Settings.DataFolder, "preferences.json"));
+        Assert.Contains("PushRegistrationState", preferences);
+    }
+
+    [Fact]
+    public async Task EnteringTheSearchTagsTheContactAsADailyUser()
+    {
+        await using var world = await World.Start();
+        var search = await world.Phone.Looper.Run(() => Task.FromResult(world.Phone.Find<NearbyPageSearch>().Find<Entry>()));
+
+        await world.Phone.Looper.Run(() => ((Microsoft.Maui.IView)search).IsFocused = true);
+        await world.Phone.Settle();
+
+        Assert.Contains("daily_user", Airship.Instance.ContactTagGroups["daily_user"]);
+    }
+
+    [Fact]
+    public async Task OpeningAStationsDetailTracksItWithTheStation()
+    {
+        await using var world = await World.Start();
+        var map = await world.Phone.Looper.Run(() => Task.FromResult(world.Phone.Find<NearbyPageMap>()));
+        var stations = (MelteZo.Provider.Core.EmbeddedServiceStationProvider)world.Phone.Services.GetService(typeof(MelteZo.Provider.Core.EmbeddedServiceStationProvider))!;
+        var station = stations.ServiceStations.First(s => s.Name == "Q8 Milano Navigli");
+        var pin = await world.Phone.Looper.Run(() => Task.FromResult(map.Pins.OfType<ServiceStationPin>().First(p => (string)p.Tag == station.Id)));
+
+        await world.Phone.Looper.Run(() => map.SendPinClicked(pin));
+        await world.Phone.Settle();
+
+        var detail = Assert.Single(Analytics.TrackedEvents, e => e.Name == "ServiceStationDetailRequested" &&
+                                                                  e.Properties["ServiceStationName"] == "Q8 Milano Navigli");
+        Assert.Equal(station.Id, detail.Properties["Id"]);
+    }
+}
+
+internal static class ElementSearch
+{
+    public static T Find<T>(this Element element) where T : Element => Ui.Descendants(element).OfType<T>().First();
+}
