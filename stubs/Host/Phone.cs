@@ -95,6 +95,24 @@ public sealed class Phone
         return Task.FromResult(string.Join(Environment.NewLine, lines));
     });
 
+    /// <summary>
+    /// What the app reported to the push and analytics services of the device (their stand-ins
+    /// keep it): Airship's custom events, attributes and tags, and App Center's analytics events.
+    /// </summary>
+    public static string DescribeReports()
+    {
+        var airship = AirshipDotNet.Airship.Instance;
+        var lines = new List<string>();
+        lines.AddRange(airship.CustomEvents.Select(e =>
+            $"[airship] event {e.EventName} {string.Join(" ", e.Properties.Select(p => $"{p.Key}={p.Value}"))}".TrimEnd()));
+        lines.AddRange(airship.ChannelAttributes.Select(a => $"[airship] attribute {a.Key}={a.Value}"));
+        lines.AddRange(airship.ChannelTagGroups.Select(g => $"[airship] channel tags {g.Key}: {string.Join(",", g.Value)}"));
+        lines.AddRange(airship.ContactTagGroups.Select(g => $"[airship] contact tags {g.Key}: {string.Join(",", g.Value)}"));
+        lines.AddRange(Microsoft.AppCenter.Analytics.Analytics.TrackedEvents.Select(e =>
+            $"[analytics] {e.Name} {string.Join(" ", e.Properties.Select(p => $"{p.Key}={p.Value}"))}".TrimEnd()));
+        return string.Join(Environment.NewLine, lines);
+    }
+
     public static IEnumerable<string> VisibleTexts(IVisualTreeElement? element)
     {
         if (element is VisualElement { IsVisible: false } || element == null)

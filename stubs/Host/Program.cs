@@ -1,9 +1,13 @@
 // Starts the app as an Android phone would (see Phone), waits until the first screen has settled,
-// prints what it shows and what the app handed over to other apps, and exits.
+// prints what it shows, then plays the user with the commands it reads from its input, one a line,
+// printing the screen after each, until the input ends:
+//   screen | tap <text> | type <n> <text> (the n-th entry shown) | tab <n> | pin <n> (the n-th pin
+//   of the map shown) | pick <text> (an item of the action sheet shown) | resume | events
 // Options: --data <folder> --language <culture> --config <uri> --web <uri> --maps <uri>
 //          --location <lat,lng|off> --location-permission <granted|denied> --biometry <none|fingerprint|face>
 using System.Globalization;
 using Host;
+using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices.Sensors;
 
 var settings = new PhoneSettings();
@@ -30,4 +34,44 @@ for (var i = 0; i + 1 < args.Length; i += 2)
 
 var phone = await Phone.Start(settings);
 Console.WriteLine(await phone.DescribeScreen());
+
+while (Console.ReadLine() is { } line)
+{
+    var words = line.Trim().Split(' ', 2);
+    var argument = words.Length > 1 ? words[1] : "";
+    try
+    {
+        switch (words[0])
+        {
+            case "": continue;
+            case "screen": break;
+            case "tap": await phone.TapText(argument); break;
+            case "type":
+                var entry = await phone.Looper.Run(() => Task.FromResult(phone.FindAll<Entry>().ElementAt(int.Parse(argument.Split(' ', 2)[0]) - 1)));
+                await phone.Type(entry, argument.Split(' ', 2).ElementAtOrDefault(1) ?? "");
+                break;
+            case "tab": await phone.SelectTab(int.Parse(argument) - 1); break;
+            case "pin":
+                var map = await phone.Looper.Run(() => Task.FromResult(phone.Find<Maui.GoogleMaps.Map>()));
+                await phone.Looper.Run(() => map.SendPinClicked(map.Pins.ElementAt(int.Parse(argument) - 1)));
+                await phone.Settle();
+                break;
+            case "pick":
+                var sheet = Android.App.AlertDialog.LastShown!;
+                await phone.Looper.Run(() => sheet.ClickItem(sheet.Items.ToList().IndexOf(argument)));
+                await phone.Settle();
+                break;
+            case "resume": await phone.Resume(); break;
+            case "events": Console.WriteLine(Phone.DescribeReports()); continue;
+            default: Console.Error.WriteLine($"Unknown command {words[0]}"); continue;
+        }
+    }
+    catch (Exception exception)
+    {
+        Console.Error.WriteLine($"{line}: {exception.Message}");
+    }
+    Console.WriteLine(await phone.DescribeScreen());
+}
+
+Console.WriteLine(Phone.DescribeReports());
 return 0;

@@ -1,98 +1,14 @@
-using System.Reflection;
 using Host;
 using Microsoft.Maui.Controls;
 
 namespace MelteZo.Tests.App;
 
 /// <summary>
-/// Plays the user on the phone's foremost screen: finds views by their text or type, taps them,
-/// types into entries, and waits for the app to settle after each action.
+/// Plays the user on the phone's foremost screen through its touch screen (stubs/Host).
 /// </summary>
 public static class Ui
 {
-    /// <summary>
-    /// The views of an element, depth first, including the rows its lists show.
-    /// </summary>
-    public static IEnumerable<Element> Descendants(Element element)
-    {
-        yield return element;
-        foreach (var child in ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>())
-            foreach (var descendant in Descendants(child))
-                yield return descendant;
-        foreach (var row in Phone.Rows(element))
-            foreach (var descendant in Descendants(row))
-                yield return descendant;
-    }
+    public static IEnumerable<Element> Descendants(Element element) => Touchscreen.Descendants(element);
 
-    public static Element Screen(this Phone phone) => (Element)phone.Foremost.OwnLayout;
-
-    public static T Find<T>(this Phone phone, Func<T, bool>? match = null) where T : Element =>
-        Descendants(phone.Screen()).OfType<T>().First(e => IsShown(e) && (match?.Invoke(e) ?? true));
-
-    public static IEnumerable<T> FindAll<T>(this Phone phone) where T : Element =>
-        Descendants(phone.Screen()).OfType<T>().Where(IsShown);
-
-    /// <summary>
-    /// The visible element showing that text (a label, a span, a button).
-    /// </summary>
-    public static Element FindText(this Phone phone, string text) =>
-        Descendants(phone.Screen()).First(e => IsShown(e) && TextOf(e) == text);
-
-    public static async Task Tap(this Phone phone, Element element)
-    {
-        await phone.Looper.Run(() =>
-        {
-            if (element is Button button)
-            {
-                button.SendClicked();
-                return;
-            }
-
-            // The nearest element that listens for taps, as a touch would reach it.
-            for (var current = element; current != null; current = current.Parent)
-            {
-                if (current is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
-                {
-                    SendTapped.Invoke(tap, [view, null]);
-                    return;
-                }
-            }
-
-            throw new InvalidOperationException($"Nothing listens for taps on {element}.");
-        });
-        await phone.Settle();
-    }
-
-    public static async Task TapText(this Phone phone, string text) => await phone.Tap(await phone.Looper.Run(() => Task.FromResult(phone.FindText(text))));
-
-    public static async Task Type(this Phone phone, Entry entry, string text)
-    {
-        await phone.Looper.Run(() =>
-        {
-            ((Microsoft.Maui.IView)entry).IsFocused = true;
-            entry.Text = text;
-            ((Microsoft.Maui.IView)entry).IsFocused = false;
-        });
-        await phone.Settle();
-    }
-
-    public static string? TextOf(Element element) => element switch
-    {
-        Label label => label.FormattedText?.ToString() ?? label.Text,
-        Span span => span.Text,
-        Button button => button.Text,
-        _ => null
-    };
-
-    private static bool IsShown(Element element)
-    {
-        for (var current = element; current != null; current = current.Parent)
-            if (current is VisualElement { IsVisible: false })
-                return false;
-        return true;
-    }
-
-    private static readonly MethodInfo SendTapped = typeof(TapGestureRecognizer)
-        .GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-        .First(m => m.Name == "SendTapped");
+    public static string? TextOf(Element element) => Touchscreen.TextOf(element);
 }
