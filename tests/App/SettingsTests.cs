@@ -272,17 +272,9 @@ public class SettingsTests
     }
 
     /// <summary>
-    /// The Settings tab, the root page's third, as a tap on it chooses it.
+    /// The Settings tab, the root page's third.
     /// </summary>
-    private static async Task OpenSettings(Phone phone)
-    {
-        await phone.Looper.Run(() =>
-        {
-            var root = (TabbedPage)Application.Current!.MainPage!;
-            root.CurrentPage = root.Children[2];
-        });
-        await phone.Settle();
-    }
+    private static Task OpenSettings(Phone phone) => phone.SelectTab(2);
 
     private static async Task OpenNotificationSettings(Phone phone) =>
         await phone.Tap(await On(phone, () => In(phone.Screen()).First(e => Ui.TextOf(e) == "Imposta notifiche")));
