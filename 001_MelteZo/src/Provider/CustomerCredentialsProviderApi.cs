@@ -284,40 +284,11 @@ public class CustomerCredentialsProviderApi : CustomerCredentialsProvider
     private async Task<CallResult> SendWithToken(AppConfiguration configuration, Url url, HttpMethod method,
         object? body)
     {
-        var accessToken = await
-            CustomerTokenHandler.GetAccessToken(false, MelteZoStore, ConfigurationProvider, UtilizerProvider);
+        var (callResult, _) = await CustomerTokenHandler.CallWithAccessToken(
+            accessToken => Send(GetTokenRequest(configuration, url, accessToken), method, body),
+            MelteZoStore, ConfigurationProvider, UtilizerProvider);
 
-        try
-        {
-            await Send(GetTokenRequest(configuration, url, accessToken), method, body);
-
-            return CallResult.Ok;
-        }
-        catch (Exception e1)
-        {
-            await e1.GetErrorResponse();
-
-            if (e1.IsTokenExpiredExcption())
-            {
-                accessToken = await
-                    CustomerTokenHandler.GetAccessToken(true, MelteZoStore, ConfigurationProvider, UtilizerProvider);
-
-                try
-                {
-                    await Send(GetTokenRequest(configuration, url, accessToken), method, body);
-
-                    return CallResult.Ok;
-                }
-                catch (Exception e2)
-                {
-                    await e2.GetErrorResponse();
-
-                    return e2.ToCallStatus();
-                }
-            }
-
-            return e1.ToCallStatus();
-        }
+        return callResult;
     }
 
     private static Task<IFlurlResponse> Send(IFlurlRequest request, HttpMethod method, object? body)

@@ -123,4 +123,39 @@ public static class CustomerTokenHandler
     {
         await store.Dispatch<EmptyArgument>(MelteZoActions.Signout);
     }
+
+    /// <summary>
+    /// Runs the call with the current access token; when the token is refused, it is renewed once
+    /// and the call is tried again. The value is default unless the result is Ok.
+    /// </summary>
+    public static async Task<(CallResult, T)> CallWithAccessToken<T>(Func<string?, Task<T>> call, MelteZoStore store,
+        AppConfigurationProvider configurationProvider, UtilizerProvider utilizerProvider)
+    {
+        var accessToken = await GetAccessToken(false, store, configurationProvider, utilizerProvider);
+
+        try
+        {
+            return (CallResult.Ok, await call(accessToken));
+        }
+        catch (Exception e1)
+        {
+            await e1.GetErrorResponse();
+
+            if (!e1.IsTokenExpiredExcption())
+                return (e1.ToCallStatus(), default)!;
+
+            accessToken = await GetAccessToken(true, store, configurationProvider, utilizerProvider);
+
+            try
+            {
+                return (CallResult.Ok, await call(accessToken));
+            }
+            catch (Exception e2)
+            {
+                await e2.GetErrorResponse();
+
+                return (e2.ToCallStatus(), default)!;
+            }
+        }
+    }
 }

@@ -133,42 +133,14 @@ public class FuelCardProviderApi : FuelCardProvider
     }
 
     /// <summary>
-    /// Runs the call with the current access token; when the token is refused, it is renewed once
-    /// and the call is tried again. The value is default unless the result is Ok.
+    /// The value is default unless the result is Ok.
     /// </summary>
     private async Task<(CallResult, T)> CallWithToken<T>(Func<AppConfiguration, string?, Task<T>> call)
     {
         var configuration = await ConfigurationProvider.GetAppConfiguration();
-        var accessToken = await
-            CustomerTokenHandler.GetAccessToken(false, MelteZoStore, ConfigurationProvider, UtilizerProvider);
 
-        try
-        {
-            return (CallResult.Ok, await call(configuration, accessToken));
-        }
-        catch (Exception e1)
-        {
-            await e1.GetErrorResponse();
-
-            if (e1.IsTokenExpiredExcption())
-            {
-                accessToken = await
-                    CustomerTokenHandler.GetAccessToken(true, MelteZoStore, ConfigurationProvider, UtilizerProvider);
-
-                try
-                {
-                    return (CallResult.Ok, await call(configuration, accessToken));
-                }
-                catch (Exception e2)
-                {
-                    await e2.GetErrorResponse();
-
-                    return (e2.ToCallStatus(), default)!;
-                }
-            }
-
-            return (e1.ToCallStatus(), default)!;
-        }
+        return await CustomerTokenHandler.CallWithAccessToken(accessToken => call(configuration, accessToken),
+            MelteZoStore, ConfigurationProvider, UtilizerProvider);
     }
 
     #endregion
