@@ -46,11 +46,18 @@ public static class Touchscreen
                 return;
             }
 
+            // A span of a label listens for taps on its own; the label is what the touch lands on.
             for (var current = element; current != null; current = current.Parent)
             {
-                if (current is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
+                var recognizers = current switch
                 {
-                    SendTapped.Invoke(tap, [view, null]);
+                    View view => view.GestureRecognizers,
+                    GestureElement span => span.GestureRecognizers,
+                    _ => null
+                };
+                if (recognizers?.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
+                {
+                    SendTapped.Invoke(tap, [current as View ?? current.Parent as View, null]);
                     return;
                 }
             }
