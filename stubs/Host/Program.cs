@@ -2,7 +2,8 @@
 // prints what it shows, then plays the user with the commands it reads from its input, one a line,
 // printing the screen after each, until the input ends:
 //   screen | tap <text> | type <n> <text> (the n-th entry shown) | tab <n> | pin <n> (the n-th pin
-//   of the map shown) | pick <text> (an item of the action sheet shown) | resume | events
+//   of the map shown) | pick <text> (an item of the action sheet shown) | image <file> (tap the
+//   image showing that file) | swipe <n> (the cards carousel shown to its n-th card) | resume | events
 // Options: --data <folder> --language <culture> --config <uri> --web <uri> --maps <uri>
 //          --location <lat,lng|off> --location-permission <granted|denied> --biometry <none|fingerprint|face>
 using System.Globalization;
@@ -59,6 +60,13 @@ while (Console.ReadLine() is { } line)
             case "pick":
                 var sheet = Android.App.AlertDialog.LastShown!;
                 await phone.Looper.Run(() => sheet.ClickItem(sheet.Items.ToList().IndexOf(argument)));
+                await phone.Settle();
+                break;
+            case "image":
+                await phone.Tap(await phone.Looper.Run(() => Task.FromResult((Element)phone.Find<Image>(i => i.Source is FileImageSource { File: var file } && file == argument))));
+                break;
+            case "swipe":
+                await phone.Looper.Run(() => phone.Find<PanCardView.CardsView>().SwipeTo(int.Parse(argument) - 1));
                 await phone.Settle();
                 break;
             case "resume": await phone.Resume(); break;

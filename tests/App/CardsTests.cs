@@ -16,7 +16,7 @@ public class CardsTests
         await using var world = await World.Start();
         var phone = world.Phone;
         await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
-        await OpenCards(phone);
+        await phone.SelectTab(1);
 
         var screen = await WaitFor(phone, "Ultimi movimenti");
         foreach (var text in new[] { "ROSSI TRASPORTI SRL", "AB123CD", "70 ••••••••••• 5014", "06.28",
@@ -38,7 +38,7 @@ public class CardsTests
         await using var world = await World.Start(null, "--transactions-in-page", "3");
         var phone = world.Phone;
         await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
-        await OpenCards(phone);
+        await phone.SelectTab(1);
         Assert.DoesNotContain("74,26 €", await WaitFor(phone, "85,95 €"));
 
         await phone.Looper.Run(() =>
@@ -61,7 +61,7 @@ public class CardsTests
         await using var world = await World.Start();
         var phone = world.Phone;
         await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
-        await OpenCards(phone);
+        await phone.SelectTab(1);
         await WaitFor(phone, "Ultimi movimenti");
         await phone.TapText("Aggiungi");
         Assert.IsType<AddNewCardComponent>(phone.Foremost);
@@ -88,7 +88,7 @@ public class CardsTests
         await using var world = await World.Start();
         var phone = world.Phone;
         await SignIn(phone, "giulia.bianchi@example.com", "Giulia!2024");
-        await OpenCards(phone);
+        await phone.SelectTab(1);
         await WaitFor(phone, "Ultimi movimenti");
 
         await TapCardIcon(phone);
@@ -107,7 +107,7 @@ public class CardsTests
         await using var world = await World.Start();
         var phone = world.Phone;
         await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
-        await OpenCards(phone);
+        await phone.SelectTab(1);
         await WaitFor(phone, "Ultimi movimenti");
 
         await TapCardIcon(phone);
@@ -137,7 +137,7 @@ public class CardsTests
         await using var world = await World.Start();
         var phone = world.Phone;
         await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
-        await OpenCards(phone);
+        await phone.SelectTab(1);
         await WaitFor(phone, "Ultimi movimenti");
 
         await TapCardIcon(phone);
@@ -157,7 +157,7 @@ public class CardsTests
         await using var world = await World.Start(null, "--pin-display-ms", "2500");
         var phone = world.Phone;
         await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
-        await OpenCards(phone);
+        await phone.SelectTab(1);
         await WaitFor(phone, "Ultimi movimenti");
 
         await TapCardIcon(phone);
@@ -177,7 +177,7 @@ public class CardsTests
         await using var world = await World.Start();
         var phone = world.Phone;
         await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
-        await OpenCards(phone);
+        await phone.SelectTab(1);
         await WaitFor(phone, "Ultimi movimenti");
         await Swipe(phone, 2);
         await WaitFor(phone, "Carta in attesa di autorizzazione");
@@ -194,13 +194,13 @@ public class CardsTests
         await using var world = await World.Start();
         var phone = world.Phone;
         await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
-        await OpenCards(phone);
+        await phone.SelectTab(1);
         await WaitFor(phone, "Ultimi movimenti");
         await Swipe(phone, 2);
         await WaitFor(phone, "Carta in attesa di autorizzazione");
         await TapCardIcon(phone);
         await Pick("Imposta come predefinita", phone);
-        await OpenTab(phone, root => root.ServiceStationsPage);
+        await phone.SelectTab(0);
         await WaitFor(phone, "600,00€");
 
         await phone.TapText("600,00€");
@@ -226,18 +226,6 @@ public class CardsTests
             await phone.Type(entries[0], email);
         await phone.Type(entries[^1], password);
         await phone.Tap(await phone.Looper.Run(() => Task.FromResult((Element)phone.Find<Button>(b => b.Text == "ACCEDI" && b.IsEnabled))));
-    }
-
-    private static Task OpenCards(Phone phone) => OpenTab(phone, root => root.CardsPage);
-
-    private static async Task OpenTab(Phone phone, Func<RootPage, Page> tab)
-    {
-        await phone.Looper.Run(() =>
-        {
-            var root = (RootPage)Application.Current!.Windows[0].Page!;
-            root.CurrentPage = tab(root);
-        });
-        await phone.Settle();
     }
 
     private static async Task Swipe(Phone phone, int index)
