@@ -1,0 +1,353 @@
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using Host;
+using MelteZo.Ux;
+using MelteZo.Vue;
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using Plugin.Fingerprint;
+using Xunit;
+
+namespace MelteZo.Tests.App;
+
+public class SigninTests
+{
+    private const string Mario = "mario.rossi@example.com";
+    private const string Giulia = "giulia.bianchi@example.com";
+
+    [Fact]
+    public async Task SigningInOpensTheRequestedTabAndARememberedCustomerGivesOnlyThePassword()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+
+        await TapTab(phone, root => root.CardsPage);
+        await TapIn(phone, await AuthenticationPopup(phone), "ACCEDI");
+        await SignIn(phone, Mario, "Mario.2024");
+
+        Assert.IsType<CardsComponent>(phone.Foremost);
+        await TapTab(phone, root => root.ServiceStationsPage);
+        var header = await phone.DescribeScreen();
+        Assert.Contains("•• 5014", header);
+        Assert.Contains("554,70€", header);
+
+        await world.Restart();
+        phone = world.Phone;
+        await TapTab(phone, root => root.CardsPage);
+        var simplified = await Step(phone);
+        Assert.IsType<SigninSimplified>(simplified);
+        Assert.Single(await OnMain(phone, () => Ui.Descendants(simplified).OfType<Entry>().ToList()));
+        Assert.Contains(Mario, await Texts(phone, simplified));
+
+        await TapIn(phone, simplified, "Cambia utente");
+        var full = await Step(phone);
+        Assert.IsType<SigninFull>(full);
+        Assert.All(await OnMain(phone, () => Ui.Descendants(full).OfType<Entry>().ToList()), entry => Assert.True(string.IsNullOrEmpty(entry.Text)));
+    }
+
+    [Fact]
+    public async Task BadInputKeepsSigninDisabledAndAWrongPasswordShowsTheBackendError()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await phone.TapText("ACCEDI");
+        var step = await Step(phone);
+        var (email, password) = await OnMain(phone, () => (Ui.Descendants(step).OfType<Entry>().First(), Ui.Descendants(step).OfType<Entry>().Last()));
+        var signin = await OnMain(phone, () => Ui.Descendants(step).OfType<FollowingButton>().Single());
+
+        await phone.Type(email, "mario.rossi@");
+        Assert.False(signin.IsEnabled);
+        Assert.Contains("L'email non è corretta", await phone.DescribeScreen());
+
+        await phone.Type(email, Mario);
+        await phone.Type(password, "mario2024");
+        Assert.False(signin.IsEnabled);
+        Assert.Contains("La password non è corretta", await phone.DescribeScreen());
+
+        await phone.Type(password, "Mario.2025");
+        Assert.True(signin.IsEnabled);
+        Assert.DoesNotContain("La password non è corretta", await phone.DescribeScreen());
+        await phone.Type(password, "");
+        Assert.False(signin.IsEnabled);
+        Assert.Contains("La password non è corretta", await phone.DescribeScreen());
+
+        await phone.Type(password, "Mario.2025");
+        await TapIn(phone, step, "ACCEDI");
+        Assert.IsType<SigninComponent>(phone.Foremost);
+        Assert.Contains("Controlla i dati inseriti e riprova", await phone.DescribeScreen());
+    }
+
+    [Fact]
+    public async Task AGatedTabAsksForSigninNamingItsSection()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+
+        await TapTab(phone, root => root.CardsPage);
+        var popup = await AuthenticationPopup(phone);
+        Assert.Contains("Per visualizzare la sezione Carte devi prima effettuare l’accesso", await Texts(phone, popup));
+        await TapIn(phone, popup, "ACCEDI");
+        Assert.IsType<SigninFull>(await Step(phone));
+        await Close(phone);
+        Assert.IsType<ServiceStationsComponent>(phone.Foremost);
+
+        await phone.TapText("ACCEDI");
+        Assert.IsType<SigninFull>(await Step(phone));
+        await Close(phone);
+
+        await TapTab(phone, root => root.SettingsPage);
+        popup = await AuthenticationPopup(phone);
+        Assert.Contains("Per visualizzare la sezione Profilo devi prima effettuare l’accesso", await Texts(phone, popup));
+        await TapIn(phone, popup, "ACCEDI");
+        await SignIn(phone, Mario, "Mario.2024");
+        Assert.IsType<SettingsComponent>(phone.Foremost);
+    }
+
+    [Fact]
+    public async Task AnAcceptedBiometricSigninSignsInAtTheNextStartAndARefusalIsNotAskedAgain()
+    {
+        await using var world = await World.Start(settings => settings.Biometry = "fingerprint");
+        var phone = world.Phone;
+
+        await phone.TapText("ACCEDI");
+        await SignIn(phone, Mario, "Mario.2024");
+        var question = await Step(phone);
+        Assert.IsType<SigninAskBiometric>(question);
+        await TapIn(phone, question, "Non chiedermelo più");
+
+        await world.Restart();
+        phone = world.Phone;
+        await phone.TapText("ACCEDI");
+        await SignInWithPassword(phone, "Mario.2024");
+        Assert.IsType<ServiceStationsComponent>(phone.Foremost);
+        Assert.Contains("•• 5014", await phone.DescribeScreen());
+
+        await SignOut(phone);
+        await phone.TapText("ACCEDI");
+        await SignIn(phone, Giulia, "Giulia!2024");
+        var checks = CrossFingerprint.Requests.Count;
+        await TapIn(phone, await Step(phone), "ABILITA FINGERPRINT");
+        Assert.Equal(checks + 1, CrossFingerprint.Requests.Count);
+
+        await world.Restart();
+        phone = world.Phone;
+        Assert.Equal(checks + 2, CrossFingerprint.Requests.Count);
+        Assert.Contains("•• 5048", await phone.DescribeScreen());
+        await TapTab(phone, root => root.CardsPage);
+        Assert.IsType<CardsComponent>(phone.Foremost);
+    }
+
+    [Fact]
+    public async Task SigningOutForgetsTheCredentialsAndAFailedTokenRefreshSignsOut()
+    {
+        await using var world = await World.Start(null, "--token-lifetime-seconds", "2");
+        var phone = world.Phone;
+        await phone.TapText("ACCEDI");
+        await SignIn(phone, Giulia, "Giulia!2024");
+
+        await SignOut(phone);
+        Assert.IsType<ServiceStationsComponent>(phone.Foremost);
+        Assert.Contains("ACCEDI", await phone.DescribeScreen());
+        await TapTab(phone, root => root.CardsPage);
+        await TapIn(phone, await AuthenticationPopup(phone), "ACCEDI");
+        await SignIn(phone, Giulia, "Giulia!2024");
+
+        // The access token expires; opening the cards again refreshes it.
+        await Task.Delay(TimeSpan.FromSeconds(3));
+        await TapTab(phone, root => root.ServiceStationsPage);
+        await TapTab(phone, root => root.CardsPage);
+        await TapTab(phone, root => root.ServiceStationsPage);
+        Assert.Contains("•• 5048", await phone.DescribeScreen());
+
+        // The profile is deleted from another device, which ends this session on the backend.
+        using var otherDevice = new HttpClient { BaseAddress = new Uri(world.BackendRoot) };
+        otherDevice.DefaultRequestHeaders.Add("X-Client-Id", "other-device");
+        otherDevice.DefaultRequestHeaders.Add("X-Client-Secret", "other-device");
+        var login = await otherDevice.PostAsJsonAsync("/login", new { grant_type = "password", username = Giulia, password = "Giulia!2024" });
+        var data = JsonDocument.Parse(await login.Content.ReadAsStringAsync()).RootElement.GetProperty("data");
+        var delete = new HttpRequestMessage(HttpMethod.Delete, $"/customers/{data.GetProperty("account_ref").GetString()}");
+        delete.Headers.Authorization = new AuthenticationHeaderValue("Bearer", data.GetProperty("accessToken").GetString());
+        (await otherDevice.SendAsync(delete)).EnsureSuccessStatusCode();
+
+        await Task.Delay(TimeSpan.FromSeconds(3));
+        await TapTab(phone, root => root.CardsPage);
+        await TapTab(phone, root => root.ServiceStationsPage);
+        var header = await phone.DescribeScreen();
+        Assert.DoesNotContain("•• 5048", header);
+        Assert.Contains("ACCEDI", header);
+        await TapTab(phone, root => root.CardsPage);
+        await AuthenticationPopup(phone);
+    }
+
+    [Fact]
+    public async Task SignupNeedsTheMandatoryTermsThenItsWebPageLeadsBackToSignin()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await phone.TapText("ACCEDI");
+        await phone.Tap(await OnMain(phone, () => phone.Find<Label>(label => label.FormattedText?.Spans.Any(span => span.Text == "Registrati") == true)));
+
+        var terms = await Step(phone);
+        Assert.Contains("Dichiaro di aver letto l'informativa sulla privacy", await Texts(phone, terms));
+        var switches = await OnMain(phone, () => Ui.Descendants(terms).OfType<Switch>().ToList());
+        var next = await OnMain(phone, () => Ui.Descendants(terms).OfType<Button>().Single(b => b.Text == "CONTINUA"));
+        Assert.Equal(3, switches.Count);
+        await Toggle(phone, switches[0]);
+        Assert.False(next.IsEnabled);
+        await Toggle(phone, switches[1]);
+        Assert.True(next.IsEnabled);
+        await phone.Tap(next);
+
+        var page = await WebPage(phone);
+        Assert.Equal($"{world.BackendRoot}/web/signup?1=true&2=true&3=false", page);
+        var end = await SubmitWebForm(world, "/web/signup", new()
+        {
+            ["1"] = "true", ["2"] = "true", ["3"] = "false", ["name"] = "Luca", ["surname"] = "Verdi",
+            ["email"] = "luca.verdi@example.com", ["password"] = "Luca.2024"
+        });
+        await NavigateWebPage(phone, end);
+
+        Assert.Contains("Account creato con successo", await phone.DescribeScreen());
+        await TapIn(phone, await Step(phone), "ACCEDI");
+        Assert.IsType<SigninFull>(await Step(phone));
+    }
+
+    [Fact]
+    public async Task PasswordRecoveryWebPageLeadsBackToSignin()
+    {
+        await using var world = await World.Start();
+        var phone = world.Phone;
+        await phone.TapText("ACCEDI");
+        await phone.TapText("Hai dimenticato la Password?");
+
+        Assert.Equal($"{world.BackendRoot}/web/password-recovery", await WebPage(phone));
+        await SubmitWebForm(world, "/web/password-recovery", new() { ["email"] = Mario });
+        var code = await RecoveryCode(world, Mario);
+        var end = await SubmitWebForm(world, "/web/password-recovery/confirm", new()
+        {
+            ["email"] = Mario, ["otp"] = code, ["password"] = "Mario.2025", ["password_confirmation"] = "Mario.2025"
+        });
+        await NavigateWebPage(phone, end);
+
+        Assert.Contains("Password modificata con successo", await phone.DescribeScreen());
+        await TapIn(phone, await Step(phone), "ACCEDI");
+        await SignIn(phone, Mario, "Mario.2025");
+        Assert.Contains("•• 5014", await phone.DescribeScreen());
+    }
+
+    private static Task<T> OnMain<T>(Phone phone, Func<T> read) => phone.Looper.Run(() => Task.FromResult(read()));
+
+    /// <summary>
+    /// A tap on a tab of the bottom bar: the root page's current page changes.
+    /// </summary>
+    private static async Task TapTab(Phone phone, Func<RootPage, Page> tab)
+    {
+        var root = (RootPage)((RootComponent)phone.Services.GetService(typeof(RootComponent))!).OwnLayout;
+        await phone.Looper.Run(() =>
+        {
+            root.CurrentPage = tab(root);
+            return Task.CompletedTask;
+        });
+        await phone.Settle();
+    }
+
+    /// <summary>
+    /// The step of a wizard page in front: the one raised last (highest ZIndex, then the later
+    /// child); the steps it slid over stay visible beneath it.
+    /// </summary>
+    private static Task<WizardStep> Step(Phone phone) =>
+        OnMain(phone, () => phone.FindAll<WizardStep>().OrderBy(step => step.ZIndex).Last());
+
+    private static Task<Popup> AuthenticationPopup(Phone phone) =>
+        OnMain(phone, () => phone.Find<Popup>(popup => Ui.Descendants(popup).Any(e => Ui.TextOf(e) == "Accesso necessario")));
+
+    private static Task<List<string?>> Texts(Phone phone, Element scope) =>
+        OnMain(phone, () => Ui.Descendants(scope).Select(Ui.TextOf).Where(text => text != null).ToList());
+
+    private static async Task TapIn(Phone phone, Element scope, string text) =>
+        await phone.Tap(await OnMain(phone, () => Ui.Descendants(scope).First(e => Ui.TextOf(e) == text)));
+
+    private static async Task SignIn(Phone phone, string email, string password)
+    {
+        var step = await Step(phone);
+        var entries = await OnMain(phone, () => Ui.Descendants(step).OfType<Entry>().ToList());
+        await phone.Type(entries[0], email);
+        await phone.Type(entries[1], password);
+        await TapIn(phone, step, "ACCEDI");
+    }
+
+    private static async Task SignInWithPassword(Phone phone, string password)
+    {
+        var step = await Step(phone);
+        Assert.IsType<SigninSimplified>(step);
+        await phone.Type(await OnMain(phone, () => Ui.Descendants(step).OfType<Entry>().Single()), password);
+        await TapIn(phone, step, "ACCEDI");
+    }
+
+    private static async Task SignOut(Phone phone)
+    {
+        await TapTab(phone, root => root.SettingsPage);
+        await phone.Tap(await OnMain(phone, () => phone.Find<SettingsIndex>().GetLocalizedElement("SignoutUser")!));
+    }
+
+    private static async Task Toggle(Phone phone, Switch toggle)
+    {
+        await phone.Looper.Run(() =>
+        {
+            toggle.IsToggled = !toggle.IsToggled;
+            return Task.CompletedTask;
+        });
+        await phone.Settle();
+    }
+
+    /// <summary>
+    /// The sign-in step's close icon.
+    /// </summary>
+    private static async Task Close(Phone phone)
+    {
+        var step = await Step(phone);
+        await phone.Tap(await OnMain(phone, () => Ui.Descendants(step).OfType<Image>().First()));
+    }
+
+    /// <summary>
+    /// The code the backend sends to the email, as its console shows it.
+    /// </summary>
+    private static async Task<string> RecoveryCode(World world, string email)
+    {
+        var pattern = new Regex($@"\[code\] recovery code for {Regex.Escape(email)}: (\d{{6}})");
+        for (var attempt = 0; attempt < 50 && !pattern.IsMatch(world.BackendConsole.ToString()); attempt++)
+            await Task.Delay(100);
+        return pattern.Match(world.BackendConsole.ToString()).Groups[1].Value;
+    }
+
+    private static Task<string?> WebPage(Phone phone) =>
+        OnMain(phone, () => (phone.Find<WebView>().Source as UrlWebViewSource)?.Url);
+
+    /// <summary>
+    /// What the web page does when its form is sent: posts it to the backend's page and follows its
+    /// answer; returns the address the page ends on.
+    /// </summary>
+    private static async Task<string> SubmitWebForm(World world, string action, Dictionary<string, string> form)
+    {
+        using var browser = new HttpClient();
+        var answer = await browser.PostAsync($"{world.BackendRoot}{action}", new FormUrlEncodedContent(form));
+        answer.EnsureSuccessStatusCode();
+        return answer.RequestMessage!.RequestUri!.ToString();
+    }
+
+    /// <summary>
+    /// The web view reports the page's navigation to that address.
+    /// </summary>
+    private static async Task NavigateWebPage(Phone phone, string url)
+    {
+        var webView = await OnMain(phone, () => phone.Find<WebView>(view => view.IsVisible));
+        await phone.Looper.Run(() =>
+        {
+            ((IWebViewController)webView).SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url));
+            return Task.CompletedTask;
+        });
+        await phone.Settle();
+    }
+}
