@@ -83,7 +83,8 @@ public sealed class Phone
     public Task Settle() => Looper.WaitUntilIdle(TimeSpan.FromMilliseconds(800), TimeSpan.FromSeconds(30));
 
     /// <summary>
-    /// The foremost component, the title of its page and the texts visible on it, one a line.
+    /// The foremost component, the title of its page and the texts visible on it (a web page by its
+    /// address), one a line.
     /// </summary>
     public Task<string> DescribeScreen() => Looper.Run(() =>
     {
@@ -123,6 +124,7 @@ public sealed class Phone
             Label label => label.FormattedText?.ToString() ?? label.Text,
             Button button => button.Text,
             Entry entry => string.IsNullOrEmpty(entry.Text) ? entry.Placeholder : entry.Text,
+            WebView { Source: UrlWebViewSource page } => $"[web page] {page.Url}",
             _ => null
         };
         if (!string.IsNullOrWhiteSpace(text))

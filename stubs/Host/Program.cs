@@ -2,7 +2,8 @@
 // prints what it shows, then plays the user with the commands it reads from its input, one a line,
 // printing the screen after each, until the input ends:
 //   screen | tap <text> | type <n> <text> (the n-th entry shown) | tab <n> | pin <n> (the n-th pin
-//   of the map shown) | pick <text> (an item of the action sheet shown) | resume | events
+//   of the map shown) | pick <text> (an item of the action sheet shown) | toggle <n> (the n-th switch
+//   shown) | web <url> (the page of the web view shown navigates there) | resume | events
 // Options: --data <folder> --language <culture> --config <uri> --web <uri> --maps <uri>
 //          --location <lat,lng|off> --location-permission <granted|denied> --biometry <none|fingerprint|face>
 using System.Globalization;
@@ -61,6 +62,8 @@ while (Console.ReadLine() is { } line)
                 await phone.Looper.Run(() => sheet.ClickItem(sheet.Items.ToList().IndexOf(argument)));
                 await phone.Settle();
                 break;
+            case "toggle": await phone.Toggle(await phone.Looper.Run(() => Task.FromResult(phone.FindAll<Switch>().ElementAt(int.Parse(argument) - 1)))); break;
+            case "web": await phone.NavigateWebView(argument); break;
             case "resume": await phone.Resume(); break;
             case "events": Console.WriteLine(Phone.DescribeReports()); continue;
             default: Console.Error.WriteLine($"Unknown command {words[0]}"); continue;

@@ -1,6 +1,7 @@
 // Stands in for the phone's touch screen and keyboard: whoever plays the user finds what the
 // foremost screen shows by its text or type, taps it (a button is clicked, any other view reaches
-// the nearest tap listener, as a touch would), types into entries and selects tabs.
+// the nearest tap listener, as a touch would), types into entries, flips switches and selects tabs;
+// and the web page shown in a web view navigates, as its links and forms would make it.
 using System.Reflection;
 using Microsoft.Maui.Controls;
 
@@ -83,6 +84,29 @@ public static class Touchscreen
         {
             var tabs = (TabbedPage)Application.Current!.Windows[0].Page!;
             tabs.CurrentPage = tabs.Children[index];
+        });
+        await phone.Settle();
+    }
+
+    /// <summary>
+    /// Flips a switch, as a tap on it.
+    /// </summary>
+    public static async Task Toggle(this Phone phone, Switch toggle)
+    {
+        await phone.Looper.Run(() => toggle.IsToggled = !toggle.IsToggled);
+        await phone.Settle();
+    }
+
+    /// <summary>
+    /// The page of the web view shown navigates to that address; the web view reports it to the
+    /// app as a platform web view reports a link followed or a form sent.
+    /// </summary>
+    public static async Task NavigateWebView(this Phone phone, string url)
+    {
+        await phone.Looper.Run(() =>
+        {
+            IWebViewController webView = phone.Find<WebView>();
+            webView.SendNavigating(new WebNavigatingEventArgs(Microsoft.Maui.WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url));
         });
         await phone.Settle();
     }

@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using Host;
 using MelteZo.Ux;
 using MelteZo.Vue;
-using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Plugin.Fingerprint;
 using Xunit;
@@ -16,6 +15,9 @@ public class SigninTests
 {
     private const string Mario = "mario.rossi@example.com";
     private const string Giulia = "giulia.bianchi@example.com";
+    private const int Stations = 0;
+    private const int Cards = 1;
+    private const int Settings = 2;
 
     [Fact]
     public async Task SigningInOpensTheRequestedTabAndARememberedCustomerGivesOnlyThePassword()
@@ -23,19 +25,19 @@ public class SigninTests
         await using var world = await World.Start();
         var phone = world.Phone;
 
-        await TapTab(phone, root => root.CardsPage);
+        await phone.SelectTab(Cards);
         await TapIn(phone, await AuthenticationPopup(phone), "ACCEDI");
         await SignIn(phone, Mario, "Mario.2024");
 
         Assert.IsType<CardsComponent>(phone.Foremost);
-        await TapTab(phone, root => root.ServiceStationsPage);
+        await phone.SelectTab(Stations);
         var header = await phone.DescribeScreen();
         Assert.Contains("•• 5014", header);
         Assert.Contains("554,70€", header);
 
         await world.Restart();
         phone = world.Phone;
-        await TapTab(phone, root => root.CardsPage);
+        await phone.SelectTab(Cards);
         var simplified = await Step(phone);
         Assert.IsType<SigninSimplified>(simplified);
         Assert.Single(await OnMain(phone, () => Ui.Descendants(simplified).OfType<Entry>().ToList()));
@@ -85,7 +87,7 @@ public class SigninTests
         await using var world = await World.Start();
         var phone = world.Phone;
 
-        await TapTab(phone, root => root.CardsPage);
+        await phone.SelectTab(Cards);
         var popup = await AuthenticationPopup(phone);
         Assert.Contains("Per visualizzare la sezione Carte devi prima effettuare l’accesso", await Texts(phone, popup));
         await TapIn(phone, popup, "ACCEDI");
@@ -97,7 +99,7 @@ public class SigninTests
         Assert.IsType<SigninFull>(await Step(phone));
         await Close(phone);
 
-        await TapTab(phone, root => root.SettingsPage);
+        await phone.SelectTab(Settings);
         popup = await AuthenticationPopup(phone);
         Assert.Contains("Per visualizzare la sezione Profilo devi prima effettuare l’accesso", await Texts(phone, popup));
         await TapIn(phone, popup, "ACCEDI");
@@ -135,7 +137,7 @@ public class SigninTests
         phone = world.Phone;
         Assert.Equal(checks + 2, CrossFingerprint.Requests.Count);
         Assert.Contains("•• 5048", await phone.DescribeScreen());
-        await TapTab(phone, root => root.CardsPage);
+        await phone.SelectTab(Cards);
         Assert.IsType<CardsComponent>(phone.Foremost);
     }
 
@@ -150,15 +152,15 @@ public class SigninTests
         await SignOut(phone);
         Assert.IsType<ServiceStationsComponent>(phone.Foremost);
         Assert.Contains("ACCEDI", await phone.DescribeScreen());
-        await TapTab(phone, root => root.CardsPage);
+        await phone.SelectTab(Cards);
         await TapIn(phone, await AuthenticationPopup(phone), "ACCEDI");
         await SignIn(phone, Giulia, "Giulia!2024");
 
         // The access token expires; opening the cards again refreshes it.
         await Task.Delay(TimeSpan.FromSeconds(3));
-        await TapTab(phone, root => root.ServiceStationsPage);
-        await TapTab(phone, root => root.CardsPage);
-        await TapTab(phone, root => root.ServiceStationsPage);
+        await phone.SelectTab(Stations);
+        await phone.SelectTab(Cards);
+        await phone.SelectTab(Stations);
         Assert.Contains("•• 5048", await phone.DescribeScreen());
 
         // The profile is deleted from another device, which ends this session on the backend.
@@ -172,12 +174,12 @@ public class SigninTests
         (await otherDevice.SendAsync(delete)).EnsureSuccessStatusCode();
 
         await Task.Delay(TimeSpan.FromSeconds(3));
-        await TapTab(phone, root => root.CardsPage);
-        await TapTab(phone, root => root.ServiceStationsPage);
+        await phone.SelectTab(Cards);
+        await phone.SelectTab(Stations);
         var header = await phone.DescribeScreen();
         Assert.DoesNotContain("•• 5048", header);
         Assert.Contains("ACCEDI", header);
-        await TapTab(phone, root => root.CardsPage);
+        await phone.SelectTab(Cards);
         await AuthenticationPopup(phone);
     }
 
@@ -187,16 +189,16 @@ public class SigninTests
         await using var world = await World.Start();
         var phone = world.Phone;
         await phone.TapText("ACCEDI");
-        await phone.Tap(await OnMain(phone, () => phone.Find<Label>(label => label.FormattedText?.Spans.Any(span => span.Text == "Registrati") == true)));
+        await phone.TapText("Non hai un account Veltalix? Registrati");
 
         var terms = await Step(phone);
         Assert.Contains("Dichiaro di aver letto l'informativa sulla privacy", await Texts(phone, terms));
         var switches = await OnMain(phone, () => Ui.Descendants(terms).OfType<Switch>().ToList());
         var next = await OnMain(phone, () => Ui.Descendants(terms).OfType<Button>().Single(b => b.Text == "CONTINUA"));
         Assert.Equal(3, switches.Count);
-        await Toggle(phone, switches[0]);
+        await phone.Toggle(switches[0]);
         Assert.False(next.IsEnabled);
-        await Toggle(phone, switches[1]);
+        await phone.Toggle(switches[1]);
         Assert.True(next.IsEnabled);
         await phone.Tap(next);
 
@@ -207,7 +209,7 @@ public class SigninTests
             ["1"] = "true", ["2"] = "true", ["3"] = "false", ["name"] = "Luca", ["surname"] = "Verdi",
             ["email"] = "luca.verdi@example.com", ["password"] = "Luca.2024"
         });
-        await NavigateWebPage(phone, end);
+        await phone.NavigateWebView(end);
 
         Assert.Contains("Account creato con successo", await phone.DescribeScreen());
         await TapIn(phone, await Step(phone), "ACCEDI");
@@ -229,7 +231,7 @@ public class SigninTests
         {
             ["email"] = Mario, ["otp"] = code, ["password"] = "Mario.2025", ["password_confirmation"] = "Mario.2025"
         });
-        await NavigateWebPage(phone, end);
+        await phone.NavigateWebView(end);
 
         Assert.Contains("Password modificata con successo", await phone.DescribeScreen());
         await TapIn(phone, await Step(phone), "ACCEDI");
@@ -238,20 +240,6 @@ public class SigninTests
     }
 
     private static Task<T> OnMain<T>(Phone phone, Func<T> read) => phone.Looper.Run(() => Task.FromResult(read()));
-
-    /// <summary>
-    /// A tap on a tab of the bottom bar: the root page's current page changes.
-    /// </summary>
-    private static async Task TapTab(Phone phone, Func<RootPage, Page> tab)
-    {
-        var root = (RootPage)((RootComponent)phone.Services.GetService(typeof(RootComponent))!).OwnLayout;
-        await phone.Looper.Run(() =>
-        {
-            root.CurrentPage = tab(root);
-            return Task.CompletedTask;
-        });
-        await phone.Settle();
-    }
 
     /// <summary>
     /// The step of a wizard page in front: the one raised last (highest ZIndex, then the later
@@ -288,18 +276,8 @@ public class SigninTests
 
     private static async Task SignOut(Phone phone)
     {
-        await TapTab(phone, root => root.SettingsPage);
-        await phone.Tap(await OnMain(phone, () => phone.Find<SettingsIndex>().GetLocalizedElement("SignoutUser")!));
-    }
-
-    private static async Task Toggle(Phone phone, Switch toggle)
-    {
-        await phone.Looper.Run(() =>
-        {
-            toggle.IsToggled = !toggle.IsToggled;
-            return Task.CompletedTask;
-        });
-        await phone.Settle();
+        await phone.SelectTab(Settings);
+        await phone.TapText("Esci");
     }
 
     /// <summary>
@@ -335,19 +313,5 @@ public class SigninTests
         var answer = await browser.PostAsync($"{world.BackendRoot}{action}", new FormUrlEncodedContent(form));
         answer.EnsureSuccessStatusCode();
         return answer.RequestMessage!.RequestUri!.ToString();
-    }
-
-    /// <summary>
-    /// The web view reports the page's navigation to that address.
-    /// </summary>
-    private static async Task NavigateWebPage(Phone phone, string url)
-    {
-        var webView = await OnMain(phone, () => phone.Find<WebView>(view => view.IsVisible));
-        await phone.Looper.Run(() =>
-        {
-            ((IWebViewController)webView).SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url));
-            return Task.CompletedTask;
-        });
-        await phone.Settle();
     }
 }
