@@ -2,7 +2,8 @@
 // prints what it shows, then plays the user with the commands it reads from its input, one a line,
 // printing the screen after each, until the input ends:
 //   screen | tap <text> | type <n> <text> (the n-th entry shown) | tab <n> | pin <n> (the n-th pin
-//   of the map shown) | pick <text> (an item of the action sheet shown) | image <file> (tap the
+//   of the map shown) | pick <text> (an item of the action sheet shown) | toggle <n> (the n-th switch
+//   shown) | web <url> (the page of the web view shown navigates there) | image <file> (tap the
 //   image showing that file) | swipe <n> (the cards carousel shown to its n-th card) | resume | events
 // Options: --data <folder> --language <culture> --config <uri> --web <uri> --maps <uri>
 //          --location <lat,lng|off> --location-permission <granted|denied> --biometry <none|fingerprint|face>
@@ -62,6 +63,8 @@ while (Console.ReadLine() is { } line)
                 await phone.Looper.Run(() => sheet.ClickItem(sheet.Items.ToList().IndexOf(argument)));
                 await phone.Settle();
                 break;
+            case "toggle": await phone.Toggle(await phone.Looper.Run(() => Task.FromResult(phone.FindAll<Switch>().ElementAt(int.Parse(argument) - 1)))); break;
+            case "web": await phone.NavigateWebView(argument); break;
             case "image":
                 await phone.Tap(await phone.Looper.Run(() => Task.FromResult((Element)phone.Find<Image>(i => i.Source is FileImageSource { File: var file } && file == argument))));
                 break;
