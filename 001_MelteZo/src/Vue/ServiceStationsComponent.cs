@@ -853,7 +853,7 @@ namespace MelteZo.Vue
 		
 			await this.CheckGeolocationStatus();	
 
-			if (this.GeolocationStatus is { LocationWhenInUsePermissionStatus: ServicePermissionStatus.Granted })
+			if (this.GeolocationStatus is { LocationWhenInUsePermissionStatus: ServicePermissionStatus.Granted, IsGeolocationEnabled: true })
 			{
 				// Signal user for the presence of their location in the homepage.
 
@@ -879,7 +879,7 @@ namespace MelteZo.Vue
 			}
 			else
 			{
-				// Either notDetermined, restricted or denied.
+				// Either notDetermined, restricted or denied, or the device's location is off.
 
 				this.ServiceStationsPage?.ShowNoLocalizationInfo(true);
 				this.ServiceStationsPage?.Update(false);

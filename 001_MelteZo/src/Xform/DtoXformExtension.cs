@@ -392,7 +392,7 @@ public static class DtoXformExtension
 
         double? lat = null;
         double? lng = null;
-        double? distance = dto.distance_meters;
+        double? distance = dto.distance_meters / 1000.0;
 
         return new Place(placeID, locality, postalOrProvinceCode, lat, lng, distance);
     }
