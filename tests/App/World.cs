@@ -51,6 +51,24 @@ public sealed class World : IAsyncDisposable
         GoogleMapsApiRoot = $"http://127.0.0.1:{MapsPort}/maps/api"
     };
 
+    /// <summary>
+    /// Stops the backend, as a server that no longer answers; StartBackend starts it again on the
+    /// same port, with the seed data.
+    /// </summary>
+    public async Task StopBackend()
+    {
+        var backend = _servers.First(s => s.StartInfo.ArgumentList.Contains(BackendPort.ToString()));
+        backend.Kill(true);
+        await backend.WaitForExitAsync();
+        _servers.Remove(backend);
+    }
+
+    public async Task StartBackend(params string[] backendOptions)
+    {
+        StartServer("VeltalixApi", BackendPort, backendOptions, BackendConsole);
+        await WaitUntilAnswering($"{BackendRoot}/configuration");
+    }
+
     public async ValueTask DisposeAsync()
     {
         foreach (var server in _servers)
