@@ -2,7 +2,8 @@
 // prints what it shows, then plays the user with the commands it reads from its input, one a line,
 // printing the screen after each, until the input ends:
 //   screen | tap <text> | type <n> <text> (the n-th entry shown) | tab <n> | pin <n> (the n-th pin
-//   of the map shown) | pick <text> (an item of the action sheet shown) | resume | events
+//   of the map shown) | pick <text> (an item of the action sheet shown) | resume | events |
+//   icon <image file> (the icon shown) | check <n> (the n-th check box shown) | drag <lat,lng> (the map)
 // Options: --data <folder> --language <culture> --config <uri> --web <uri> --maps <uri>
 //          --location <lat,lng|off> --location-permission <granted|denied> --biometry <none|fingerprint|face>
 using System.Globalization;
@@ -62,6 +63,15 @@ while (Console.ReadLine() is { } line)
                 await phone.Settle();
                 break;
             case "resume": await phone.Resume(); break;
+            case "icon": await phone.Tap(await phone.Looper.Run(() => Task.FromResult(phone.FindIcon(argument)))); break;
+            case "check":
+                await phone.Tap(await phone.Looper.Run(() => Task.FromResult(phone.FindAll<CheckBox>().ElementAt(int.Parse(argument) - 1))));
+                break;
+            case "drag":
+                await phone.DragMap(new Maui.GoogleMaps.Position(
+                    double.Parse(argument.Split(',')[0], CultureInfo.InvariantCulture),
+                    double.Parse(argument.Split(',')[1], CultureInfo.InvariantCulture)));
+                break;
             case "events": Console.WriteLine(Phone.DescribeReports()); continue;
             default: Console.Error.WriteLine($"Unknown command {words[0]}"); continue;
         }

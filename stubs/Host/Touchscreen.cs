@@ -1,6 +1,7 @@
 // Stands in for the phone's touch screen and keyboard: whoever plays the user finds what the
-// foremost screen shows by its text or type, taps it (a button is clicked, any other view reaches
-// the nearest tap listener, as a touch would), types into entries and selects tabs.
+// foremost screen shows by its text, type or icon, taps it (a button is clicked, a check box
+// ticked or unticked, any other view reaches the nearest tap listener, as a touch would), types
+// into entries, selects tabs and drags the map.
 using System.Reflection;
 using Microsoft.Maui.Controls;
 
@@ -25,16 +26,22 @@ public static class Touchscreen
     public static Element Screen(this Phone phone) => (Element)phone.Foremost.OwnLayout;
 
     public static T Find<T>(this Phone phone, Func<T, bool>? match = null) where T : Element =>
-        Descendants(phone.Screen()).OfType<T>().First(e => IsShown(e) && (match?.Invoke(e) ?? true));
+        Shown(phone.Screen()).OfType<T>().First(e => match?.Invoke(e) ?? true);
 
     public static IEnumerable<T> FindAll<T>(this Phone phone) where T : Element =>
-        Descendants(phone.Screen()).OfType<T>().Where(IsShown);
+        Shown(phone.Screen()).OfType<T>();
 
     /// <summary>
     /// The visible element showing that text (a label, a span, a button).
     /// </summary>
     public static Element FindText(this Phone phone, string text) =>
-        Descendants(phone.Screen()).First(e => IsShown(e) && TextOf(e) == text);
+        Shown(phone.Screen()).First(e => TextOf(e) == text);
+
+    /// <summary>
+    /// The visible image showing that file: an icon without text.
+    /// </summary>
+    public static Image FindIcon(this Phone phone, string file) =>
+        phone.Find<Image>(image => image.Source is FileImageSource source && source.File == file);
 
     public static async Task Tap(this Phone phone, Element element)
     {
@@ -43,6 +50,12 @@ public static class Touchscreen
             if (element is Button button)
             {
                 button.SendClicked();
+                return;
+            }
+
+            if (element is CheckBox checkBox)
+            {
+                checkBox.IsChecked = !checkBox.IsChecked;
                 return;
             }
 
@@ -87,6 +100,23 @@ public static class Touchscreen
         await phone.Settle();
     }
 
+    /// <summary>
+    /// Drags the map shown until its centre is there, keeping its zoom: the camera first reports
+    /// the start of the drag, a few metres from where it rests, then where it ends.
+    /// </summary>
+    public static async Task DragMap(this Phone phone, Maui.GoogleMaps.Position center)
+    {
+        await phone.Looper.Run(() =>
+        {
+            var map = phone.Find<Maui.GoogleMaps.Map>();
+            var region = map.VisibleRegion!;
+            var start = new Maui.GoogleMaps.Position(region.Center.Latitude + 0.0001, region.Center.Longitude);
+            map.MoveToRegion(Maui.GoogleMaps.MapSpan.FromCenterAndRadius(start, region.Radius));
+            map.MoveToRegion(Maui.GoogleMaps.MapSpan.FromCenterAndRadius(center, region.Radius));
+        });
+        await phone.Settle();
+    }
+
     public static string? TextOf(Element element) => element switch
     {
         Label label => label.FormattedText?.ToString() ?? label.Text,
@@ -95,12 +125,21 @@ public static class Touchscreen
         _ => null
     };
 
-    private static bool IsShown(Element element)
+    /// <summary>
+    /// The views of an element that are shown: not those inside a hidden view, nor the rows of a
+    /// hidden list.
+    /// </summary>
+    private static IEnumerable<Element> Shown(Element element)
     {
-        for (var current = element; current != null; current = current.Parent)
-            if (current is VisualElement { IsVisible: false })
-                return false;
-        return true;
+        if (element is VisualElement { IsVisible: false })
+            yield break;
+        yield return element;
+        foreach (var child in ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>())
+            foreach (var shown in Shown(child))
+                yield return shown;
+        foreach (var row in Phone.Rows(element))
+            foreach (var shown in Shown(row))
+                yield return shown;
     }
 
     private static readonly MethodInfo SendTapped = typeof(TapGestureRecognizer)

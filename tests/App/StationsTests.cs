@@ -59,7 +59,7 @@ public class StationsTests
         Assert.Contains("Caricamento non riuscito", await phone.DescribeScreen());
 
         await world.StartBackend();
-        await phone.Tap(await Read(phone, () => phone.Find<Image>(i => IsImage(i, "retry_icon.png"))));
+        await TapIcon(phone, "retry_icon.png");
 
         var screen = await phone.DescribeScreen();
         Assert.DoesNotContain("Caricamento non riuscito", screen);
@@ -93,7 +93,7 @@ public class StationsTests
         var phone = world.Phone;
         var panel = await Read(phone, () => phone.Find<NearbyPagePanel>());
 
-        await phone.Tap(await Read(phone, () => Ui.Descendants(panel).OfType<Image>().First(i => IsImage(i, "nearby_page_fuel_mode.png"))));
+        await TapIcon(phone, "nearby_page_fuel_mode.png");
         var texts = await Texts(phone, panel);
         Assert.Equal(["Corso Lodi 15, Milano", "GUASTO", "STANDARD", "0,500", "€/kWh"], texts.SkipWhile(t => t != "Corso Lodi 15, Milano").Take(5));
         Assert.Equal(["Via Vittor Pisani 10, Milano", "LIBERO", "ULTRA RAPIDA", "0,690", "€/kWh"], texts.SkipWhile(t => t != "Via Vittor Pisani 10, Milano").Take(5));
@@ -175,15 +175,12 @@ public class StationsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        var map = await Read(phone, () => phone.Find<NearbyPageMap>());
         var panel = await Read(phone, () => phone.Find<NearbyPagePanel>());
 
-        // A drag begins where the camera rests.
-        await MoveMap(phone, map, new Position(45.4651, 9.19));
-        await MoveMap(phone, map, new Position(45.5, 9.19));
+        await phone.DragMap(new Position(45.5, 9.19));
         Assert.DoesNotContain("CERCA IN QUEST'AREA", await phone.DescribeScreen());
 
-        await MoveMap(phone, map, new Position(44.49, 11.34));
+        await phone.DragMap(new Position(44.49, 11.34));
         await phone.TapText("CERCA IN QUEST'AREA");
         Assert.Equal(["Q8 Bologna Borgo Panigale", "Veltalix Bologna Stalingrado", "IP Bologna San Lazzaro"],
             await Shown(phone, panel, BolognaStations));
@@ -226,7 +223,7 @@ public class StationsTests
 
         await world.Restart();
         Assert.Contains(message, await world.Phone.DescribeScreen());
-        await world.Phone.Looper.Run(() => world.Phone.Find<CheckBox>().IsChecked = true);
+        await world.Phone.Tap(await Read(world.Phone, () => world.Phone.Find<CheckBox>()));
         await world.Phone.TapText("PROCEDI");
 
         await world.Restart();
@@ -238,19 +235,14 @@ public class StationsTests
     /// </summary>
     static async Task ApplyFilters(Phone phone, params string[] taps)
     {
-        var panel = await Read(phone, () => phone.Find<NearbyPagePanel>());
         var filters = await Read(phone, () => Ui.Descendants(phone.Screen()).OfType<MapFiltersPanel>().First());
-        await phone.Tap(await Read(phone, () => Ui.Descendants(panel).OfType<Image>().First(i => IsImage(i, "filter_actionable_icon.png"))));
+        await TapIcon(phone, "filter_actionable_icon.png");
         foreach (var text in taps)
             await phone.Tap(await Find(phone, filters, text));
         await phone.Tap(await Find(phone, filters, "APPLICA"));
     }
 
-    static async Task MoveMap(Phone phone, NearbyPageMap map, Position center)
-    {
-        await phone.Looper.Run(() => map.MoveToRegion(MapSpan.FromCenterAndRadius(center, Distance.FromKilometers(5))));
-        await phone.Settle();
-    }
+    static async Task TapIcon(Phone phone, string file) => await phone.Tap(await Read(phone, () => phone.FindIcon(file)));
 
     /// <summary>
     /// Which of the names the element shows, in the order shown.
@@ -262,8 +254,6 @@ public class StationsTests
 
     static Task<Element> Find(Phone phone, Element element, string text) =>
         Read(phone, () => Ui.Descendants(element).First(e => Ui.TextOf(e) == text));
-
-    static bool IsImage(Image image, string file) => image.Source is FileImageSource source && source.File == file;
 
     static Task<T> Read<T>(Phone phone, Func<T> read) => phone.Looper.Run(() => Task.FromResult(read()));
 }

@@ -42,6 +42,7 @@ public class TriggerTests
     [Fact]
     public async Task OpeningAStationsDetailTracksItWithTheStation()
     {
+        var before = Analytics.TrackedEvents.Count;
         await using var world = await World.Start();
         var map = await world.Phone.Looper.Run(() => Task.FromResult(world.Phone.Find<NearbyPageMap>()));
         var stations = (MelteZo.Provider.Core.EmbeddedServiceStationProvider)world.Phone.Services.GetService(typeof(MelteZo.Provider.Core.EmbeddedServiceStationProvider))!;
@@ -51,7 +52,7 @@ public class TriggerTests
         await world.Phone.Looper.Run(() => map.SendPinClicked(pin));
         await world.Phone.Settle();
 
-        var detail = Assert.Single(Analytics.TrackedEvents, e => e.Name == "ServiceStationDetailRequested" &&
+        var detail = Assert.Single(Analytics.TrackedEvents.Skip(before), e => e.Name == "ServiceStationDetailRequested" &&
                                                                   e.Properties["ServiceStationName"] == "Q8 Milano Navigli");
         Assert.Equal(station.Id, detail.Properties["Id"]);
     }
