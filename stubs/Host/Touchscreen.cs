@@ -1,7 +1,8 @@
 // Stands in for the phone's touch screen and keyboard: whoever plays the user finds what the
 // foremost screen shows by its text, type or icon, taps it (a button is clicked, a check box
 // ticked or unticked, any other view reaches the nearest tap listener, as a touch would), types
-// into entries, selects tabs and drags the map.
+// into entries, flips switches, selects tabs and drags the map; and the web page shown in a web
+// view navigates, as its links and forms would make it.
 using System.Reflection;
 using Microsoft.Maui.Controls;
 
@@ -59,11 +60,18 @@ public static class Touchscreen
                 return;
             }
 
+            // A span of a label listens for taps on its own; the label is what the touch lands on.
             for (var current = element; current != null; current = current.Parent)
             {
-                if (current is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
+                var recognizers = current switch
                 {
-                    SendTapped.Invoke(tap, [view, null]);
+                    View view => view.GestureRecognizers,
+                    GestureElement span => span.GestureRecognizers,
+                    _ => null
+                };
+                if (recognizers?.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
+                {
+                    SendTapped.Invoke(tap, [current as View ?? current.Parent as View, null]);
                     return;
                 }
             }
@@ -96,6 +104,29 @@ public static class Touchscreen
         {
             var tabs = (TabbedPage)Application.Current!.Windows[0].Page!;
             tabs.CurrentPage = tabs.Children[index];
+        });
+        await phone.Settle();
+    }
+
+    /// <summary>
+    /// Flips a switch, as a tap on it.
+    /// </summary>
+    public static async Task Toggle(this Phone phone, Switch toggle)
+    {
+        await phone.Looper.Run(() => toggle.IsToggled = !toggle.IsToggled);
+        await phone.Settle();
+    }
+
+    /// <summary>
+    /// The page of the web view shown navigates to that address; the web view reports it to the
+    /// app as a platform web view reports a link followed or a form sent.
+    /// </summary>
+    public static async Task NavigateWebView(this Phone phone, string url)
+    {
+        await phone.Looper.Run(() =>
+        {
+            IWebViewController webView = phone.Find<WebView>();
+            webView.SendNavigating(new WebNavigatingEventArgs(Microsoft.Maui.WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url));
         });
         await phone.Settle();
     }
