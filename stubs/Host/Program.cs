@@ -3,8 +3,9 @@
 // printing the screen after each, until the input ends:
 //   screen | tap <text> | type <n> <text> (the n-th entry shown) | tab <n> | pin <n> (the n-th pin
 //   of the map shown) | pick <text> (an item of the action sheet shown) | toggle <n> (the n-th switch
-//   shown) | web <url> (the page of the web view shown navigates there) | image <file> (tap the
-//   image showing that file) | swipe <n> (the cards carousel shown to its n-th card) | resume | events
+//   shown) | web <url> (the page of the web view shown navigates there) | resume | events |
+//   icon <image file> (the icon shown) | check <n> (the n-th check box shown) | drag <lat,lng> (the map)
+//   | swipe <n> (the cards carousel shown to its n-th card)
 // Options: --data <folder> --language <culture> --config <uri> --web <uri> --maps <uri>
 //          --location <lat,lng|off> --location-permission <granted|denied> --biometry <none|fingerprint|face>
 using System.Globalization;
@@ -65,14 +66,20 @@ while (Console.ReadLine() is { } line)
                 break;
             case "toggle": await phone.Toggle(await phone.Looper.Run(() => Task.FromResult(phone.FindAll<Switch>().ElementAt(int.Parse(argument) - 1)))); break;
             case "web": await phone.NavigateWebView(argument); break;
-            case "image":
-                await phone.Tap(await phone.Looper.Run(() => Task.FromResult((Element)phone.Find<Image>(i => i.Source is FileImageSource { File: var file } && file == argument))));
-                break;
             case "swipe":
                 await phone.Looper.Run(() => phone.Find<PanCardView.CardsView>().SwipeTo(int.Parse(argument) - 1));
                 await phone.Settle();
                 break;
             case "resume": await phone.Resume(); break;
+            case "icon": await phone.Tap(await phone.Looper.Run(() => Task.FromResult(phone.FindIcon(argument)))); break;
+            case "check":
+                await phone.Tap(await phone.Looper.Run(() => Task.FromResult(phone.FindAll<CheckBox>().ElementAt(int.Parse(argument) - 1))));
+                break;
+            case "drag":
+                await phone.DragMap(new Maui.GoogleMaps.Position(
+                    double.Parse(argument.Split(',')[0], CultureInfo.InvariantCulture),
+                    double.Parse(argument.Split(',')[1], CultureInfo.InvariantCulture)));
+                break;
             case "events": Console.WriteLine(Phone.DescribeReports()); continue;
             default: Console.Error.WriteLine($"Unknown command {words[0]}"); continue;
         }

@@ -238,8 +238,7 @@ public class CardsTests
     /// The icon in the corner of the card shown.
     /// </summary>
     private static async Task TapCardIcon(Phone phone) =>
-        await phone.Tap(await phone.Looper.Run(() =>
-            Task.FromResult((Element)phone.Find<Image>(i => i.Source is FileImageSource { File: "actionable_icon.png" }))));
+        await phone.Tap(await phone.Looper.Run(() => Task.FromResult(phone.FindIcon("actionable_icon.png"))));
 
     /// <summary>
     /// Taps the item of the action sheet shown.
