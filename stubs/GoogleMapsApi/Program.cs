@@ -1,6 +1,8 @@
 // Stands in for Google's Maps web APIs that the app calls: Directions, Places Autocomplete and
 // Place Details (JSON), under /maps/api on 127.0.0.1. Routes join the given points along great
-// circles; places come from places.json beside it. The key is accepted and not checked.
+// circles; places come from places.json beside it. A point lies on the landmass of the place
+// nearest to it, and no road joins two landmasses, so a route across them has ZERO_RESULTS. The
+// key is accepted and not checked.
 //
 //   dotnet run --project stubs/GoogleMapsApi -- --port 5090
 using System.Globalization;
@@ -35,7 +37,7 @@ app.MapGet("/maps/api/directions/json", (string? origin, string? destination, st
     texts.Add(destination);
     var points = texts.Select(Point.Parse).ToList();
 
-    if (points.Any(p => p is null))
+    if (points.Any(p => p is null) || points.Select(p => NearestAnywhere(p!.Value).landmass).Distinct().Count() > 1)
         return Results.Json(new JsonObject
         {
             ["geocoded_waypoints"] = new JsonArray(), ["routes"] = new JsonArray(), ["status"] = "ZERO_RESULTS"
@@ -202,6 +204,8 @@ KnownPlace? Nearest(Point point) => places
     .Where(p => Geo.DistanceM(point, p.Point) <= addressRadiusM)
     .MinBy(p => Geo.DistanceM(point, p.Point));
 
+KnownPlace NearestAnywhere(Point point) => places.MinBy(p => Geo.DistanceM(point, p.Point))!;
+
 string Address(Point point) =>
     Nearest(point)?.formatted_address ??
     $"{point.Lat.ToString("F5", CultureInfo.InvariantCulture)},{point.Lng.ToString("F5", CultureInfo.InvariantCulture)}";
@@ -249,6 +253,10 @@ sealed class KnownPlace
     public double lat { get; set; }
     public double lng { get; set; }
     public List<string> types { get; set; } = [];
+    /// <summary>
+    /// The land the place is on; places without one are on the European mainland.
+    /// </summary>
+    public string landmass { get; set; } = "Europa";
     public JsonArray address_components { get; set; } = [];
 
     public Point Point => new(lat, lng);

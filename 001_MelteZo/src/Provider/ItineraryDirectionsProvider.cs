@@ -59,6 +59,9 @@ public class ItineraryDirectionsProvider(
         IEnumerable<ServiceStation> serviceStations = new List<ServiceStation>();
 
         ItineraryLocation? rangeNearestLocation = null;
+
+        if (itinerary.Range is not null)
+            rangeNearestLocation = GetItineraryLocationByRange(itineraryLocations, (double)itinerary.Range);
         
         serviceStations = await GetItineraryServiceStationNoFirebase(itinerary, route, itineraryLocations, cancellationToken);
         
@@ -205,6 +208,10 @@ public class ItineraryDirectionsProvider(
 
             foreach (ServiceStation serviceStation in serviceStations)
             {
+                // Neighbouring search circles overlap, so a station already kept is skipped.
+                if (nearServiceStations.Any(s => s.Id == serviceStation.Id))
+                    continue;
+
                 // Returns null when the station has no location, and such stations are never
                 // added.
                 RouteServiceStation? measuredServiceStation = GetMeasuredServiceStation(serviceStation, itineraryLocations);
@@ -219,7 +226,7 @@ public class ItineraryDirectionsProvider(
                         if (rangeLocation.Value.GeographicLocation.CalculateDistance(measuredServiceStation.Latitude,
                                 measuredServiceStation.Longitude, DistanceUnits.Kilometers) < itinerary.ServiceStationMaxDistanceKm)
                         {
-                            nearServiceStations.Add(serviceStation);
+                            nearServiceStations.Add(serviceStation.WithDistance(measuredServiceStation.ItineraryBoundDistance!.Value));
                         }
                     }
 
@@ -230,7 +237,7 @@ public class ItineraryDirectionsProvider(
                     // is under the radius.
                     if (measuredServiceStation.DistanceToPolyline < itinerary.ServiceStationMaxDistanceKm)
                     {
-                        nearServiceStations.Add(serviceStation);
+                        nearServiceStations.Add(serviceStation.WithDistance(measuredServiceStation.ItineraryBoundDistance!.Value));
                     }
                 }
             }

@@ -268,7 +268,9 @@ public class DirectionComponent : PushableComponent<ItineraryInput>, Component, 
         RouteServiceStationProvider.Activate();
 
         var initialStages = await EnsureFieldForStages(parameters.ItineraryPlace);
-        var previousItineraryConfiguration = await DirectionProvider.GetInitialFilterConfiguration(parameters.IsShowingEv);
+        // The filters of the last route shown come back; before any, the initial ones.
+        var previousItineraryConfiguration = Store.State?.DirectionState?.DirectionConfiguration
+            ?? await DirectionProvider.GetInitialFilterConfiguration(parameters.IsShowingEv);
         
         DirectionPage?.Initialize(initialStages, previousItineraryConfiguration, IsShowingEv);
     }

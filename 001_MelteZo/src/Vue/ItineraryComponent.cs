@@ -799,8 +799,13 @@ public class ItineraryComponent : PushableComponent<bool>, LocalizableElement
 
     private void HandlePinTapped(DisplayServiceStation serviceStation)
     {
-        // A tapped pin refreshes charging prices for that one station whether or not the itinerary
-        // shows EV stations.
+        // A tapped pin refreshes charging prices for that one station when the itinerary shows EV
+        // stations; a fuel itinerary keeps its fuel prices.
+        if (!Itinerary.IsShowingEv)
+        {
+            return;
+        }
+
         ChargingPriceUpdater.UpdateChargingPrices([serviceStation], Itinerary.ChargingTypeId);
     }
 

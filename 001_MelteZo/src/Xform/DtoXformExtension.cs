@@ -392,7 +392,8 @@ public static class DtoXformExtension
 
         double? lat = null;
         double? lng = null;
-        double? distance = dto.distance_meters;
+        // Google gives metres; places, like stations, carry kilometres.
+        double? distance = dto.distance_meters / 1000.0;
 
         return new Place(placeID, locality, postalOrProvinceCode, lat, lng, distance);
     }

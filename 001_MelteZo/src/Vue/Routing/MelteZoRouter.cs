@@ -68,14 +68,14 @@ namespace MelteZo.Vue.Routing
 			await ApplyLocalization(component);
 			await component.Prepare();
 
-			var presentation = component.Present(state);
-
+			// The page is shown before its state is presented, so what Present starts (animations,
+			// popups) happens on a page that is on screen.
 			PushedComponents.Push(component);
 			await navigation.PushModalAsync((Page)component.OwnLayout, false);
 
 			try
 			{
-				return await presentation;
+				return await component.Present(state);
 			}
 			finally
 			{
