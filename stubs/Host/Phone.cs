@@ -83,7 +83,8 @@ public sealed class Phone
     public Task Settle() => Looper.WaitUntilIdle(TimeSpan.FromMilliseconds(800), TimeSpan.FromSeconds(30));
 
     /// <summary>
-    /// The foremost component, the title of its page and the texts visible on it, one a line.
+    /// The foremost component, the title of its page and the texts visible on it (a web page by its
+    /// address), one a line.
     /// </summary>
     public Task<string> DescribeScreen() => Looper.Run(() =>
     {
@@ -95,6 +96,24 @@ public sealed class Phone
         return Task.FromResult(string.Join(Environment.NewLine, lines));
     });
 
+    /// <summary>
+    /// What the app reported to the push and analytics services of the device (their stand-ins
+    /// keep it): Airship's custom events, attributes and tags, and App Center's analytics events.
+    /// </summary>
+    public static string DescribeReports()
+    {
+        var airship = AirshipDotNet.Airship.Instance;
+        var lines = new List<string>();
+        lines.AddRange(airship.CustomEvents.Select(e =>
+            $"[airship] event {e.EventName} {string.Join(" ", e.Properties.Select(p => $"{p.Key}={p.Value}"))}".TrimEnd()));
+        lines.AddRange(airship.ChannelAttributes.Select(a => $"[airship] attribute {a.Key}={a.Value}"));
+        lines.AddRange(airship.ChannelTagGroups.Select(g => $"[airship] channel tags {g.Key}: {string.Join(",", g.Value)}"));
+        lines.AddRange(airship.ContactTagGroups.Select(g => $"[airship] contact tags {g.Key}: {string.Join(",", g.Value)}"));
+        lines.AddRange(Microsoft.AppCenter.Analytics.Analytics.TrackedEvents.Select(e =>
+            $"[analytics] {e.Name} {string.Join(" ", e.Properties.Select(p => $"{p.Key}={p.Value}"))}".TrimEnd()));
+        return string.Join(Environment.NewLine, lines);
+    }
+
     public static IEnumerable<string> VisibleTexts(IVisualTreeElement? element)
     {
         if (element is VisualElement { IsVisible: false } || element == null)
@@ -105,6 +124,7 @@ public sealed class Phone
             Label label => label.FormattedText?.ToString() ?? label.Text,
             Button button => button.Text,
             Entry entry => string.IsNullOrEmpty(entry.Text) ? entry.Placeholder : entry.Text,
+            WebView { Source: UrlWebViewSource page } => $"[web page] {page.Url}",
             _ => null
         };
         if (!string.IsNullOrWhiteSpace(text))

@@ -216,8 +216,7 @@ public class RouteTests
     private static Task<bool> IsEnabled(Phone phone) =>
         On(phone, () => phone.Find<Button>(b => b.Text == Show).IsEnabled);
 
-    private static Task<Image> Icon(Phone phone, string file) =>
-        On(phone, () => phone.Find<Image>(i => IsFile(i.Source, file)));
+    private static Task<Image> Icon(Phone phone, string file) => On(phone, () => phone.FindIcon(file));
 
     private static bool IsFile(ImageSource source, string file) => source is FileImageSource f && f.File == file;
 
