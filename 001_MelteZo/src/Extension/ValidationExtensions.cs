@@ -50,9 +50,9 @@ namespace MelteZo.Extension
         [GeneratedRegex(@"^\d{6}$")]
         private static partial Regex MyRegex();
         /// <summary>
-        /// Matches exactly seventeen digits, or a lone "(" or ")" character.
+        /// Matches exactly seventeen digits.
         /// </summary>
-        [GeneratedRegex(@"^(\(|\)|\d{17})$")]
+        [GeneratedRegex(@"^\d{17}$")]
         private static partial Regex MyRegex1();
     }
 }
