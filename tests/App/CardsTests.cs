@@ -15,10 +15,10 @@ public class CardsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await phone.SignIn("mario.rossi@example.com", "Mario.2024");
         await phone.SelectTab(1);
 
-        var screen = await WaitFor(phone, "Ultimi movimenti");
+        var screen = await phone.WaitFor("Ultimi movimenti");
         foreach (var text in new[] { "ROSSI TRASPORTI SRL", "AB123CD", "70 ••••••••••• 5014", "06.28",
                      "554,70€", "245,30€", "Limite mese 800,00€", $"Saldo aggiornato al {DateTime.Today:dd'/'MM'/'yyyy}",
                      "GASOLIO • 1,729 €/l", "Veltalix Milano Centrale", "78,15 €", "Via Vittor Pisani 10, Milano",
@@ -27,9 +27,9 @@ public class CardsTests
         Assert.DoesNotContain("EV RICARICA", screen);
 
         await Swipe(phone, 1);
-        Assert.Contains("CARTA BLOCCATA", await WaitFor(phone, "70 ••••••••••• 5022"));
+        Assert.Contains("CARTA BLOCCATA", await phone.WaitFor("70 ••••••••••• 5022"));
         await Swipe(phone, 2);
-        Assert.Contains("IN ATTESA DI AUTORIZZAZIONE", await WaitFor(phone, "70 ••••••••••• 5030"));
+        Assert.Contains("IN ATTESA DI AUTORIZZAZIONE", await phone.WaitFor("70 ••••••••••• 5030"));
     }
 
     [Fact]
@@ -37,9 +37,9 @@ public class CardsTests
     {
         await using var world = await World.Start(null, "--transactions-in-page", "3");
         var phone = world.Phone;
-        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await phone.SignIn("mario.rossi@example.com", "Mario.2024");
         await phone.SelectTab(1);
-        Assert.DoesNotContain("74,26 €", await WaitFor(phone, "85,95 €"));
+        Assert.DoesNotContain("74,26 €", await phone.WaitFor("85,95 €"));
 
         await phone.Looper.Run(() =>
         {
@@ -47,10 +47,10 @@ public class CardsTests
             var rows = (System.Collections.IList)list.ItemsSource;
             list.SendCellAppearing(new ViewCell { BindingContext = rows[rows.Count - 1] });
         });
-        await WaitFor(phone, "74,26 €");
+        await phone.WaitFor("74,26 €");
 
         await phone.TapText("Elettrico");
-        var screen = await WaitFor(phone, "EV RICARICA DC • 0,690 €/kWh");
+        var screen = await phone.WaitFor("EV RICARICA DC • 0,690 €/kWh");
         Assert.Contains("EV RICARICA AC • 0,550 €/kWh", screen);
         Assert.DoesNotContain("GASOLIO", screen);
     }
@@ -60,26 +60,26 @@ public class CardsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await phone.SignIn("mario.rossi@example.com", "Mario.2024");
         await phone.SelectTab(1);
-        await WaitFor(phone, "Ultimi movimenti");
+        await phone.WaitFor("Ultimi movimenti");
         await phone.TapText("Aggiungi");
         Assert.IsType<AddNewCardComponent>(phone.Foremost);
 
-        var entry = await phone.Looper.Run(() => Task.FromResult(phone.Find<Entry>()));
+        var entry = await phone.Read(() => phone.Find<Entry>());
         foreach (var (number, isValid) in new[] { ("(", false), (")", false), ("7083100100000599", false), ("70831001000009999", true) })
         {
             await phone.Type(entry, number);
-            Assert.Equal(isValid, await phone.Looper.Run(() => Task.FromResult(phone.Find<Button>(b => b.Text == "COLLEGA CARTA").IsEnabled)));
+            Assert.Equal(isValid, await phone.Read(() => phone.Find<Button>(b => b.Text == "COLLEGA CARTA").IsEnabled));
         }
         await phone.TapText("COLLEGA CARTA");
         Assert.Contains("Carta non trovata", await phone.DescribeScreen());
 
         await phone.Type(entry, "70831001000005998");
         await phone.TapText("COLLEGA CARTA");
-        await WaitFor(phone, "78,15 €");
+        await phone.WaitFor("78,15 €");
         await Swipe(phone, 3);
-        Assert.Contains("OP246QR", await WaitFor(phone, "70 ••••••••••• 5998"));
+        Assert.Contains("OP246QR", await phone.WaitFor("70 ••••••••••• 5998"));
     }
 
     [Fact]
@@ -87,17 +87,17 @@ public class CardsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        await SignIn(phone, "giulia.bianchi@example.com", "Giulia!2024");
+        await phone.SignIn("giulia.bianchi@example.com", "Giulia!2024");
         await phone.SelectTab(1);
-        await WaitFor(phone, "Ultimi movimenti");
+        await phone.WaitFor("Ultimi movimenti");
 
         await TapCardIcon(phone);
         await phone.TapText("Altre azioni");
         await Pick("Rimuovi la carta", phone);
-        await WaitFor(phone, "Rimozione carta completata");
+        await phone.WaitFor("Rimozione carta completata");
         await phone.TapText("CONTINUA");
 
-        var screen = await WaitFor(phone, "Aggiungi una nuova\nCarta carburante");
+        var screen = await phone.WaitFor("Aggiungi una nuova\nCarta carburante");
         Assert.DoesNotContain("5048", screen);
     }
 
@@ -106,9 +106,9 @@ public class CardsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await phone.SignIn("mario.rossi@example.com", "Mario.2024");
         await phone.SelectTab(1);
-        await WaitFor(phone, "Ultimi movimenti");
+        await phone.WaitFor("Ultimi movimenti");
 
         await TapCardIcon(phone);
         await phone.TapText("Altre azioni");
@@ -121,7 +121,7 @@ public class CardsTests
         await phone.TapText("CHIUDI");
 
         await Swipe(phone, 1);
-        await WaitFor(phone, "CARTA BLOCCATA");
+        await phone.WaitFor("CARTA BLOCCATA");
         await TapCardIcon(phone);
         await Pick("Sblocca la carta", phone);
         Assert.IsType<UnlockCardComponent>(phone.Foremost);
@@ -136,9 +136,9 @@ public class CardsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await phone.SignIn("mario.rossi@example.com", "Mario.2024");
         await phone.SelectTab(1);
-        await WaitFor(phone, "Ultimi movimenti");
+        await phone.WaitFor("Ultimi movimenti");
 
         await TapCardIcon(phone);
         await phone.TapText("Altre azioni");
@@ -156,9 +156,9 @@ public class CardsTests
     {
         await using var world = await World.Start(null, "--pin-display-ms", "2500");
         var phone = world.Phone;
-        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await phone.SignIn("mario.rossi@example.com", "Mario.2024");
         await phone.SelectTab(1);
-        await WaitFor(phone, "Ultimi movimenti");
+        await phone.WaitFor("Ultimi movimenti");
 
         await TapCardIcon(phone);
         await phone.TapText("MOSTRA IL PIN");
@@ -176,16 +176,16 @@ public class CardsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await phone.SignIn("mario.rossi@example.com", "Mario.2024");
         await phone.SelectTab(1);
-        await WaitFor(phone, "Ultimi movimenti");
+        await phone.WaitFor("Ultimi movimenti");
         await Swipe(phone, 2);
-        await WaitFor(phone, "Carta in attesa di autorizzazione");
+        await phone.WaitFor("Carta in attesa di autorizzazione");
 
         await phone.TapText("NUOVA RICHIESTA DI AUTORIZZAZIONE");
 
         Assert.Contains("Hai inviato una nuova richiesta di autorizzazione per la carta, controlla la tua casella email",
-            await WaitFor(phone, "Nuova richiesta inviata"));
+            await phone.WaitFor("Nuova richiesta inviata"));
     }
 
     [Fact]
@@ -193,39 +193,26 @@ public class CardsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        await SignIn(phone, "mario.rossi@example.com", "Mario.2024");
+        await phone.SignIn("mario.rossi@example.com", "Mario.2024");
         await phone.SelectTab(1);
-        await WaitFor(phone, "Ultimi movimenti");
+        await phone.WaitFor("Ultimi movimenti");
         await Swipe(phone, 2);
-        await WaitFor(phone, "Carta in attesa di autorizzazione");
+        await phone.WaitFor("Carta in attesa di autorizzazione");
         await TapCardIcon(phone);
         await Pick("Imposta come predefinita", phone);
         await phone.SelectTab(0);
-        await WaitFor(phone, "600,00€");
+        await phone.WaitFor("600,00€");
 
         await phone.TapText("600,00€");
         var screen = await phone.DescribeScreen();
         foreach (var text in new[] { "Seleziona carta carburante", "Saldo disponibile 554,70€", "Saldo disponibile 380,00€" })
             Assert.Contains(text, screen);
         await phone.TapText("•• 5022");
-        Assert.Contains("•• 5022", await WaitFor(phone, "380,00€"));
+        Assert.Contains("•• 5022", await phone.WaitFor("380,00€"));
 
         await world.Restart();
-        await SignIn(world.Phone, "mario.rossi@example.com", "Mario.2024");
-        Assert.Contains("•• 5022", await WaitFor(world.Phone, "380,00€"));
-    }
-
-    /// <summary>
-    /// Signs in from the stations header: the e-mail when the page asks for it, then the password.
-    /// </summary>
-    private static async Task SignIn(Phone phone, string email, string password)
-    {
-        await phone.TapText("ACCEDI");
-        var entries = await phone.Looper.Run(() => Task.FromResult(phone.FindAll<Entry>().ToList()));
-        if (entries.Count > 1)
-            await phone.Type(entries[0], email);
-        await phone.Type(entries[^1], password);
-        await phone.Tap(await phone.Looper.Run(() => Task.FromResult((Element)phone.Find<Button>(b => b.Text == "ACCEDI" && b.IsEnabled))));
+        await world.Phone.SignIn("mario.rossi@example.com", "Mario.2024");
+        Assert.Contains("•• 5022", await world.Phone.WaitFor("380,00€"));
     }
 
     private static async Task Swipe(Phone phone, int index)
@@ -238,7 +225,7 @@ public class CardsTests
     /// The icon in the corner of the card shown.
     /// </summary>
     private static async Task TapCardIcon(Phone phone) =>
-        await phone.Tap(await phone.Looper.Run(() => Task.FromResult(phone.FindIcon("actionable_icon.png"))));
+        await phone.Tap(await phone.Read(() => phone.FindIcon("actionable_icon.png")));
 
     /// <summary>
     /// Taps the item of the action sheet shown.
@@ -247,17 +234,5 @@ public class CardsTests
     {
         await phone.Looper.Run(() => AlertDialog.LastShown!.ClickItem(AlertDialog.LastShown.Items.ToList().IndexOf(item)));
         await phone.Settle();
-    }
-
-    /// <summary>
-    /// The screen once it shows the text (loads and card swipes finish after a delay).
-    /// </summary>
-    private static async Task<string> WaitFor(Phone phone, string text)
-    {
-        var screen = await phone.DescribeScreen();
-        for (var end = DateTime.Now.AddSeconds(15); !screen.Contains(text) && DateTime.Now < end; screen = await phone.DescribeScreen())
-            await Task.Delay(100);
-        Assert.True(screen.Contains(text), screen);
-        return screen;
     }
 }

@@ -22,8 +22,8 @@ public class RouteTests
         var phone = world.Phone;
 
         // The stations tab's search finds Bologna; its row offers the route there.
-        await phone.Type(await On(phone, () => phone.Find<Entry>()), "Bologna");
-        Assert.NotNull(await On(phone, () => phone.FindText("Città Metropolitana di Bologna 200,7 km")));
+        await phone.Type(await phone.Read(() => phone.Find<Entry>()), "Bologna");
+        Assert.NotNull(await phone.Read(() => phone.FindText("Città Metropolitana di Bologna 200,7 km")));
         await phone.Tap(await Icon(phone, "arrow_top_left.png"));
         Assert.Equal(["La tua posizione", "Bologna, Città Metropolitana di Bologna"], await Stages(phone));
 
@@ -32,7 +32,7 @@ public class RouteTests
         Assert.IsType<AddNewDirectionStageComponent>(phone.Foremost);
         await phone.TapText("La tua posizione");
         Assert.Equal(["La tua posizione", "Bologna, Città Metropolitana di Bologna", "La tua posizione"], await Stages(phone));
-        await phone.Tap(await On(phone, () => phone.FindAll<Image>().Last(i => IsFile(i.Source, "close_icon_gray"))));
+        await phone.Tap(await phone.Read(() => phone.FindAll<Image>().Last(i => IsFile(i.Source, "close_icon_gray"))));
         await phone.TapText("⇅");
         Assert.Equal(["Bologna, Città Metropolitana di Bologna", "La tua posizione"], await Stages(phone));
         await phone.TapText("⇅");
@@ -41,7 +41,7 @@ public class RouteTests
         await phone.TapText(Show);
         var map = await Itinerary(phone);
 
-        var route = await On(phone, () => map.Polylines.Single().Positions.ToList());
+        var route = await phone.Read(() => map.Polylines.Single().Positions.ToList());
         Assert.Equal(45.4642, route.First().Latitude, 3);
         Assert.Equal(11.3426, route.Last().Longitude, 3);
         var stations = await Stations(phone, map);
@@ -52,7 +52,7 @@ public class RouteTests
 
         // A station of the list is shown on the map with its detail; its address opens the maps app.
         await phone.TapText("Veltalix Bologna Stalingrado");
-        var center = await On(phone, () => map.VisibleRegion!.Center);
+        var center = await phone.Read(() => map.VisibleRegion!.Center);
         Assert.Equal(44.5130, center.Latitude, 3);
         Assert.Equal(11.3600, center.Longitude, 3);
         await phone.TapText("Via Stalingrado 55, Bologna");
@@ -76,7 +76,7 @@ public class RouteTests
         await phone.TapText("25 km");
         // In EV mode the range is required.
         Assert.False(await IsEnabled(phone));
-        await phone.Type(await On(phone, () => phone.Find<Entry>()), "190");
+        await phone.Type(await phone.Read(() => phone.Find<Entry>()), "190");
         await phone.TapText(Show);
         var map = await Itinerary(phone);
 
@@ -95,17 +95,17 @@ public class RouteTests
         await phone.Tap(await Icon(phone, "icon_directions.png"));
         await phone.Tap(await EmptyStage(phone));
         await ChooseStage(phone, "Bologna", "Bologna, Città Metropolitana di Bologna, Italia");
-        await phone.Type(await On(phone, () => phone.Find<Entry>()), "190");
+        await phone.Type(await phone.Read(() => phone.Find<Entry>()), "190");
         await phone.TapText("25 km");
         await phone.TapText(Show);
         var map = await Itinerary(phone);
 
         Assert.Equal(["Q8 Bologna Borgo Panigale", "Veltalix Bologna Stalingrado", "IP Bologna San Lazzaro"], (await Stations(phone, map)).Select(s => s.Name));
-        var circle = await On(phone, () => map.Circles.Single());
+        var circle = await phone.Read(() => map.Circles.Single());
         Assert.Equal(25000, circle.Radius.Meters);
         var start = new Microsoft.Maui.Devices.Sensors.Location(45.4642, 9.19);
         Assert.InRange(start.CalculateDistance(circle.Center.Latitude, circle.Center.Longitude, Microsoft.Maui.Devices.Sensors.DistanceUnits.Kilometers), 190, 191.5);
-        Assert.NotNull(await On(phone, () => phone.FindText("3 stazioni di servizio · Autonomia 190 km")));
+        Assert.NotNull(await phone.Read(() => phone.FindText("3 stazioni di servizio · Autonomia 190 km")));
     }
 
     [Fact]
@@ -115,7 +115,7 @@ public class RouteTests
         var phone = world.Phone;
 
         await phone.Tap(await Icon(phone, "icon_directions.png"));
-        var range = await On(phone, () => phone.Find<Entry>());
+        var range = await phone.Read(() => phone.Find<Entry>());
         await phone.Type(range, "220");
         Assert.False(await IsEnabled(phone));
 
@@ -141,12 +141,12 @@ public class RouteTests
         await using var world = await World.Start();
         var phone = world.Phone;
 
-        await phone.Type(await On(phone, () => phone.Find<Entry>()), "New York");
+        await phone.Type(await phone.Read(() => phone.Find<Entry>()), "New York");
         await phone.Tap(await Icon(phone, "arrow_top_left.png"));
         await phone.TapText(Show);
 
         Assert.IsType<ServiceStationsComponent>(phone.Foremost);
-        Assert.NotNull(await On(phone, () => phone.FindText("Si è verificato un errore durante il calcolo del percorso. Riprova più tardi.")));
+        Assert.NotNull(await phone.Read(() => phone.FindText("Si è verificato un errore durante il calcolo del percorso. Riprova più tardi.")));
     }
 
     [Fact]
@@ -158,7 +158,7 @@ public class RouteTests
         await phone.Tap(await Icon(phone, "icon_directions.png"));
         await phone.Tap(await EmptyStage(phone));
         await ChooseStage(phone, "Bologna", "Bologna, Città Metropolitana di Bologna, Italia");
-        await phone.Type(await On(phone, () => phone.Find<Entry>()), "190");
+        await phone.Type(await phone.Read(() => phone.Find<Entry>()), "190");
         await phone.TapText("25 km");
         await phone.TapText("Metano");
         await phone.TapText(Show);
@@ -166,7 +166,7 @@ public class RouteTests
         await phone.Tap(await Icon(phone, "close_icon_blue.png"));
 
         await phone.Tap(await Icon(phone, "icon_directions.png"));
-        Assert.Equal("190", (await On(phone, () => phone.Find<Entry>())).Text);
+        Assert.Equal("190", (await phone.Read(() => phone.Find<Entry>())).Text);
         Assert.Equal(["25 km", "Metano"], await Selected(phone, "DistanceFiltersPanelContent", "FuelFiltersPanelContent"));
 
         // The fuel type is the utilizer's and outlives the app.
@@ -179,7 +179,7 @@ public class RouteTests
     private static async Task ChooseStage(Phone phone, string query, string place)
     {
         Assert.IsType<AddNewDirectionStageComponent>(phone.Foremost);
-        await phone.Type(await On(phone, () => phone.Find<Entry>()), query);
+        await phone.Type(await phone.Read(() => phone.Find<Entry>()), query);
         await phone.TapText(place);
     }
 
@@ -190,13 +190,13 @@ public class RouteTests
     {
         if (phone.Foremost is not ItineraryComponent) Assert.Fail(await phone.DescribeScreen());
         await Until(phone, () => phone.FindAll<ItineraryHeader>().Any() && phone.FindAll<ItineraryMap>().Any());
-        return await On(phone, () => phone.Find<ItineraryMap>());
+        return await phone.Read(() => phone.Find<ItineraryMap>());
     }
 
     /// <summary>
     /// The stations of the carousel, in its order, as their pins on the map carry them.
     /// </summary>
-    private static Task<List<DisplayServiceStation>> Stations(Phone phone, ItineraryMap map) => On(phone, () =>
+    private static Task<List<DisplayServiceStation>> Stations(Phone phone, ItineraryMap map) => phone.Read(() =>
     {
         var names = phone.Find<ItineraryServiceStations>().ItemsSource.Cast<object>()
             .Select(item => (DisplayServiceStation)item.GetType().GetProperty("Item")!.GetValue(item)!).ToList();
@@ -205,27 +205,26 @@ public class RouteTests
     });
 
     private static Task<Label> EmptyStage(Phone phone) =>
-        On(phone, () => phone.Find<Label>(l => l.BindingContext is DisplayItineraryPlace { IsEmpty: true }));
+        phone.Read(() => phone.Find<Label>(l => l.BindingContext is DisplayItineraryPlace { IsEmpty: true }));
 
     private static Task<string[]> Stages(Phone phone) =>
-        On(phone, () => ((DirectionPage)phone.Screen()).GetStages().Select(s => s.ItineraryDenomination).ToArray());
+        phone.Read(() => ((DirectionPage)phone.Screen()).GetStages().Select(s => s.ItineraryDenomination).ToArray());
 
     private static Task<string[]> Selected(Phone phone, params string[] panels) =>
-        On(phone, () => panels.Select(p => phone.Screen().FindByName<FiltersPanelContent>(p).GetCurrentSelection().Single().Name).ToArray());
+        phone.Read(() => panels.Select(p => phone.Screen().FindByName<FiltersPanelContent>(p).GetCurrentSelection().Single().Name).ToArray());
 
     private static Task<bool> IsEnabled(Phone phone) =>
-        On(phone, () => phone.Find<Button>(b => b.Text == Show).IsEnabled);
+        phone.Read(() => phone.Find<Button>(b => b.Text == Show).IsEnabled);
 
-    private static Task<Image> Icon(Phone phone, string file) => On(phone, () => phone.FindIcon(file));
+    private static Task<Image> Icon(Phone phone, string file) => phone.Read(() => phone.FindIcon(file));
 
     private static bool IsFile(ImageSource source, string file) => source is FileImageSource f && f.File == file;
 
-    private static Task<T> On<T>(Phone phone, Func<T> read) => phone.Looper.Run(() => Task.FromResult(read()));
 
     private static async Task Until(Phone phone, Func<bool> condition)
     {
-        for (var attempt = 0; attempt < 100 && !await On(phone, condition); attempt++)
+        for (var attempt = 0; attempt < 100 && !await phone.Read(condition); attempt++)
             await Task.Delay(100);
-        Assert.True(await On(phone, condition));
+        Assert.True(await phone.Read(condition));
     }
 }

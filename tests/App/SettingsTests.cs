@@ -26,26 +26,26 @@ public class SettingsTests
     {
         await using var world = await World.Start(settings => settings.Biometry = "fingerprint");
         var phone = world.Phone;
-        await SignIn(phone, Email, Password);
+        await phone.SignIn(Email, Password);
         await phone.TapText("MAGARI PIÙ TARDI");
         await OpenSettings(phone);
 
         foreach (var text in new[] { "MR", "Mario Rossi", Email })
-            Assert.NotNull(await On(phone, () => phone.FindText(text)));
+            Assert.NotNull(await phone.Read(() => phone.FindText(text)));
 
-        var biometricSwitch = await On(phone, () => phone.Find<Switch>());
+        var biometricSwitch = await phone.Read(() => phone.Find<Switch>());
         var checks = CrossFingerprint.Requests.Count;
         try
         {
             CrossFingerprint.AuthenticationOutcome = FingerprintAuthenticationResultStatus.Failed;
             await phone.Tap(biometricSwitch);
             Assert.Equal(checks + 1, CrossFingerprint.Requests.Count);
-            Assert.False(await On(phone, () => biometricSwitch.IsToggled));
+            Assert.False(await phone.Read(() => biometricSwitch.IsToggled));
 
             CrossFingerprint.AuthenticationOutcome = FingerprintAuthenticationResultStatus.Succeeded;
             await phone.Tap(biometricSwitch);
             Assert.Equal(checks + 2, CrossFingerprint.Requests.Count);
-            Assert.True(await On(phone, () => biometricSwitch.IsToggled));
+            Assert.True(await phone.Read(() => biometricSwitch.IsToggled));
         }
         finally
         {
@@ -58,7 +58,7 @@ public class SettingsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        await SignIn(phone, Email, Password);
+        await phone.SignIn(Email, Password);
         await OpenSettings(phone);
         await phone.TapText("Modifica email");
 
@@ -67,14 +67,14 @@ public class SettingsTests
         foreach (var notANewEmail in new[] { "mario.nuovo", Email })
         {
             await phone.Type(await In<Entry>(phone, changeEmail), notANewEmail);
-            Assert.False(await On(phone, () => confirm.IsEnabled), notANewEmail);
+            Assert.False(await phone.Read(() => confirm.IsEnabled), notANewEmail);
         }
         await phone.Type(await In<Entry>(phone, changeEmail), "giulia.bianchi@example.com");
         await phone.Tap(confirm);
         Assert.Contains("Email già utilizzata", await phone.DescribeScreen());
 
         await phone.Type(await In<Entry>(phone, changeEmail), NewEmail);
-        Assert.True(await On(phone, () => confirm.IsEnabled));
+        Assert.True(await phone.Read(() => confirm.IsEnabled));
         await phone.Tap(confirm);
         var confirmation = await Step<ChangeEmailConfirm>(phone);
         Assert.Single(Codes(world, NewEmail));
@@ -87,7 +87,7 @@ public class SettingsTests
         await phone.Tap(await In<Button>(phone, completed));
 
         await AssertSignedOut(phone);
-        await SignIn(phone, NewEmail, Password);
+        await phone.SignIn(NewEmail, Password);
         await OpenSettings(phone);
         Assert.Contains(NewEmail, await phone.DescribeScreen());
     }
@@ -97,7 +97,7 @@ public class SettingsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        await SignIn(phone, Email, Password);
+        await phone.SignIn(Email, Password);
         await OpenSettings(phone);
         await phone.TapText("Modifica email");
         var changeEmail = await Step<ChangeEmail>(phone);
@@ -110,18 +110,18 @@ public class SettingsTests
         foreach (var notACode in new[] { "12345", "1234567", "12a456", "(" })
         {
             await phone.Type(code, notACode);
-            Assert.False(await On(phone, () => continueButton.IsEnabled), notACode);
+            Assert.False(await phone.Read(() => continueButton.IsEnabled), notACode);
         }
 
         var rightCode = Codes(world, NewEmail).Single();
         await phone.Type(code, ((int.Parse(rightCode) + 1) % 1_000_000).ToString("D6"));
         await phone.Tap(continueButton);
         Assert.Contains("Errore del server, attendi qualche secondo", await phone.DescribeScreen());
-        Assert.False(await On(phone, () => Ui.Descendants(phone.Screen()).OfType<ChangeEmailCompleted>().Single().IsVisible));
+        Assert.False(await phone.Read(() => Ui.Descendants(phone.Screen()).OfType<ChangeEmailCompleted>().Single().IsVisible));
 
         await phone.Type(code, rightCode);
         await phone.Tap(continueButton);
-        Assert.True(await On(phone, () => Ui.Descendants(phone.Screen()).OfType<ChangeEmailCompleted>().Single().IsVisible));
+        Assert.True(await phone.Read(() => Ui.Descendants(phone.Screen()).OfType<ChangeEmailCompleted>().Single().IsVisible));
     }
 
     [Fact]
@@ -129,7 +129,7 @@ public class SettingsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        await SignIn(phone, Email, Password);
+        await phone.SignIn(Email, Password);
         await OpenSettings(phone);
         await phone.TapText("Modifica password");
 
@@ -145,7 +145,7 @@ public class SettingsTests
         await phone.Tap(await In<Button>(phone, completed));
 
         await AssertSignedOut(phone);
-        await SignIn(phone, Email, "Nuova.2025");
+        await phone.SignIn(Email, "Nuova.2025");
         await OpenSettings(phone);
         Assert.IsType<SettingsComponent>(phone.Foremost);
     }
@@ -155,25 +155,25 @@ public class SettingsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        await SignIn(phone, Email, Password);
+        await phone.SignIn(Email, Password);
         await OpenSettings(phone);
         await phone.TapText("Modifica password");
 
         var passwordChange = await Step<PasswordChange>(phone);
         var continueButton = await In<Button>(phone, passwordChange);
         await TypePasswords(phone, passwordChange, Password, "Nuova.2025", "Nuova.2026");
-        Assert.False(await On(phone, () => continueButton.IsEnabled));
+        Assert.False(await phone.Read(() => continueButton.IsEnabled));
         Assert.Contains("Le password non coincidono", await phone.DescribeScreen());
 
         await TypePasswords(phone, passwordChange, Password, "nuova2025", "nuova2025");
-        Assert.False(await On(phone, () => continueButton.IsEnabled));
+        Assert.False(await phone.Read(() => continueButton.IsEnabled));
         Assert.Contains("La password non è corretta", await phone.DescribeScreen());
 
         // Back to the index and in again: the page takes new passwords as the first time.
-        await phone.Tap(await On(phone, () => (Element)passwordChange.FindByName("Back")));
+        await phone.Tap(await phone.Read(() => (Element)passwordChange.FindByName("Back")));
         await phone.TapText("Modifica password");
         await TypePasswords(phone, passwordChange, Password, "Nuova.2025", "Nuova.2025");
-        Assert.True(await On(phone, () => continueButton.IsEnabled));
+        Assert.True(await phone.Read(() => continueButton.IsEnabled));
     }
 
     [Fact]
@@ -181,7 +181,7 @@ public class SettingsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        await SignIn(phone, Email, Password);
+        await phone.SignIn(Email, Password);
         await OpenSettings(phone);
 
         // The index keeps the "Imposta notifiche" row hidden; its tap handler opens the page.
@@ -192,7 +192,7 @@ public class SettingsTests
             SwitchOf(page, "FuelSwitch").IsToggled = true;
             SwitchOf(page, "NorthSwitch").IsToggled = true;
         });
-        await phone.Tap(await On(phone, () => (Element)page.FindByName("Back")));
+        await phone.Tap(await phone.Read(() => (Element)page.FindByName("Back")));
 
         var tags = Airship.Instance.ContactTagGroups;
         Assert.Equal(["fuel"], tags["product_preferences"]);
@@ -200,11 +200,11 @@ public class SettingsTests
 
         await world.Restart();
         phone = world.Phone;
-        await SignIn(phone, Email, Password);
+        await phone.SignIn(Email, Password);
         await OpenSettings(phone);
         await OpenNotificationSettings(phone);
         page = await Step<NotificationSettingsPage>(phone);
-        var toggled = await On(phone, () => new[] { "FuelSwitch", "ChargingSwitch", "NorthSwitch", "CenterSwitch", "SouthSwitch" }
+        var toggled = await phone.Read(() => new[] { "FuelSwitch", "ChargingSwitch", "NorthSwitch", "CenterSwitch", "SouthSwitch" }
             .Select(name => SwitchOf(page, name).IsToggled).ToArray());
         Assert.Equal(new[] { true, false, true, false, false }, toggled);
     }
@@ -214,7 +214,7 @@ public class SettingsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        await SignIn(phone, Email, Password);
+        await phone.SignIn(Email, Password);
         await OpenSettings(phone);
 
         await phone.TapText("Cancella Profilo");
@@ -224,10 +224,10 @@ public class SettingsTests
         Assert.DoesNotContain("Sei sicuro di voler cancellare il tuo profilo?", await phone.DescribeScreen());
 
         await phone.TapText("Cancella Profilo");
-        await phone.Tap(await In<Label>(phone, await On(phone, () => phone.Find<Popup2>()), l => l.Text == "CONTINUA"));
+        await phone.Tap(await In<Label>(phone, await phone.Read(() => phone.Find<Popup2>()), l => l.Text == "CONTINUA"));
 
         await AssertSignedOut(phone);
-        await SignIn(phone, Email, Password);
+        await phone.SignIn(Email, Password);
         Assert.Contains("Controlla i dati inseriti e riprova", await phone.DescribeScreen());
     }
 
@@ -236,7 +236,7 @@ public class SettingsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        await SignIn(phone, Email, Password);
+        await phone.SignIn(Email, Password);
         await OpenSettings(phone);
 
         await phone.TapText("Privacy");
@@ -244,22 +244,8 @@ public class SettingsTests
 
         await phone.TapText("Credits");
         var credits = await Step<CreditsPage>(phone);
-        var html = await On(phone, () => (In(credits).OfType<WebView>().Single().Source as HtmlWebViewSource)?.Html);
+        var html = await phone.Read(() => (In(credits).OfType<WebView>().Single().Source as HtmlWebViewSource)?.Html);
         Assert.Contains("L'app MelteZo usa le seguenti librerie", html);
-    }
-
-    /// <summary>
-    /// Signs in from the stations header's "ACCEDI": the full form, or the password alone on the
-    /// form of the customer the device remembers.
-    /// </summary>
-    private static async Task SignIn(Phone phone, string email, string password)
-    {
-        await phone.TapText("ACCEDI");
-        var entries = await On(phone, () => phone.FindAll<Entry>().ToList());
-        if (entries.Count > 1)
-            await phone.Type(entries[0], email);
-        await phone.Type(entries[^1], password);
-        await phone.Tap(await On(phone, () => phone.Find<Button>(b => b.Text == "ACCEDI" && b.IsEnabled)));
     }
 
     /// <summary>
@@ -277,11 +263,11 @@ public class SettingsTests
     private static Task OpenSettings(Phone phone) => phone.SelectTab(2);
 
     private static async Task OpenNotificationSettings(Phone phone) =>
-        await phone.Tap(await On(phone, () => In(phone.Screen()).First(e => Ui.TextOf(e) == "Imposta notifiche")));
+        await phone.Tap(await phone.Read(() => In(phone.Screen()).First(e => Ui.TextOf(e) == "Imposta notifiche")));
 
     private static async Task TypePasswords(Phone phone, PasswordChange page, params string[] passwords)
     {
-        var entries = await On(phone, () => In(page).OfType<Entry>().ToList());
+        var entries = await phone.Read(() => In(page).OfType<Entry>().ToList());
         for (var i = 0; i < passwords.Length; i++)
             await phone.Type(entries[i], passwords[i]);
     }
@@ -293,12 +279,11 @@ public class SettingsTests
     private static Switch SwitchOf(NotificationSettingsPage page, string name) => (Switch)page.FindByName(name);
 
     private static Task<T> Step<T>(Phone phone) where T : WizardStep =>
-        On(phone, () => Ui.Descendants(phone.Screen()).OfType<T>().Single(s => s.IsVisible));
+        phone.Read(() => Ui.Descendants(phone.Screen()).OfType<T>().Single(s => s.IsVisible));
 
     private static Task<T> In<T>(Phone phone, Element within, Func<T, bool>? match = null) where T : Element =>
-        On(phone, () => In(within).OfType<T>().First(e => match?.Invoke(e) ?? true));
+        phone.Read(() => In(within).OfType<T>().First(e => match?.Invoke(e) ?? true));
 
     private static IEnumerable<Element> In(Element within) => Ui.Descendants(within);
 
-    private static Task<T> On<T>(Phone phone, Func<T> read) => phone.Looper.Run(() => Task.FromResult(read()));
 }

@@ -40,13 +40,13 @@ public class SigninTests
         await phone.SelectTab(Cards);
         var simplified = await Step(phone);
         Assert.IsType<SigninSimplified>(simplified);
-        Assert.Single(await OnMain(phone, () => Ui.Descendants(simplified).OfType<Entry>().ToList()));
+        Assert.Single(await phone.Read(() => Ui.Descendants(simplified).OfType<Entry>().ToList()));
         Assert.Contains(Mario, await Texts(phone, simplified));
 
         await TapIn(phone, simplified, "Cambia utente");
         var full = await Step(phone);
         Assert.IsType<SigninFull>(full);
-        Assert.All(await OnMain(phone, () => Ui.Descendants(full).OfType<Entry>().ToList()), entry => Assert.True(string.IsNullOrEmpty(entry.Text)));
+        Assert.All(await phone.Read(() => Ui.Descendants(full).OfType<Entry>().ToList()), entry => Assert.True(string.IsNullOrEmpty(entry.Text)));
     }
 
     [Fact]
@@ -56,8 +56,8 @@ public class SigninTests
         var phone = world.Phone;
         await phone.TapText("ACCEDI");
         var step = await Step(phone);
-        var (email, password) = await OnMain(phone, () => (Ui.Descendants(step).OfType<Entry>().First(), Ui.Descendants(step).OfType<Entry>().Last()));
-        var signin = await OnMain(phone, () => Ui.Descendants(step).OfType<FollowingButton>().Single());
+        var (email, password) = await phone.Read(() => (Ui.Descendants(step).OfType<Entry>().First(), Ui.Descendants(step).OfType<Entry>().Last()));
+        var signin = await phone.Read(() => Ui.Descendants(step).OfType<FollowingButton>().Single());
 
         await phone.Type(email, "mario.rossi@");
         Assert.False(signin.IsEnabled);
@@ -193,8 +193,8 @@ public class SigninTests
 
         var terms = await Step(phone);
         Assert.Contains("Dichiaro di aver letto l'informativa sulla privacy", await Texts(phone, terms));
-        var switches = await OnMain(phone, () => Ui.Descendants(terms).OfType<Switch>().ToList());
-        var next = await OnMain(phone, () => Ui.Descendants(terms).OfType<Button>().Single(b => b.Text == "CONTINUA"));
+        var switches = await phone.Read(() => Ui.Descendants(terms).OfType<Switch>().ToList());
+        var next = await phone.Read(() => Ui.Descendants(terms).OfType<Button>().Single(b => b.Text == "CONTINUA"));
         Assert.Equal(3, switches.Count);
         await phone.Toggle(switches[0]);
         Assert.False(next.IsEnabled);
@@ -239,28 +239,27 @@ public class SigninTests
         Assert.Contains("•• 5014", await phone.DescribeScreen());
     }
 
-    private static Task<T> OnMain<T>(Phone phone, Func<T> read) => phone.Looper.Run(() => Task.FromResult(read()));
 
     /// <summary>
     /// The step of a wizard page in front: the one raised last (highest ZIndex, then the later
     /// child); the steps it slid over stay visible beneath it.
     /// </summary>
     private static Task<WizardStep> Step(Phone phone) =>
-        OnMain(phone, () => phone.FindAll<WizardStep>().OrderBy(step => step.ZIndex).Last());
+        phone.Read(() => phone.FindAll<WizardStep>().OrderBy(step => step.ZIndex).Last());
 
     private static Task<Popup> AuthenticationPopup(Phone phone) =>
-        OnMain(phone, () => phone.Find<Popup>(popup => Ui.Descendants(popup).Any(e => Ui.TextOf(e) == "Accesso necessario")));
+        phone.Read(() => phone.Find<Popup>(popup => Ui.Descendants(popup).Any(e => Ui.TextOf(e) == "Accesso necessario")));
 
     private static Task<List<string?>> Texts(Phone phone, Element scope) =>
-        OnMain(phone, () => Ui.Descendants(scope).Select(Ui.TextOf).Where(text => text != null).ToList());
+        phone.Read(() => Ui.Descendants(scope).Select(Ui.TextOf).Where(text => text != null).ToList());
 
     private static async Task TapIn(Phone phone, Element scope, string text) =>
-        await phone.Tap(await OnMain(phone, () => Ui.Descendants(scope).First(e => Ui.TextOf(e) == text)));
+        await phone.Tap(await phone.Read(() => Ui.Descendants(scope).First(e => Ui.TextOf(e) == text)));
 
     private static async Task SignIn(Phone phone, string email, string password)
     {
         var step = await Step(phone);
-        var entries = await OnMain(phone, () => Ui.Descendants(step).OfType<Entry>().ToList());
+        var entries = await phone.Read(() => Ui.Descendants(step).OfType<Entry>().ToList());
         await phone.Type(entries[0], email);
         await phone.Type(entries[1], password);
         await TapIn(phone, step, "ACCEDI");
@@ -270,7 +269,7 @@ public class SigninTests
     {
         var step = await Step(phone);
         Assert.IsType<SigninSimplified>(step);
-        await phone.Type(await OnMain(phone, () => Ui.Descendants(step).OfType<Entry>().Single()), password);
+        await phone.Type(await phone.Read(() => Ui.Descendants(step).OfType<Entry>().Single()), password);
         await TapIn(phone, step, "ACCEDI");
     }
 
@@ -286,7 +285,7 @@ public class SigninTests
     private static async Task Close(Phone phone)
     {
         var step = await Step(phone);
-        await phone.Tap(await OnMain(phone, () => Ui.Descendants(step).OfType<Image>().First()));
+        await phone.Tap(await phone.Read(() => Ui.Descendants(step).OfType<Image>().First()));
     }
 
     /// <summary>
@@ -301,7 +300,7 @@ public class SigninTests
     }
 
     private static Task<string?> WebPage(Phone phone) =>
-        OnMain(phone, () => (phone.Find<WebView>().Source as UrlWebViewSource)?.Url);
+        phone.Read(() => (phone.Find<WebView>().Source as UrlWebViewSource)?.Url);
 
     /// <summary>
     /// What the web page does when its form is sent: posts it to the backend's page and follows its

@@ -25,11 +25,11 @@ public class StationsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        var panel = await Read(phone, () => phone.Find<NearbyPagePanel>());
-        var map = await Read(phone, () => phone.Find<NearbyPageMap>());
+        var panel = await phone.Read(() => phone.Find<NearbyPagePanel>());
+        var map = await phone.Read(() => phone.Find<NearbyPageMap>());
 
         Assert.Equal(MilanStations, await Shown(phone, panel, MilanStations));
-        Assert.Equal(["102", "101", "104", "103", "106"], await Read(phone, () => map.Pins.Select(p => (string)p.Tag!).ToArray()));
+        Assert.Equal(["102", "101", "104", "103", "106"], await phone.Read(() => map.Pins.Select(p => (string)p.Tag!).ToArray()));
         var texts = await Texts(phone, panel);
         Assert.Equal(["Q8 Milano Navigli", "1,8", "Km", "Viale Gorizia 20, Milano", "BENZINA", "1,799"], texts.SkipWhile(t => t != "Q8 Milano Navigli").Take(6));
 
@@ -73,12 +73,12 @@ public class StationsTests
         var phone = world.Phone;
 
         await ApplyFilters(phone, "GPL", "Distanza", "5 km");
-        var panel = await Read(phone, () => phone.Find<NearbyPagePanel>());
+        var panel = await phone.Read(() => phone.Find<NearbyPagePanel>());
         Assert.Equal(["Q8 Milano Navigli"], await Shown(phone, panel, MilanStations));
 
         await world.Restart();
         phone = world.Phone;
-        panel = await Read(phone, () => phone.Find<NearbyPagePanel>());
+        panel = await phone.Read(() => phone.Find<NearbyPagePanel>());
         Assert.Equal(["Q8 Milano Navigli"], await Shown(phone, panel, MilanStations));
 
         // Every fuel and brand again, within the 5 km kept.
@@ -91,7 +91,7 @@ public class StationsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        var panel = await Read(phone, () => phone.Find<NearbyPagePanel>());
+        var panel = await phone.Read(() => phone.Find<NearbyPagePanel>());
 
         await TapIcon(phone, "nearby_page_fuel_mode.png");
         var texts = await Texts(phone, panel);
@@ -106,7 +106,7 @@ public class StationsTests
         Assert.Equal(["Via Vittor Pisani 10, Milano"], await Shown(phone, panel, "Corso Lodi 15, Milano", "Via Vittor Pisani 10, Milano", "Viale Scarampo 30, Milano"));
 
         await phone.TapText("Via Vittor Pisani 10, Milano");
-        var detail = string.Join(" ", await Texts(phone, await Read(phone, () => phone.Find<NearbyPageServiceStation>())));
+        var detail = string.Join(" ", await Texts(phone, await phone.Read(() => phone.Find<NearbyPageServiceStation>())));
         Assert.Contains("LIBERO Type 2 1 Presa CCS Combo 2 1 Presa ULTRA RAPIDA 0,690 €/kWh", detail);
         Assert.Contains("SOSTA 0,10 €/min", detail);
         Assert.Contains("SESSIONE 1,00 €", detail);
@@ -117,8 +117,8 @@ public class StationsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        var map = await Read(phone, () => phone.Find<NearbyPageMap>());
-        var detail = await Read(phone, () => phone.Find<NearbyPageServiceStation>());
+        var map = await phone.Read(() => phone.Find<NearbyPageMap>());
+        var detail = await phone.Read(() => phone.Find<NearbyPageServiceStation>());
 
         await phone.Looper.Run(() => map.SendPinClicked(map.Pins.First(p => (string)p.Tag! == "102")));
         await phone.Settle();
@@ -142,10 +142,10 @@ public class StationsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        var search = await Read(phone, () => phone.Find<NearbyPageSearch>());
-        var panel = await Read(phone, () => phone.Find<NearbyPagePanel>());
-        var map = await Read(phone, () => phone.Find<NearbyPageMap>());
-        var entry = await Read(phone, () => phone.Find<Entry>());
+        var search = await phone.Read(() => phone.Find<NearbyPageSearch>());
+        var panel = await phone.Read(() => phone.Find<NearbyPagePanel>());
+        var map = await phone.Read(() => phone.Find<NearbyPageMap>());
+        var entry = await phone.Read(() => phone.Find<Entry>());
 
         await phone.Type(entry, "Milano");
         Assert.Equal(["Milano", "Milano, Città Metropolitana di Milano, Italia", "Città Metropolitana di Milano 0,0 km",
@@ -160,14 +160,14 @@ public class StationsTests
         Assert.Equal(["Bolo", "Bologna, Città Metropolitana di Bologna, Italia", "Città Metropolitana di Bologna 200,7 km"],
             await Texts(phone, search));
         await phone.Tap(await Find(phone, search, "Bologna, Città Metropolitana di Bologna, Italia"));
-        Assert.Equal(new Position(44.4949, 11.3426), await Read(phone, () => map.VisibleRegion!.Center));
+        Assert.Equal(new Position(44.4949, 11.3426), await phone.Read(() => map.VisibleRegion!.Center));
         Assert.Equal(BolognaStations, await Shown(phone, panel, BolognaStations));
 
         await phone.Type(entry, "Lambrate");
         await phone.Tap(await Find(phone, search, "IP Milano Lambrate"));
         Assert.Equal(["IP Milano Lambrate"], await Shown(phone, panel, [.. MilanStations, .. BolognaStations]));
-        Assert.Equal("103", await Read(phone, () => map.SelectedPin?.Tag));
-        Assert.Equal("IP Milano Lambrate", await Read(phone, () => Phone.VisibleTexts(phone.Find<NearbyPageServiceStation>()).First()));
+        Assert.Equal("103", await phone.Read(() => map.SelectedPin?.Tag));
+        Assert.Equal("IP Milano Lambrate", await phone.Read(() => Phone.VisibleTexts(phone.Find<NearbyPageServiceStation>()).First()));
     }
 
     [Fact]
@@ -175,7 +175,7 @@ public class StationsTests
     {
         await using var world = await World.Start();
         var phone = world.Phone;
-        var panel = await Read(phone, () => phone.Find<NearbyPagePanel>());
+        var panel = await phone.Read(() => phone.Find<NearbyPagePanel>());
 
         await phone.DragMap(new Position(45.5, 9.19));
         Assert.DoesNotContain("CERCA IN QUEST'AREA", await phone.DescribeScreen());
@@ -202,7 +202,7 @@ public class StationsTests
         Assert.Equal("android.settings.APPLICATION_DETAILS_SETTINGS package:MelteZo", $"{intent.Action} {intent.Data}");
 
         // Addresses are still found.
-        await phone.Type(await Read(phone, () => phone.Find<Entry>()), "Bolo");
+        await phone.Type(await phone.Read(() => phone.Find<Entry>()), "Bolo");
         await phone.TapText("Bologna, Città Metropolitana di Bologna, Italia");
         Assert.Contains("Veltalix Bologna Stalingrado", await phone.DescribeScreen());
 
@@ -223,7 +223,7 @@ public class StationsTests
 
         await world.Restart();
         Assert.Contains(message, await world.Phone.DescribeScreen());
-        await world.Phone.Tap(await Read(world.Phone, () => world.Phone.Find<CheckBox>()));
+        await world.Phone.Tap(await world.Phone.Read(() => world.Phone.Find<CheckBox>()));
         await world.Phone.TapText("PROCEDI");
 
         await world.Restart();
@@ -235,14 +235,14 @@ public class StationsTests
     /// </summary>
     static async Task ApplyFilters(Phone phone, params string[] taps)
     {
-        var filters = await Read(phone, () => Ui.Descendants(phone.Screen()).OfType<MapFiltersPanel>().First());
+        var filters = await phone.Read(() => Ui.Descendants(phone.Screen()).OfType<MapFiltersPanel>().First());
         await TapIcon(phone, "filter_actionable_icon.png");
         foreach (var text in taps)
             await phone.Tap(await Find(phone, filters, text));
         await phone.Tap(await Find(phone, filters, "APPLICA"));
     }
 
-    static async Task TapIcon(Phone phone, string file) => await phone.Tap(await Read(phone, () => phone.FindIcon(file)));
+    static async Task TapIcon(Phone phone, string file) => await phone.Tap(await phone.Read(() => phone.FindIcon(file)));
 
     /// <summary>
     /// Which of the names the element shows, in the order shown.
@@ -250,10 +250,8 @@ public class StationsTests
     static async Task<string[]> Shown(Phone phone, Element element, params string[] names) =>
         (await Texts(phone, element)).Where(names.Contains).ToArray();
 
-    static Task<string[]> Texts(Phone phone, Element element) => Read(phone, () => Phone.VisibleTexts(element).ToArray());
+    static Task<string[]> Texts(Phone phone, Element element) => phone.Read(() => Phone.VisibleTexts(element).ToArray());
 
     static Task<Element> Find(Phone phone, Element element, string text) =>
-        Read(phone, () => Ui.Descendants(element).First(e => Ui.TextOf(e) == text));
-
-    static Task<T> Read<T>(Phone phone, Func<T> read) => phone.Looper.Run(() => Task.FromResult(read()));
+        phone.Read(() => Ui.Descendants(element).First(e => Ui.TextOf(e) == text));
 }

@@ -31,7 +31,7 @@ public class TriggerTests
     public async Task EnteringTheSearchTagsTheContactAsADailyUser()
     {
         await using var world = await World.Start();
-        var search = await world.Phone.Looper.Run(() => Task.FromResult(world.Phone.Find<NearbyPageSearch>().Find<Entry>()));
+        var search = await world.Phone.Read(() => world.Phone.Find<NearbyPageSearch>().Find<Entry>());
 
         await world.Phone.Looper.Run(() => ((Microsoft.Maui.IView)search).IsFocused = true);
         await world.Phone.Settle();
@@ -44,10 +44,10 @@ public class TriggerTests
     {
         var before = Analytics.TrackedEvents.Count;
         await using var world = await World.Start();
-        var map = await world.Phone.Looper.Run(() => Task.FromResult(world.Phone.Find<NearbyPageMap>()));
+        var map = await world.Phone.Read(() => world.Phone.Find<NearbyPageMap>());
         var stations = (MelteZo.Provider.Core.EmbeddedServiceStationProvider)world.Phone.Services.GetService(typeof(MelteZo.Provider.Core.EmbeddedServiceStationProvider))!;
         var station = stations.ServiceStations.First(s => s.Name == "Q8 Milano Navigli");
-        var pin = await world.Phone.Looper.Run(() => Task.FromResult(map.Pins.OfType<ServiceStationPin>().First(p => (string)p.Tag == station.Id)));
+        var pin = await world.Phone.Read(() => map.Pins.OfType<ServiceStationPin>().First(p => (string)p.Tag == station.Id));
 
         await world.Phone.Looper.Run(() => map.SendPinClicked(pin));
         await world.Phone.Settle();
