@@ -58,11 +58,8 @@ public class CardsTests
     [Fact]
     public async Task AddingACardLinksOnlyAValidKnownNumber()
     {
-        await using var world = await World.Start();
+        await using var world = await StartOnCards();
         var phone = world.Phone;
-        await phone.SignIn("mario.rossi@example.com", "Mario.2024");
-        await phone.SelectTab(1);
-        await phone.WaitFor("Ultimi movimenti");
         await phone.TapText("Aggiungi");
         Assert.IsType<AddNewCardComponent>(phone.Foremost);
 
@@ -85,11 +82,8 @@ public class CardsTests
     [Fact]
     public async Task RemovingTheOnlyCardLeavesTheEmptyState()
     {
-        await using var world = await World.Start();
+        await using var world = await StartOnCards("giulia.bianchi@example.com", "Giulia!2024");
         var phone = world.Phone;
-        await phone.SignIn("giulia.bianchi@example.com", "Giulia!2024");
-        await phone.SelectTab(1);
-        await phone.WaitFor("Ultimi movimenti");
 
         await TapCardIcon(phone);
         await phone.TapText("Altre azioni");
@@ -104,11 +98,8 @@ public class CardsTests
     [Fact]
     public async Task LockAndUnlockShowTheCardAndHowToAskForIt()
     {
-        await using var world = await World.Start();
+        await using var world = await StartOnCards();
         var phone = world.Phone;
-        await phone.SignIn("mario.rossi@example.com", "Mario.2024");
-        await phone.SelectTab(1);
-        await phone.WaitFor("Ultimi movimenti");
 
         await TapCardIcon(phone);
         await phone.TapText("Altre azioni");
@@ -134,11 +125,8 @@ public class CardsTests
     [Fact]
     public async Task ContactingSupportOpensTheDialerAndTheMailComposer()
     {
-        await using var world = await World.Start();
+        await using var world = await StartOnCards();
         var phone = world.Phone;
-        await phone.SignIn("mario.rossi@example.com", "Mario.2024");
-        await phone.SelectTab(1);
-        await phone.WaitFor("Ultimi movimenti");
 
         await TapCardIcon(phone);
         await phone.TapText("Altre azioni");
@@ -154,11 +142,8 @@ public class CardsTests
     [Fact]
     public async Task ThePinOfAnActiveCardShowsOnItsBackAndHidesAgain()
     {
-        await using var world = await World.Start(null, "--pin-display-ms", "2500");
+        await using var world = await StartOnCards("mario.rossi@example.com", "Mario.2024", "--pin-display-ms", "2500");
         var phone = world.Phone;
-        await phone.SignIn("mario.rossi@example.com", "Mario.2024");
-        await phone.SelectTab(1);
-        await phone.WaitFor("Ultimi movimenti");
 
         await TapCardIcon(phone);
         await phone.TapText("MOSTRA IL PIN");
@@ -174,11 +159,8 @@ public class CardsTests
     [Fact]
     public async Task APendingCardSendsANewAuthorizationRequest()
     {
-        await using var world = await World.Start();
+        await using var world = await StartOnCards();
         var phone = world.Phone;
-        await phone.SignIn("mario.rossi@example.com", "Mario.2024");
-        await phone.SelectTab(1);
-        await phone.WaitFor("Ultimi movimenti");
         await Swipe(phone, 2);
         await phone.WaitFor("Carta in attesa di autorizzazione");
 
@@ -191,11 +173,8 @@ public class CardsTests
     [Fact]
     public async Task TheChosenFavouriteCardLeadsTheHeaderAndIsKeptForTheNextStart()
     {
-        await using var world = await World.Start();
+        await using var world = await StartOnCards();
         var phone = world.Phone;
-        await phone.SignIn("mario.rossi@example.com", "Mario.2024");
-        await phone.SelectTab(1);
-        await phone.WaitFor("Ultimi movimenti");
         await Swipe(phone, 2);
         await phone.WaitFor("Carta in attesa di autorizzazione");
         await TapCardIcon(phone);
@@ -213,6 +192,19 @@ public class CardsTests
         await world.Restart();
         await world.Phone.SignIn("mario.rossi@example.com", "Mario.2024");
         Assert.Contains("•• 5022", await world.Phone.WaitFor("380,00€"));
+    }
+
+    /// <summary>
+    /// The app started, signed in, on the customer's cards.
+    /// </summary>
+    private static async Task<World> StartOnCards(string email = "mario.rossi@example.com",
+        string password = "Mario.2024", params string[] backendOptions)
+    {
+        var world = await World.Start(null, backendOptions);
+        await world.Phone.SignIn(email, password);
+        await world.Phone.SelectTab(1);
+        await world.Phone.WaitFor("Ultimi movimenti");
+        return world;
     }
 
     private static async Task Swipe(Phone phone, int index)

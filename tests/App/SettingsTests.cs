@@ -56,10 +56,8 @@ public class SettingsTests
     [Fact]
     public async Task TheEmailChangesWithTheCodeSentToTheNewAddressAndTheCustomerIsSignedOut()
     {
-        await using var world = await World.Start();
+        await using var world = await StartOnSettings();
         var phone = world.Phone;
-        await phone.SignIn(Email, Password);
-        await OpenSettings(phone);
         await phone.TapText("Modifica email");
 
         var changeEmail = await Step<ChangeEmail>(phone);
@@ -95,10 +93,8 @@ public class SettingsTests
     [Fact]
     public async Task TheCodePageTakesOnlySixDigitsAndAWrongCodeShowsTheError()
     {
-        await using var world = await World.Start();
+        await using var world = await StartOnSettings();
         var phone = world.Phone;
-        await phone.SignIn(Email, Password);
-        await OpenSettings(phone);
         await phone.TapText("Modifica email");
         var changeEmail = await Step<ChangeEmail>(phone);
         await phone.Type(await In<Entry>(phone, changeEmail), NewEmail);
@@ -127,10 +123,8 @@ public class SettingsTests
     [Fact]
     public async Task ThePasswordChangesWithTheRightCurrentPasswordAndTheNewOneSignsIn()
     {
-        await using var world = await World.Start();
+        await using var world = await StartOnSettings();
         var phone = world.Phone;
-        await phone.SignIn(Email, Password);
-        await OpenSettings(phone);
         await phone.TapText("Modifica password");
 
         var passwordChange = await Step<PasswordChange>(phone);
@@ -153,10 +147,8 @@ public class SettingsTests
     [Fact]
     public async Task PasswordsOutsideTheRuleOrNotMatchingKeepTheButtonDisabled()
     {
-        await using var world = await World.Start();
+        await using var world = await StartOnSettings();
         var phone = world.Phone;
-        await phone.SignIn(Email, Password);
-        await OpenSettings(phone);
         await phone.TapText("Modifica password");
 
         var passwordChange = await Step<PasswordChange>(phone);
@@ -179,10 +171,8 @@ public class SettingsTests
     [Fact]
     public async Task NotificationPreferencesAreSentAsContactTagsAndKeptForTheNextStart()
     {
-        await using var world = await World.Start();
+        await using var world = await StartOnSettings();
         var phone = world.Phone;
-        await phone.SignIn(Email, Password);
-        await OpenSettings(phone);
 
         // The index keeps the "Imposta notifiche" row hidden; its tap handler opens the page.
         await OpenNotificationSettings(phone);
@@ -212,10 +202,8 @@ public class SettingsTests
     [Fact]
     public async Task DeletingTheProfileAsksFirstThenDeletesTheCustomerAndSignsOut()
     {
-        await using var world = await World.Start();
+        await using var world = await StartOnSettings();
         var phone = world.Phone;
-        await phone.SignIn(Email, Password);
-        await OpenSettings(phone);
 
         await phone.TapText("Cancella Profilo");
         Assert.Contains("Sei sicuro di voler cancellare il tuo profilo?", await phone.DescribeScreen());
@@ -234,10 +222,8 @@ public class SettingsTests
     [Fact]
     public async Task PrivacyOpensTheConfiguredAddressAndCreditsShowTheCreditsPage()
     {
-        await using var world = await World.Start();
+        await using var world = await StartOnSettings();
         var phone = world.Phone;
-        await phone.SignIn(Email, Password);
-        await OpenSettings(phone);
 
         await phone.TapText("Privacy");
         Assert.Contains($"browser {world.BackendRoot}/privacy", phone.Launchers.Opened);
@@ -261,6 +247,17 @@ public class SettingsTests
     /// The Settings tab, the root page's third.
     /// </summary>
     private static Task OpenSettings(Phone phone) => phone.SelectTab(2);
+
+    /// <summary>
+    /// The app started, signed in, on the customer's profile.
+    /// </summary>
+    private static async Task<World> StartOnSettings()
+    {
+        var world = await World.Start();
+        await world.Phone.SignIn(Email, Password);
+        await OpenSettings(world.Phone);
+        return world;
+    }
 
     private static async Task OpenNotificationSettings(Phone phone) =>
         await phone.Tap(await phone.Read(() => In(phone.Screen()).First(e => Ui.TextOf(e) == "Imposta notifiche")));
