@@ -48,12 +48,8 @@ public class CustomerCredentialsProviderApi : CustomerCredentialsProvider
 
         try
         {
-            var result = await configuration.VeltalixApiRoot
-                .AppendPathSegment("login")
-                .WithTimeout(TimeSpan.FromSeconds(configuration.ApiCallTimeoutS))
-                .WithHeader("Accept", "*/*")
-                .WithHeader("X-Client-Id", CustomerTokenHandler.ClientId)
-                .WithHeader("X-Client-Secret", CustomerTokenHandler.ClientSecret)
+            var result = await CustomerTokenHandler.GetClientRequest(configuration,
+                    configuration.VeltalixApiRoot.AppendPathSegment("login"))
                 .PostJsonAsync(new DtoCustomerCredentials(email, password))
                 .ReceiveJson<DtoSigninResult>();
 
@@ -91,7 +87,7 @@ public class CustomerCredentialsProviderApi : CustomerCredentialsProvider
 
         try
         {
-            var dtoMappUser = await GetClientRequest(configuration, configuration.VeltalixApiRoot
+            var dtoMappUser = await CustomerTokenHandler.GetClientRequest(configuration, configuration.VeltalixApiRoot
                     .AppendPathSegment("customers"))
                 .PostJsonAsync(dtoSignupCustomer)
                 .ReceiveJson<DtoMappUser>();
@@ -243,17 +239,9 @@ public class CustomerCredentialsProviderApi : CustomerCredentialsProvider
             HttpMethod.Delete, null);
     }
 
-    private static IFlurlRequest GetClientRequest(AppConfiguration configuration, Url url)
-    {
-        return url.WithTimeout(TimeSpan.FromSeconds(configuration.ApiCallTimeoutS))
-            .WithHeader("Accept", "*/*")
-            .WithHeader("X-Client-Id", CustomerTokenHandler.ClientId)
-            .WithHeader("X-Client-Secret", CustomerTokenHandler.ClientSecret);
-    }
-
     private static IFlurlRequest GetTokenRequest(AppConfiguration configuration, Url url, string? accessToken)
     {
-        return GetClientRequest(configuration, url)
+        return CustomerTokenHandler.GetClientRequest(configuration, url)
             .WithHeader("Authorization", $"Bearer {accessToken}");
     }
 
@@ -265,7 +253,7 @@ public class CustomerCredentialsProviderApi : CustomerCredentialsProvider
     {
         try
         {
-            await Send(GetClientRequest(configuration, url), method, body);
+            await Send(CustomerTokenHandler.GetClientRequest(configuration, url), method, body);
 
             return CallResult.Ok;
         }

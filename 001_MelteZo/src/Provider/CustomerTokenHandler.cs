@@ -125,6 +125,17 @@ public static class CustomerTokenHandler
     }
 
     /// <summary>
+    /// A request to the Veltalix API with the configured timeout and the client's headers.
+    /// </summary>
+    public static IFlurlRequest GetClientRequest(AppConfiguration configuration, Url url)
+    {
+        return url.WithTimeout(TimeSpan.FromSeconds(configuration.ApiCallTimeoutS))
+            .WithHeader("Accept", "*/*")
+            .WithHeader("X-Client-Id", ClientId)
+            .WithHeader("X-Client-Secret", ClientSecret);
+    }
+
+    /// <summary>
     /// Runs the call with the current access token; when the token is refused, it is renewed once
     /// and the call is tried again. The value is default unless the result is Ok.
     /// </summary>

@@ -95,7 +95,7 @@ public class ServiceStationProviderApi : ServiceStationProvider
 
         try
         {
-            var dtos = await GetClientRequest(configuration, configuration.VeltalixApiRoot
+            var dtos = await CustomerTokenHandler.GetClientRequest(configuration, configuration.VeltalixApiRoot
                     .AppendPathSegment("stations")
                     .AppendPathSegment("availability")
                     .SetQueryParam("ids", string.Join(",", ids)))
@@ -139,14 +139,6 @@ public class ServiceStationProviderApi : ServiceStationProvider
             .SetQueryParam("size", size);
     }
 
-    private static IFlurlRequest GetClientRequest(AppConfiguration configuration, Url url)
-    {
-        return url.WithTimeout(TimeSpan.FromSeconds(configuration.ApiCallTimeoutS))
-            .WithHeader("Accept", "*/*")
-            .WithHeader("X-Client-Id", CustomerTokenHandler.ClientId)
-            .WithHeader("X-Client-Secret", CustomerTokenHandler.ClientSecret);
-    }
-
     /// <summary>
     /// GET {root}/stations with the query the caller sets, mapped with the configured fuel
     /// products, connector and charging types and the current currency.
@@ -157,7 +149,7 @@ public class ServiceStationProviderApi : ServiceStationProvider
 
         try
         {
-            var dtos = await GetClientRequest(configuration,
+            var dtos = await CustomerTokenHandler.GetClientRequest(configuration,
                     setQuery(configuration.VeltalixApiRoot.AppendPathSegment("stations")))
                 .GetJsonAsync<DtoServiceStations>();
 
