@@ -6,6 +6,7 @@ using MelteZo.Hosting;
 using MelteZo.Platforms.Android.Handlers;
 using MelteZo.Platforms.Android.Ioc;
 using MelteZo.Ux;
+using Maui.GoogleMaps;
 using Maui.GoogleMaps.Android;
 using MR.Gestures;
 using Plugin.Fingerprint;

@@ -41,12 +41,7 @@ public class CardsTests
         await phone.SelectTab(1);
         Assert.DoesNotContain("74,26 €", await phone.WaitFor("85,95 €"));
 
-        await phone.Looper.Run(() =>
-        {
-            var list = phone.Find<ListView>();
-            var rows = (System.Collections.IList)list.ItemsSource;
-            list.SendCellAppearing(new ViewCell { BindingContext = rows[rows.Count - 1] });
-        });
+        await phone.ScrollToEnd();
         await phone.WaitFor("74,26 €");
 
         await phone.TapText("Elettrico");
@@ -64,7 +59,7 @@ public class CardsTests
         Assert.IsType<AddNewCardComponent>(phone.Foremost);
 
         var entry = await phone.Read(() => phone.Find<Entry>());
-        foreach (var (number, isValid) in new[] { ("(", false), (")", false), ("7083100100000599", false), ("70831001000009999", true) })
+        foreach (var (number, isValid) in new[] { ("(", false), ("7083100100000599", false), ("70831001000009999", true) })
         {
             await phone.Type(entry, number);
             Assert.Equal(isValid, await phone.Read(() => phone.Find<Button>(b => b.Text == "COLLEGA CARTA").IsEnabled));

@@ -3,6 +3,8 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using Host;
+using MelteZo.Model;
+using MelteZo.Provider.Core;
 using MelteZo.Ux;
 using MelteZo.Vue;
 using Microsoft.Maui.Controls;
@@ -148,10 +150,14 @@ public class SigninTests
         var phone = world.Phone;
         await phone.TapText("ACCEDI");
         await SignIn(phone, Giulia, "Giulia!2024");
+        await StationsTests.ApplyFilters(phone, "Distanza", "5 km");
 
         await SignOut(phone);
         Assert.IsType<ServiceStationsComponent>(phone.Foremost);
         Assert.Contains("ACCEDI", await phone.DescribeScreen());
+        // The next start searches as the customer did, anonymously.
+        var kept = await ((UtilizerProvider)phone.Services.GetService(typeof(UtilizerProvider))!).GetUtilizer();
+        Assert.Equal(5, Assert.IsType<Anonymous>(kept).ServiceStationDistanceKm);
         await phone.SelectTab(Cards);
         await TapIn(phone, await AuthenticationPopup(phone), "ACCEDI");
         await SignIn(phone, Giulia, "Giulia!2024");

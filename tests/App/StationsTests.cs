@@ -233,7 +233,7 @@ public class StationsTests
     /// <summary>
     /// Opens the filters from the stations panel, taps each text in turn on them, and applies.
     /// </summary>
-    static async Task ApplyFilters(Phone phone, params string[] taps)
+    internal static async Task ApplyFilters(Phone phone, params string[] taps)
     {
         var filters = await phone.Read(() => Ui.Descendants(phone.Screen()).OfType<MapFiltersPanel>().First());
         await TapIcon(phone, "filter_actionable_icon.png");

@@ -1,4 +1,5 @@
 using AirshipDotNet;
+using MelteZo.Push.Service;
 using MelteZo.Ux;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.Maui.Controls;
@@ -17,26 +18,31 @@ public class TriggerTests
     public async Task EveryStartAndResumeSendsThePushRegistrationWithItsStateKeptOnTheDevice()
     {
         var before = Count("push_registration");
+        var started = DateTime.Now;
         await using var world = await World.Start();
         Assert.Equal(before + 1, Count("push_registration"));
+        var state = (IStateProvider)world.Phone.Services.GetService(typeof(IStateProvider))!;
+        var lastOpenAtStart = state.GetState().PushRegistrationState.CurrentLastOpenApp;
+        Assert.InRange(lastOpenAtStart, started, DateTime.Now);
 
         await world.Phone.Resume();
         Assert.Equal(before + 2, Count("push_registration"));
-
-        var preferences = await File.ReadAllTextAsync(Path.Combine(world.Phone.Settings.DataFolder, "preferences.json"));
-        Assert.Contains("PushRegistrationState", preferences);
+        Assert.True(state.GetState().PushRegistrationState.CurrentLastOpenApp > lastOpenAtStart);
     }
 
     [Fact]
     public async Task EnteringTheSearchTagsTheContactAsADailyUser()
     {
         await using var world = await World.Start();
+        // Only what this run adds: earlier runs of the app may have tagged the contact already.
+        Airship.Instance.EditContactTagGroups().RemoveTags(["daily_user"], "daily_user").Apply();
         var search = await world.Phone.Read(() => world.Phone.Find<NearbyPageSearch>().Find<Entry>());
 
         await world.Phone.Looper.Run(() => ((Microsoft.Maui.IView)search).IsFocused = true);
         await world.Phone.Settle();
 
-        Assert.Contains("daily_user", Airship.Instance.ContactTagGroups["daily_user"]);
+        Assert.True(Airship.Instance.ContactTagGroups.TryGetValue("daily_user", out var tags), "no daily_user tag group");
+        Assert.Contains("daily_user", tags);
     }
 
     [Fact]

@@ -1,7 +1,6 @@
 using MelteZo.Extension;
 using MelteZo.Model;
 using MelteZo.Store;
-using MelteZo.Tests.Store;
 using Microsoft.Maui.Devices.Sensors;
 using VuexSharp;
 using Xunit;

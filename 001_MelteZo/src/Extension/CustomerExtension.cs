@@ -6,6 +6,7 @@ using MelteZo.Provider.Core;
 using MelteZo.Store;
 using MelteZo.Store.Core;
 using Microsoft.Maui.ApplicationModel;
+using VuexSharp.Extension;
 
 
 namespace MelteZo.Extension

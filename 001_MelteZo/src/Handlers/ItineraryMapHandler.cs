@@ -1,5 +1,6 @@
 using System;
 using Android.Gms.Maps;
+using Maui.GoogleMaps;
 using Maui.GoogleMaps.Handlers;
 
 namespace MelteZo.Handlers

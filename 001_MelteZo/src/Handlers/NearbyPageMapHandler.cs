@@ -1,7 +1,9 @@
 using System;
 using Android.Gms.Maps;
 using MelteZo.Ux;
+using Maui.GoogleMaps;
 using Maui.GoogleMaps.Handlers;
+using Maui.GoogleMaps.Platforms.Android;
 using Microsoft.Maui;
 using Microsoft.Maui.Handlers;
 

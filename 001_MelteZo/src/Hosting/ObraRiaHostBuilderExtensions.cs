@@ -3,6 +3,7 @@ using Android.OS;
 using Android.Views;
 using MelteZo.Handlers;
 using MelteZo.Ux;
+using Maui;
 using Maui.GoogleMaps.Android;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Hosting;

@@ -1,4 +1,5 @@
 using MelteZo.Provider.Core;
+using Microsoft.AppCenter.Analytics;
 
 namespace MelteZo.Provider;
 

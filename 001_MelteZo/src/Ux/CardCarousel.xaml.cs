@@ -1,3 +1,4 @@
+using CommunityToolkit.Maui.Layouts;
 using MelteZo.Model;
 using MelteZo.Model.Core;
 using NGettext;

@@ -10,13 +10,17 @@ using MelteZo.Ux.Pages.Cards_Components;
 using MelteZo.Ux.Popups;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
+using InfiniteScrolling;
 using Application = Microsoft.Maui.Controls.Application;
 using Color = Microsoft.Maui.Graphics.Color;
 using static Microsoft.Maui.Controls.Application;
 using Microsoft.Maui.Controls.Shapes;
+using PanCardView;
 using ContentPage = Microsoft.Maui.Controls.ContentPage;
 using View = Microsoft.Maui.Controls.View;
 using Microsoft.Maui.Devices;
+using Sharpnado.CollectionView.Maui;
+using Plugin.Fingerprint;
 using Microsoft.Maui.Layouts;
 
 namespace MelteZo.Ux;

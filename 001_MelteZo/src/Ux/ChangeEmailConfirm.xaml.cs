@@ -2,6 +2,7 @@ using MelteZo.Model.Core;
 using MelteZo.Extension;
 using MelteZo.Model;
 using MelteZo.Service.Core;
+using Maui.Skeleton;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;

@@ -5,6 +5,7 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using NGettext;
 using MelteZo.Model.Core;
+using Cui = CommunityToolkit.Maui;
 namespace MelteZo.Ux
 {
 	public partial class ContactSupportButton : AbsoluteLayout,LocalizableElement

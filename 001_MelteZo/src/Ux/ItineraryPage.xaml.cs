@@ -1,4 +1,6 @@
 using Autofac;
+using CommunityToolkit.Maui.Converters;
+using DebounceThrottle;
 using MelteZo.Extension;
 using MelteZo.Model;
 using MelteZo.Model.Core;

@@ -1,10 +1,12 @@
 #nullable disable
 
 using Timer = System.Timers.Timer;
+using PanCardView.EventArgs;
 using MelteZo.ViewModel;
 using MelteZo.Model.Core;
 using MelteZo.Model;
 using Flurl;
+using MR.Gestures;
 using Frame = Microsoft.Maui.Controls.Frame;
 using Label = Microsoft.Maui.Controls.Label;
 using StackLayout = Microsoft.Maui.Controls.StackLayout;

@@ -1,3 +1,4 @@
+using CommunityToolkit.Maui.Layouts;
 using MelteZo.Model.Core;
 using Microsoft.Maui.Controls.Internals;
 using NGettext;

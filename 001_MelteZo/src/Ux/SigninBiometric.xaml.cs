@@ -1,6 +1,9 @@
 using MelteZo.Model;
 using MelteZo.Model.Core;
+using MelteZo.Store.Core;
 using NGettext;
+using Plugin.Fingerprint;
+using Plugin.Fingerprint.Abstractions;
 using Flurl;
 using MelteZo.Resources;
 using MelteZo.Store;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.Views.InputMethods;
+using CommunityToolkit.Maui.Views;
 using MelteZo.Extension;
 using MelteZo.Model;
 using MelteZo.Model.Core;

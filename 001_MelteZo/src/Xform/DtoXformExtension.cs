@@ -3,6 +3,7 @@ using MelteZo.Dto;
 using MelteZo.Extension;
 using MelteZo.Model;
 using Microsoft.Maui.Devices.Sensors;
+using Currency = MelteZo.Model.Currency;
 
 namespace MelteZo.Xform;
 

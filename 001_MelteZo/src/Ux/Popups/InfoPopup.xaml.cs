@@ -1,3 +1,4 @@
+using CommunityToolkit.Maui.Views;
 using MelteZo.ViewModel;
 using System.Collections.ObjectModel;
 using NGettext;

@@ -6,9 +6,12 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 
+using Maui.Skeleton;
+using Maui.Skeleton.Animations;
 
 
 using VueSharp;
+using VuexSharp;
 
 using NGettext;
 

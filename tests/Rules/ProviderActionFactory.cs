@@ -1,7 +1,7 @@
 using MelteZo.Provider.Core;
 using VuexSharp;
 
-namespace MelteZo.Tests.Store;
+namespace MelteZo.Tests.Rules;
 
 /// <summary>
 /// Constructs each action with the given UtilizerProvider when its constructor takes one.

@@ -2,7 +2,7 @@ using MelteZo.Model;
 using MelteZo.Model.Core;
 using MelteZo.Provider.Core;
 
-namespace MelteZo.Tests.Store;
+namespace MelteZo.Tests.Rules;
 
 /// <summary>
 /// Keeps the utilizer, the customers and the credentials in memory, as the device would.
