@@ -5,7 +5,7 @@
 //   of the map shown) | pick <text> (an item of the action sheet shown) | toggle <n> (the n-th switch
 //   shown) | web <url> (the page of the web view shown navigates there) | resume | events |
 //   icon <image file> (the icon shown) | check <n> (the n-th check box shown) | drag <lat,lng> (the map)
-//   | swipe <n> (the cards carousel shown to its n-th card)
+//   | swipe <n> (the cards carousel shown to its n-th card) | scroll (the list shown to its end)
 // Options: --data <folder> --language <culture> --config <uri> --web <uri> --maps <uri>
 //          --location <lat,lng|off> --location-permission <granted|denied> --biometry <none|fingerprint|face>
 using System.Globalization;
@@ -70,6 +70,7 @@ while (Console.ReadLine() is { } line)
                 await phone.Looper.Run(() => phone.Find<PanCardView.CardsView>().SwipeTo(int.Parse(argument) - 1));
                 await phone.Settle();
                 break;
+            case "scroll": await phone.ScrollToEnd(); break;
             case "resume": await phone.Resume(); break;
             case "icon": await phone.Tap(await phone.Looper.Run(() => Task.FromResult(phone.FindIcon(argument)))); break;
             case "check":

@@ -1,8 +1,8 @@
 // Stands in for the phone's touch screen and keyboard: whoever plays the user finds what the
 // foremost screen shows by its text, type or icon, taps it (a button is clicked, a check box
 // ticked or unticked, any other view reaches the nearest tap listener, as a touch would), types
-// into entries, flips switches, selects tabs and drags the map; and the web page shown in a web
-// view navigates, as its links and forms would make it.
+// into entries, flips switches, selects tabs, scrolls lists and drags the map; and the web page
+// shown in a web view navigates, as its links and forms would make it.
 using System.Reflection;
 using Microsoft.Maui.Controls;
 
@@ -114,6 +114,26 @@ public static class Touchscreen
     public static async Task Toggle(this Phone phone, Switch toggle)
     {
         await phone.Looper.Run(() => toggle.IsToggled = !toggle.IsToggled);
+        await phone.Settle();
+    }
+
+    /// <summary>
+    /// Scrolls the list shown to its end: its rows appear one after the other down to its last,
+    /// each made from the list's template as the platform list makes the rows it shows.
+    /// </summary>
+    public static async Task ScrollToEnd(this Phone phone)
+    {
+        await phone.Looper.Run(() =>
+        {
+            var list = phone.Find<ListView>();
+            foreach (var item in list.ItemsSource.Cast<object>().ToList())
+            {
+                var template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
+                var row = (Cell)template.CreateContent();
+                row.BindingContext = item;
+                list.SendCellAppearing(row);
+            }
+        });
         await phone.Settle();
     }
 
