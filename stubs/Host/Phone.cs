@@ -161,8 +161,7 @@ public sealed class Phone
 
         foreach (var item in items)
         {
-            var rowTemplate = template is DataTemplateSelector selector ? selector.SelectTemplate(item, (BindableObject)element) : template;
-            var content = rowTemplate.CreateContent();
+            var content = CreateRow(template, item, (BindableObject)element);
             var view = content is ViewCell cell ? cell.View : content as View;
             if (view == null)
                 continue;
@@ -170,6 +169,12 @@ public sealed class Phone
             yield return view;
         }
     }
+
+    /// <summary>
+    /// What a list's template makes for one of its items: a cell for a ListView, a view otherwise.
+    /// </summary>
+    public static object CreateRow(DataTemplate template, object item, BindableObject list) =>
+        (template is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : template).CreateContent();
 
     private void SetDevice()
     {

@@ -128,8 +128,7 @@ public static class Touchscreen
             var list = phone.Find<ListView>();
             foreach (var item in list.ItemsSource.Cast<object>().ToList())
             {
-                var template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
-                var row = (Cell)template.CreateContent();
+                var row = (Cell)Phone.CreateRow(list.ItemTemplate, item, list);
                 row.BindingContext = item;
                 list.SendCellAppearing(row);
             }
