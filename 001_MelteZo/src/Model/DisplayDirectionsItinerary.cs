@@ -40,8 +40,8 @@ namespace MelteZo.Model
         public DisplayDirectionsItinerary (DisplayItinerary itinerary, IList<ItineraryLocation>? detailedPolyline, IList<Location>? overviewPolyline, IEnumerable<DisplayServiceStation> serviceStations, double? range, int? serviceStationMaxDistanceKm, ItineraryLocation? rangeNearestLocation, string? fuelTypeId)
         {
             this.Itinerary = itinerary;
-            this.DetailedPolyline = new (detailedPolyline);
-            this.OverviewPolyline = new (overviewPolyline);
+            this.DetailedPolyline = new (detailedPolyline ?? Array.Empty<ItineraryLocation>());
+            this.OverviewPolyline = new (overviewPolyline ?? Array.Empty<Location>());
             this.ServiceStations = new (serviceStations);
             this.Range = range;
             this.ServiceStationMaxDistanceKm = serviceStationMaxDistanceKm;
