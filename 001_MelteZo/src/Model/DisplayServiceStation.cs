@@ -921,10 +921,15 @@ public partial class DisplayServiceStation : LocalizableElement, GeotaggedEntity
 	}
 
 	/// <summary>
-	/// Raises only Status. Changes made to connector statuses inside the existing collection never
+	/// Raises Status and the availability properties derived from it. Changes made to connector statuses inside the existing collection never
 	/// go through the ChargingStations setter, so callers signal them here.
 	/// </summary>
-	public void RaiseStatusChanged() => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Status)));
+	public void RaiseStatusChanged()
+	{
+		RaisePropertyChanged(nameof(AvailabilityDescription));
+		RaisePropertyChanged(nameof(AvailabilityColor));
+		PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Status)));
+	}
 
 	/// <summary>
 	/// Folds every connector status into one value. Any 1 wins, otherwise any 0, otherwise 2. An
