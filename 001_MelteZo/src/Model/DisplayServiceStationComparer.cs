@@ -25,8 +25,8 @@ namespace MelteZo.Model
         }
 
         /// <summary>
-        /// Never returns 0, so equal distances or equal prices still order one way; callers must
-        /// not rely on Compare(x, x) being 0 or on ties staying in input order.
+        /// Equal distances, and in the cheap search equal prices with equal distances, compare as 0;
+        /// callers must not rely on ties staying in input order.
         /// </summary>
         public int Compare(DisplayServiceStation x, DisplayServiceStation y)
         {
@@ -37,7 +37,7 @@ namespace MelteZo.Model
                 case SearchType.Near:
                     // A null station or null distance makes the lifted comparison false, so that
                     // station is treated as the greater one.
-                    comparison = (x?.Distance < y?.Distance) ? -1 : 1;
+                    comparison = CompareDistance(x, y);
                     break;
                 case SearchType.Cheap:
                     decimal priceX = GetComparablePrice(x, FuelTypeId, ObsoletePricePastDays),
@@ -47,7 +47,7 @@ namespace MelteZo.Model
                     // same price the nearest comes first.
                     if (priceX == priceY)
                     {
-                        comparison = (x?.Distance < y?.Distance) ? -1 : 1;
+                        comparison = CompareDistance(x, y);
                     }
                     else
                     {
@@ -62,6 +62,29 @@ namespace MelteZo.Model
             }
 
             return comparison;
+        }
+
+        private static int CompareDistance(DisplayServiceStation x, DisplayServiceStation y)
+        {
+            var distanceX = x?.Distance;
+            var distanceY = y?.Distance;
+
+            if (distanceX < distanceY)
+            {
+                return -1;
+            }
+
+            if (distanceY < distanceX)
+            {
+                return 1;
+            }
+
+            if (distanceX.HasValue == distanceY.HasValue)
+            {
+                return 0;
+            }
+
+            return distanceX.HasValue ? -1 : 1;
         }
 
         private static decimal GetComparablePrice(DisplayServiceStation displayServiceStation, string fuelTypeId, int obsoletePricePastDays)
