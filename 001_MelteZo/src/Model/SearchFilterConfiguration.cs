@@ -34,13 +34,13 @@ namespace MelteZo.Model
 
             // Id order is ignored: sets match when the counts agree and every id here is found in
             // the other, e.g. ["a","b"] matches ["b","a"].
-            var areSameFuelTypes = filterConfiguration.FuelTypeIds != null
+            var areSameFuelTypes = (fuelTypeIds == null) == (filterConfiguration.FuelTypeIds == null)
                                    && (fuelTypeIds == null
                                        ? filterConfiguration.fuelTypeIds == null
                                        : fuelTypeIds.Count() == filterConfiguration.fuelTypeIds.Count() &&
                                          fuelTypeIds.All(item => filterConfiguration.fuelTypeIds.Contains(item)));
 
-            var areSameFuelBrands = filterConfiguration.FuelBrandIds != null
+            var areSameFuelBrands = (fuelBrandIds == null) == (filterConfiguration.FuelBrandIds == null)
                                     && (fuelBrandIds == null
                                         ? filterConfiguration.FuelBrandIds == null
                                         : fuelBrandIds.Length == filterConfiguration.FuelBrandIds.Length &&
@@ -49,14 +49,14 @@ namespace MelteZo.Model
 
             // Count() and Contains() enumerate the sequences, so a lazy query is re-run for every
             // item checked.
-            var areSameChargingTypes = filterConfiguration.ChargingTypeIds != null
+            var areSameChargingTypes = (chargingTypeIds == null) == (filterConfiguration.ChargingTypeIds == null)
                                        && (chargingTypeIds == null
                                            ? filterConfiguration.ChargingTypeIds == null
                                            : chargingTypeIds.Count() == filterConfiguration.ChargingTypeIds.Count() &&
                                              chargingTypeIds.All(item =>
                                                  filterConfiguration.chargingTypeIds.Contains(item)));
 
-            var areSameConnectorTypes = filterConfiguration.ConnectorTypeIds != null
+            var areSameConnectorTypes = (connectorTypeIds == null) == (filterConfiguration.ConnectorTypeIds == null)
                                         && (connectorTypeIds == null
                                             ? filterConfiguration.ConnectorTypeIds == null
                                             : connectorTypeIds.Count() ==
