@@ -67,7 +67,12 @@ public readonly struct ServiceStationQuery
         }
 
         // Brand order is ignored; only the count and membership of ids are compared.
-        if (!FuelBrandIds.IsDefault)
+        if (FuelBrandIds.IsDefaultOrEmpty != query.FuelBrandIds.IsDefaultOrEmpty)
+        {
+            return false;
+        }
+
+        if (!FuelBrandIds.IsDefaultOrEmpty)
         {
             if (FuelBrandIds.Length != query.FuelBrandIds.Count())
             {
