@@ -140,6 +140,11 @@ namespace Android.App
 
         public bool IsShowing { get; private set; }
 
+        /// <summary>
+        /// Raised when the user cancels the dialog with the back key or a tap outside it.
+        /// </summary>
+        public event EventHandler? CancelEvent;
+
         public void SetOnShowListener(IDialogInterfaceOnShowListener? listener)
         {
             onShowListener = listener;

@@ -41,6 +41,7 @@ namespace MelteZo.Platforms.Android.Handlers
             });
 
             var dialog = alertDialogBuilder.Create();
+            dialog.CancelEvent += (sender, args) => tcs.TrySetResult(cancel);
             // The negative button can only be styled once the dialog is shown.
             dialog.SetOnShowListener(new OnShowListener(dialog));
             dialog.Show();
