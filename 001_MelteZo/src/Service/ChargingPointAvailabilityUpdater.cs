@@ -56,11 +56,11 @@ namespace MelteZo.Service
                     {
                         foreach (var updatedAvailability in updatedAvailabilities)
                         {
-                            // The match is by station id only, so the first displayed point of
-                            // that station is compared with every updated point of it. Example:
-                            // displayed A/1 Free, updated A/2 Busy reports A/2 as changed.
+                            // The match is by station id and point id, so each updated point is
+                            // compared with the same displayed point.
                             var previousAvailability = previousAvailabilities
-                                                                .Where(x => x.ServiceStationId == updatedAvailability.ServiceStationId)
+                                                                .Where(x => x.ServiceStationId == updatedAvailability.ServiceStationId
+                                                                            && x.ConnectorId == updatedAvailability.ConnectorId)
                                                                 .Cast<ChargingPointAvailability?>()
                                                                 .FirstOrDefault();
 
