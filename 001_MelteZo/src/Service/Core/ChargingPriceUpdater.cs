@@ -26,6 +26,7 @@ public class ChargingPriceUpdater
     private EvConfigurationProvider EvConfigurationProvider { get; }
     private bool _isUpdating;
     private string _preferredChargingTypeId;
+    private int _updateRun;
 
     private CancellationTokenSource? Cts
     {
@@ -163,6 +164,7 @@ public class ChargingPriceUpdater
         }
 
         _preferredChargingTypeId = preferredChargingTypeId;
+        var run = ++_updateRun;
         IsUpdating = true;
         // A new source replaces the one StopUpdating disposed; the token is taken now, so a later
         // StopUpdating cancels this run.
@@ -178,7 +180,10 @@ public class ChargingPriceUpdater
             isCompletedSuccessfully = false;
         }
 
-        IsUpdating = false;
+        if (run == _updateRun)
+        {
+            IsUpdating = false;
+        }
         return isCompletedSuccessfully;
     }
 
