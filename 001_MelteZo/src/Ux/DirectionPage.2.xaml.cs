@@ -46,8 +46,8 @@ public partial class DirectionPage : PushablePage, DirectionVisual, LocalizableE
 	
 	private void HandleRangeTextChaged(object? sender, TextChangedEventArgs e)
 	{
-		// Empty text counts as 0; non-numeric input throws, since int.Parse is used.
-		var intVal = e.NewTextValue.IsNullOrEmpty() ? 0 : int.Parse(e.NewTextValue);
+		// Empty or non-numeric text counts as 0.
+		var intVal = e.NewTextValue.IsNullOrEmpty() || !int.TryParse(e.NewTextValue, out var parsed) ? 0 : parsed;
 		if(intVal > Constants.MAX_RADIUS_KM)
 		{
 			// Clamps to the first two digits, so 350 becomes 35. A value over the max with fewer
