@@ -59,6 +59,12 @@ public class RouteTests
         Assert.Contains("maps 44.513,11.36 Veltalix Bologna Stalingrado", phone.Launchers.Opened);
         var tapped = stations.Single(s => s.Name == "Veltalix Bologna Stalingrado");
         Assert.Equal(("1,719", "€/l"), (tapped.ItineraryCarouselListPrice, tapped.ItineraryCarouselPriceUnit));
+
+        // A station's pin dims the others; tapping the position's pin gives each its own back.
+        await phone.Looper.Run(() => map.SendPinClicked(map.Pins.First(p => p.Type == Maui.GoogleMaps.PinType.Place)));
+        await phone.Looper.Run(() => map.SendPinClicked(map.Pins.First(p => p.Type != Maui.GoogleMaps.PinType.Place)));
+        await phone.Settle();
+        Assert.DoesNotContain("transparent_pin", await phone.Read(() => map.Pins.Select(p => p.Icon.BundleName).ToList()));
     }
 
     [Fact]

@@ -246,10 +246,10 @@ public partial class ItineraryMap : Map
         DisplayServiceStation serviceStation;
         if (_latestSelectedPin != null && _latestSelectedPin != pin)
         {
-            // When nothing is selected now, the old pin gets back its own station icon; when
-            // another pin takes over, the old one is dimmed to the transparent icon like the other
+            // When no station pin is selected now, the old pin gets back its own station icon; when
+            // another station pin takes over, the old one is dimmed to the transparent icon like the other
             // station pins.
-            string iconName = pin is null ?
+            string iconName = pin is null || pin.Type != PinType.Place ?
                 _latestSelectedPin.Tag is DisplayServiceStation serviceStationTag ? !serviceStationTag.IsInEvContext ? "service_station_pin" : serviceStationTag.Status.HasValue ? $"charging_station_pin_{serviceStationTag.Status.Value}" : "charging_station_pin_2"
                 : "service_station_pin"
                 : "transparent_pin";
@@ -259,9 +259,9 @@ public partial class ItineraryMap : Map
             _latestSelectedPin.ZIndex = 1;
             _latestSelectedPin = null;
 
-            // Full deselection: every station pin dimmed by an earlier selection gets its normal
+            // No station pin selected any more: every station pin dimmed by an earlier selection gets its normal
             // icon again.
-            if (pin is null)
+            if (pin is null || pin.Type != PinType.Place)
             {
                 string bundleName = "transparent_pin";
                 // The ToList call is what forces the lazy Select to run; without it no icon would
