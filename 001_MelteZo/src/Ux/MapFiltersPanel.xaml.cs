@@ -24,6 +24,7 @@ public partial class MapFiltersPanel : Frame
 	string? _localizedConnectorOption;
 
 	bool _panelHeaderIsReady;
+	double _panStartTranslationY;
 	/// <summary>
 	/// Completed once, by the first PanelHeader.SizeChanged, so Present can wait until the header
 	/// has a real height before sizing the panel. SetResult throws if called twice, which is why
@@ -449,7 +450,7 @@ public partial class MapFiltersPanel : Frame
 	/// </summary>
 	public async Task Present()
     {
-		if (!_panelHeaderIsReady)
+		if (!_panelHeaderIsReady && PanelHeader.Height <= 0)
 		{
 			PanelHeader.SizeChanged += OnPanelHeaderSizeChanged;
 			await _panelHeaderReadyTaskCompletionSource.Task;
@@ -473,8 +474,12 @@ public partial class MapFiltersPanel : Frame
 
 		switch (panInfo.StatusType)
 		{
+			case GestureStatus.Started:
+				_panStartTranslationY = panel.TranslationY;
+				break;
+
 			case GestureStatus.Running:
-				var newY = panel.TranslationY + panInfo.TotalY;
+				var newY = _panStartTranslationY + panInfo.TotalY;
 				if (newY <= 0)
 				{
 					panel.TranslationY = 0;
