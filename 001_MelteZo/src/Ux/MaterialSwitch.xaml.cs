@@ -583,6 +583,12 @@ namespace MelteZo.Ux
                 {
                     // wait a bit before the animation starts due to programmatic change
                     await Task.Delay(500);
+
+                    // A newer state set during the wait animates on its own.
+                    if (IsOn != isOn)
+                    {
+                        return;
+                    }
                 }
 
                 double targetX = GetAnimationTargetX(isOn.Value);
