@@ -639,6 +639,7 @@ namespace MelteZo.Ux
                     await SetVisualState(NearbyPagePanelVisualState.Collapsed, true);
                 break;
             }
+            case NearbyPagePanelVisualState.Default:
             case NearbyPagePanelVisualState.Collapsed:
             {
                 await SetVisualState(NearbyPagePanelVisualState.Normal, true);
@@ -646,7 +647,7 @@ namespace MelteZo.Ux
             }
             default:
             {
-                // Default cannot reach this switch from a tap, so it is reported as out of range.
+                // Any state not handled above is reported as out of range.
                 throw new ArgumentOutOfRangeException($"{VisualState.ToString()} can't be tapped");
             }
         }
@@ -694,13 +695,13 @@ namespace MelteZo.Ux
         TrackFilterAnalyticsEvent();
         ActOnFilterChanged?.Invoke();
     }
-    private void HandleToggleMode(object sender, EventArgs e)
+    private async void HandleToggleMode(object sender, EventArgs e)
     {
 	    if (IsToggleInActing)
 		    return;
 	    IsToggleInActing = true;
 	    if (ActOnToggleMode != null)
-		    ActOnToggleMode();
+		    await ActOnToggleMode();
 	    IsToggleInActing = false;
     }
     /// <summary>
