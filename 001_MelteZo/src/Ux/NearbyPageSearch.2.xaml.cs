@@ -40,7 +40,7 @@ public partial class NearbyPageSearch : StackLayout, LocalizableElement
     /// </summary>
     private void HandleAddressSearchResultTapped(object sender, TappedEventArgs e)
     {
-        BaseItemView gesture = sender as BaseItemView;
+        BindableObject gesture = sender as BindableObject;
         var station = gesture?.BindingContext as SearchServiceStationItemViewModel;
 
         if (station != null)
