@@ -227,7 +227,7 @@ public partial class NearbyPageSearch : StackLayout, LocalizableElement
         if (ConfirmedPosition != null)
         {
             await ViewModel.Search(
-                $"{ConfirmedPosition.Position.Latitude};{ConfirmedPosition.Position.Longitude}"
+                FormattableString.Invariant($"{ConfirmedPosition.Position.Latitude};{ConfirmedPosition.Position.Longitude}")
             );
         }
     }
@@ -239,7 +239,7 @@ public partial class NearbyPageSearch : StackLayout, LocalizableElement
         if (ConfirmedPosition != null)
         {
             await ViewModel.Search(
-                $"{ConfirmedPosition.Position.Latitude};{ConfirmedPosition.Position.Longitude}"
+                FormattableString.Invariant($"{ConfirmedPosition.Position.Latitude};{ConfirmedPosition.Position.Longitude}")
             );
         }
     }
