@@ -142,6 +142,7 @@ namespace MelteZo.Ux
                 {
                     // The switch is restored only on an explicit false. A true result, or no
                     // callback at all, keeps the new position.
+                    IsSelfInteraction = true;
                     BiometricEnableStatusSwitch.IsToggled = !e.Value;
                 }
             }
