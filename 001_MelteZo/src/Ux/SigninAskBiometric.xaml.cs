@@ -84,8 +84,8 @@ public partial class SigninAskBiometric : WizardStep, LocalizableElement
     public void ApplyLocalization(ICatalog catalog)
     {
         var sensorType = DeviceInfo.Platform == DevicePlatform.iOS ? "Touch ID" : "Fingerprint";
-        FaceIdSensorDescription = catalog.GetString("MelteZo Mobility utilizza il Touch ID per permetterti di accedere più facilmente all’app");
-        // The {0} is "Touch ID" on iOS and "Fingerprint" elsewhere. This string is only shown for
+        FaceIdSensorDescription = catalog.GetString("MelteZo Mobility utilizza il {0} per permetterti di accedere più facilmente all’app", "Face ID");
+        // Here the {0} is "Touch ID" on iOS and "Fingerprint" elsewhere. This string is only shown for
         // TouchId.
         TouchIdSensorDescription = catalog.GetString("MelteZo Mobility utilizza il {0} per permetterti di accedere più facilmente all’app", sensorType);
         EnableButtonSuffix = catalog.GetString("Abilita");
