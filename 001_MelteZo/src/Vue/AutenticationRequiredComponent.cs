@@ -40,15 +40,16 @@ namespace MelteZo.Vue
         /// <summary>
         /// Parent and tab are stored before localizing because ApplyLocalization reads them.
         /// </summary>
-        public Task<bool> Present(AbsoluteLayout parent, string requestedTab)
+        public async Task<bool> Present(AbsoluteLayout parent, string requestedTab)
         {
-            TaskCompletionSource = new TaskCompletionSource<bool>();
+            var taskCompletionSource = new TaskCompletionSource<bool>();
+            TaskCompletionSource = taskCompletionSource;
             _parent = parent;
             _requestedTab = requestedTab;
-            // Runs async void and is not awaited, so Show can happen before the texts are applied.
-            ApplyLocalization();
+            // The catalog is awaited so the texts are applied before Show.
+            ApplyLocalization(await CatalogProvider.GetLocalCatalog());
             AuthenticationRequiredPopup.Show();
-            return TaskCompletionSource.Task;
+            return await taskCompletionSource.Task;
         }
 
         private Router Router { get; }
