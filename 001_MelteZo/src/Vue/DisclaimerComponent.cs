@@ -88,10 +88,12 @@ public class DisclaimerComponent : MountableComponent
         }
 
         Disclaimer.Hide();
+        TaskCompletionSource?.TrySetResult(true);
     }
 
     private void HandleClose()
     {
         Disclaimer.Hide();
+        TaskCompletionSource?.TrySetResult(false);
     }
 }
