@@ -287,16 +287,20 @@ public class ItineraryComponent : PushableComponent<bool>, LocalizableElement
 #pragma warning disable CS4014
         // The search runs off the UI thread and is not awaited. Its result comes back only through
         // the main-thread callback below or through CompletionSource on failure.
+        var canceler = new CancellationTokenSource();
+
         Task.Run(async () =>
         {
             try
             {
                 // Canceler is replaced on each search and cleared in finally. HandleCancel can
-                // only stop a search while it is running, and a new search overwrites any earlier
-                // token source without cancelling it.
-                Canceler = new CancellationTokenSource();
+                // only stop a search while it is running, and a new search cancels any earlier
+                // token source before replacing it.
+                Canceler?.Cancel();
+
+                Canceler = canceler;
         
-                var cancellationToken = Canceler.Token;
+                var cancellationToken = canceler.Token;
                 
                 if (ChosenRoute != null)
                 {
@@ -344,9 +348,12 @@ public class ItineraryComponent : PushableComponent<bool>, LocalizableElement
             {
                 // A user cancel ends the component with true, the same result as leaving the
                 // itinerary, and stops the route station provider.
-                CompletionSource?.TrySetResult(true);
+                if (Canceler == canceler)
+                {
+                    CompletionSource?.TrySetResult(true);
 
-                RouteServiceStationProvider.Deactivate();
+                    RouteServiceStationProvider.Deactivate();
+                }
             }
             catch (Exception)
             {
@@ -354,7 +361,10 @@ public class ItineraryComponent : PushableComponent<bool>, LocalizableElement
             }
             finally
             {
-                Canceler = null;
+                if (Canceler == canceler)
+                {
+                    Canceler = null;
+                }
             }
         });
 #pragma warning restore CS4014
