@@ -567,13 +567,13 @@ namespace MelteZo.Vue
 			}
 
 			// With a connector filter and no charging types, only the connector matches are
-			// returned. With no filter at all, an empty list (not null) comes back, so the caller
-			// shows no stations.
+			// returned. With no filter at all, null comes back, so the caller shows all
+			// stations.
 			if (ctx.SearchFilterConfiguration?.ChargingTypeIds == null)
 			{
 				return shouldFilterByChargingType
 					? connectorFilterResults.Where(x => chargingFilterResults.Contains(x)).ToList()
-					: new List<DisplayServiceStation>();
+					: null;
 			}
 
 			var chargingTypes = ctx.SearchFilterConfiguration.ChargingTypeIds.ToList();
@@ -975,7 +975,7 @@ namespace MelteZo.Vue
 				return await GetTransientUtilizerLocations ();
 
 			// When there is no current utilizer, the fix is returned without being saved.
-			var updatedUtilizer = this.MelteZoStore.State?.ProfileState?.CurrentUtilizer.WithLastKnownLocation(location);
+			var updatedUtilizer = this.MelteZoStore.State?.ProfileState?.CurrentUtilizer?.WithLastKnownLocation(location);
 
 			if (updatedUtilizer == null)
 			{
@@ -1009,7 +1009,7 @@ namespace MelteZo.Vue
 
 			// Fetch previous session distinctive locations whenever OS cannot provide a last known location.
 
-			transientLocation = this.MelteZoStore.State?.ProfileState?.CurrentUtilizer.LastKnownLocation;
+			transientLocation = this.MelteZoStore.State?.ProfileState?.CurrentUtilizer?.LastKnownLocation;
 
 			if (transientLocation == null)
 				return await this.GetBootstrapUtilizerLocation (false);
