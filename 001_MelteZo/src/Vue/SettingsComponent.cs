@@ -347,8 +347,11 @@ public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent, Loca
     var forgetfulCustomer = (ForgetfulCustomer?)SettingsWizardPage?.ForgetfulCustomer;
     if (forgetfulCustomer?.Id == null || forgetfulCustomer.NewEmail == null)
     {
+      IsActing = false;
       return;
     }
+
+    IsActing = false;
   }
 
   private async Task HandleContactUsLinkTapped(string link)
@@ -399,6 +402,7 @@ public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent, Loca
     // called.
     if (forgetfulCustomer?.Id == null || forgetfulCustomer.Password == null || forgetfulCustomer.NewPassword == null)
     {
+      IsActing = false;
       return;
     }
 
@@ -485,6 +489,7 @@ public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent, Loca
     var forgetfulCustomer = (ForgetfulCustomer?)SettingsWizardPage?.ForgetfulCustomer;
     if (forgetfulCustomer?.Id == null || forgetfulCustomer.SecurityCode == null)
     {
+      IsActing = false;
       return;
     }
 
@@ -550,6 +555,7 @@ public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent, Loca
     var forgetfulCustomer = (ForgetfulCustomer?)SettingsWizardPage?.ForgetfulCustomer;
     if (forgetfulCustomer == null)
     {
+      IsActing = false;
       return;
     }
 
@@ -632,6 +638,7 @@ public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent, Loca
     var forgetfulCustomer = (ForgetfulCustomer?)SettingsWizardPage?.ForgetfulCustomer;
     if (forgetfulCustomer?.Id == null || forgetfulCustomer.NewEmail == null)
     {
+      IsActing = false;
       return;
     }
 
@@ -786,7 +793,7 @@ public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent, Loca
           // 'with' copy replaces only NotificationPreferences and keeps the other push state
           // fields as they were.
           NotificationPreferences notificationPreferences = SettingsWizardPage.DisplayNotificationsPreferences.ToNotificationPreference();
-          if (StateProvider.GetState() is not PushRelatedState currentState) return;
+          if (StateProvider.GetState() is not PushRelatedState currentState) { SettingsWizardPage?.PresentStep<Ux.SettingsIndex>(); return; }
           var modifiedState = currentState with { NotificationPreferences = notificationPreferences };
           StateProvider.SetState(modifiedState);
 
