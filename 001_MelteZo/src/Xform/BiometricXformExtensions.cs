@@ -9,7 +9,7 @@ public static class BiometricXformExtensions
     {
         // The status is mapped by enum member name, so both enums need matching names; a name
         // missing from the target makes Enum.Parse throw.
-        BiometricAuthenticationStatus status = (BiometricAuthenticationStatus)Enum.Parse(typeof(FingerprintAuthenticationResultStatus), xPlatformResult.Status.ToString());
+        BiometricAuthenticationStatus status = (BiometricAuthenticationStatus)Enum.Parse(typeof(BiometricAuthenticationStatus), xPlatformResult.Status.ToString());
         string message = xPlatformResult.ErrorMessage;
 
         return new BiometricAuthenticationResult(status, message);
