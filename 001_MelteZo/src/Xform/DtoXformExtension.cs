@@ -412,8 +412,11 @@ public static class DtoXformExtension
         if (provinceComponent != null)
         {
             int index = placeDetail.result.address_components.IndexOf(provinceComponent);
-            // If the matched component is the last one, index + 1 is past the end and this throws.
-            postalOrProvinceCode = placeDetail.result.address_components[index + 1].long_name;
+            // If the matched component is the last one, there is no following component and the
+            // code is null.
+            postalOrProvinceCode = index + 1 < placeDetail.result.address_components.Count
+                ? placeDetail.result.address_components[index + 1].long_name
+                : null;
         }
         else
         {
