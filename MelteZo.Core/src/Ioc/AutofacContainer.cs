@@ -20,9 +20,7 @@ public abstract class AutofacContainer : Container
             return default;
         }
 
-        var result = NativeContainer.Resolve<T>();
-
-        return result;
+        return NativeContainer.Resolve<T>();
     }
 
     public void Build()

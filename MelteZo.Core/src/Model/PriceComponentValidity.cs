@@ -122,15 +122,12 @@ public class PriceComponentValidity
     /// </summary>
     private IList<ValidityAggregate> GetOptimalValidity()
     {
-        // Struct-like copy used by the lambda; this is a class, so the copy refers to the same
-        // instance.
-        var thisCopy = this;
         IList<ValidityAggregate>? combination = null;
         int? maxPriority = null;
 
         var daysOfWeek = Enum.GetValues(typeof(DayOfWeek))
             .Cast<DayOfWeek>()
-            .Where(x => thisCopy.GetIsValidOnDayOfWeek(x));
+            .Where(x => GetIsValidOnDayOfWeek(x));
 
         foreach (var dayOfWeek in daysOfWeek)
         {

@@ -52,7 +52,7 @@ namespace MelteZo.Store
         {
             // This goes through the setter, but no handler can be subscribed yet, so nothing is
             // raised.
-            CurrentUtilizer = (Utilizer)default(Anonymous);
+            CurrentUtilizer = default(Anonymous);
         }
 
         protected void OnPropertyChanged(PropertyChangedEventArgs eventArgs)

@@ -876,9 +876,9 @@ public partial class DisplayServiceStation : LocalizableElement, GeotaggedEntity
 	/// </summary>
 	public string AvailabilityDescription => Status switch
 	{
-		0 => OccupiedLocalizedText,
-		1 => AvailableLocalizedText,
-		2 => MaintenanceLocalizedText,
+		(int)ChargingPointStatus.Occupied => OccupiedLocalizedText,
+		(int)ChargingPointStatus.Available => AvailableLocalizedText,
+		(int)ChargingPointStatus.Maintenance => MaintenanceLocalizedText,
 		_ => string.Empty,
 	};
 
@@ -888,9 +888,9 @@ public partial class DisplayServiceStation : LocalizableElement, GeotaggedEntity
 	/// </summary>
 	public Color AvailabilityColor => Status switch
 	{
-		0 => Color.FromArgb("#E20E18"),
-		1 => Color.FromArgb("#5DCF33"),
-		2 => Color.FromArgb("#F39200"),
+		(int)ChargingPointStatus.Occupied => Color.FromArgb("#E20E18"),
+		(int)ChargingPointStatus.Available => Color.FromArgb("#5DCF33"),
+		(int)ChargingPointStatus.Maintenance => Color.FromArgb("#F39200"),
 		_ => Colors.Black,
 	};
 
@@ -944,7 +944,7 @@ public partial class DisplayServiceStation : LocalizableElement, GeotaggedEntity
 
 		// The sequence is materialised once so the two Any passes do not enumerate the source
 		// twice.
-		return types.Any(x => x.Status == 1) ? 1 : types.Any(x => x.Status == 0) ? 0 : 2;
+		return types.Any(x => x.Status == (int)ChargingPointStatus.Available) ? (int)ChargingPointStatus.Available : types.Any(x => x.Status == (int)ChargingPointStatus.Occupied) ? (int)ChargingPointStatus.Occupied : (int)ChargingPointStatus.Maintenance;
 	}
 
 	/// <summary>

@@ -78,8 +78,8 @@ public partial class CardsPage : ContentPage, LocalizableElement, PopupContainer
         IsDisplayingPlaceholders = true;
         if (SingletonTransactionPlaceholders == null)
         {
-            // Three placeholders are built once and reused on each later display.
-            SingletonTransactionPlaceholders = Enumerable.Range(0, 3).Select(_ => new TransactionPlaceholderElement { IsLoading = true }).ToList();
+            // The placeholders are built once and reused on each later display.
+            SingletonTransactionPlaceholders = Enumerable.Range(0, NumberOfPlaceholder).Select(_ => new TransactionPlaceholderElement { IsLoading = true }).ToList();
         }
         OwnContext.TransactionItems.Clear();
         OwnContext.TransactionItems.AddRange(SingletonTransactionPlaceholders);

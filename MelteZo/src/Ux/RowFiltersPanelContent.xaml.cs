@@ -11,7 +11,7 @@ public partial class RowFiltersPanelContent : FiltersPanelContent
     /// value straight onto the ContentView margin, the same value the XAML binding uses.
     /// </summary>
     public static BindableProperty RowPaddingProperty = BindableProperty.Create("RowPadding", 
-        typeof(Thickness), typeof(RowFiltersPanelContent), new Thickness(32,30), BindingMode.TwoWay, 
+        typeof(Thickness), typeof(RowFiltersPanelContent), new Thickness(HorizontalMargin, VerticalMargin), BindingMode.TwoWay, 
         null, (bindable, oldValue, newValue) =>
         {
             RowFiltersPanelContent content = (RowFiltersPanelContent)bindable;
@@ -36,7 +36,7 @@ public partial class RowFiltersPanelContent : FiltersPanelContent
         }
     }
     
-    public double RowHeight => 56;
+    public double RowHeight => RowsHeight;
 
     public override List<AbstractFilterType> Filters {
         get => currentFilters;

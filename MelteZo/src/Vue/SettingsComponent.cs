@@ -344,7 +344,7 @@ public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent, Loca
 
     ICatalog localCatalog = await CatalogProvider.GetLocalCatalog();
 
-    var forgetfulCustomer = (ForgetfulCustomer?)SettingsWizardPage?.ForgetfulCustomer;
+    var forgetfulCustomer = SettingsWizardPage?.ForgetfulCustomer;
     if (forgetfulCustomer?.Id == null || forgetfulCustomer.NewEmail == null)
     {
       IsActing = false;
@@ -397,7 +397,7 @@ public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent, Loca
     bool mustShowSnackbar = true;
     string? snackbarText = null;
 
-    var forgetfulCustomer = (ForgetfulCustomer?)SettingsWizardPage?.ForgetfulCustomer;
+    var forgetfulCustomer = SettingsWizardPage?.ForgetfulCustomer;
     // The current password, the new password and the Id must all be present before the server is
     // called.
     if (forgetfulCustomer?.Id == null || forgetfulCustomer.Password == null || forgetfulCustomer.NewPassword == null)
@@ -486,7 +486,7 @@ public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent, Loca
     bool mustShowSnackbar = true;
     string? snackbarText = null;
 
-    var forgetfulCustomer = (ForgetfulCustomer?)SettingsWizardPage?.ForgetfulCustomer;
+    var forgetfulCustomer = SettingsWizardPage?.ForgetfulCustomer;
     if (forgetfulCustomer?.Id == null || forgetfulCustomer.SecurityCode == null)
     {
       IsActing = false;
@@ -552,7 +552,7 @@ public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent, Loca
     bool mustShowSnackbar = true;
     string? snackbarText = null;
 
-    var forgetfulCustomer = (ForgetfulCustomer?)SettingsWizardPage?.ForgetfulCustomer;
+    var forgetfulCustomer = SettingsWizardPage?.ForgetfulCustomer;
     if (forgetfulCustomer == null)
     {
       IsActing = false;
@@ -635,7 +635,7 @@ public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent, Loca
     bool mustShowSnackbar = true;
     string? snackbarText = null;
 
-    var forgetfulCustomer = (ForgetfulCustomer?)SettingsWizardPage?.ForgetfulCustomer;
+    var forgetfulCustomer = SettingsWizardPage?.ForgetfulCustomer;
     if (forgetfulCustomer?.Id == null || forgetfulCustomer.NewEmail == null)
     {
       IsActing = false;
@@ -684,13 +684,11 @@ public class SettingsComponent : TabbedComponent, AnynumousDeniedComponent, Loca
   /// </summary>
   private async Task<bool> HandleBiometricStateChanged(bool newValue)
   {
-    bool inString = newValue;
-
     // The analytics event records "Enabled" or "Disabled" before the choice is stored, so it is
     // raised even if storing fails.
-    AnalyticsExtension.RaiseBiometricConfigurationChanged((inString) ? "Enabled" : "Disabled", MelteZoStore, AnalyticsProvider);
+    AnalyticsExtension.RaiseBiometricConfigurationChanged((newValue) ? "Enabled" : "Disabled", MelteZoStore, AnalyticsProvider);
 
-    return await BiometricAgent.SecurelyStoreBiometryChoice(inString, !inString);
+    return await BiometricAgent.SecurelyStoreBiometryChoice(newValue, !newValue);
   }
 
   /// <summary>
