@@ -185,11 +185,11 @@ public sealed class Phone
         SetInternal(typeof(MainThread), "SetCustomImplementation",
             (Func<bool>)(() => Looper.IsMainThread), (Action<Action>)(action => Looper.Dispatch(action)));
 
-        var phone = new AndroidPhone();
+        var device = new AndroidPhone();
         SetInternal(typeof(Microsoft.Maui.Storage.Preferences), "SetDefault",
             new FilePreferences(Path.Combine(Settings.DataFolder, "preferences.json")));
-        SetInternal(typeof(Microsoft.Maui.Devices.DeviceInfo), "SetCurrent", phone);
-        SetInternal(typeof(Microsoft.Maui.Devices.DeviceDisplay), "SetCurrent", phone);
+        SetInternal(typeof(Microsoft.Maui.Devices.DeviceInfo), "SetCurrent", device);
+        SetInternal(typeof(Microsoft.Maui.Devices.DeviceDisplay), "SetCurrent", device);
         SetInternal(typeof(Geolocation), "SetDefault", new SettingGeolocation(Settings.Location));
         foreach (var launcher in new[] { typeof(Browser), typeof(Microsoft.Maui.ApplicationModel.Map),
                      typeof(Microsoft.Maui.ApplicationModel.Communication.Email),
@@ -203,7 +203,7 @@ public sealed class Phone
         Microsoft.Maui.Storage.Preferences.Set(nameof(Variables.GoogleMapsApiRoot), Settings.GoogleMapsApiRoot);
 
         _isLocationPermissionGranted = Settings.IsLocationPermissionGranted;
-        GrantPermissionsFromSettings();
+        PatchPermissions();
         GeolocatorPlugin.CrossGeolocator.GeolocationEnabled = Settings.Location != null;
 
         CrossFingerprint.Availability = Settings.Biometry == "none" ? FingerprintAvailability.NoSensor : FingerprintAvailability.Available;
@@ -233,7 +233,7 @@ public sealed class Phone
         return true;
     });
 
-    private static void GrantPermissionsFromSettings() => _ = PermissionsPatched.Value;
+    private static void PatchPermissions() => _ = PermissionsPatched.Value;
 
     private static bool AnswerPermission(ref Task<PermissionStatus> __result)
     {

@@ -8,7 +8,7 @@ using Xunit;
 namespace MelteZo.Tests.App;
 
 /// <summary>
-/// A route with stages and the stations along it (B14–B15): DirectionPage, its stage search, and
+/// A route with stages and the stations along it: DirectionPage, its stage search, and
 /// the itinerary drawn from the Directions stand-in with the backend's stations.
 /// </summary>
 public class RouteTests
@@ -204,10 +204,10 @@ public class RouteTests
     /// </summary>
     private static Task<List<DisplayServiceStation>> Stations(Phone phone, ItineraryMap map) => phone.Read(() =>
     {
-        var names = phone.Find<ItineraryServiceStations>().ItemsSource.Cast<object>()
+        var stations = phone.Find<ItineraryServiceStations>().ItemsSource.Cast<object>()
             .Select(item => (DisplayServiceStation)item.GetType().GetProperty("Item")!.GetValue(item)!).ToList();
-        Assert.Equal(names, map.Pins.Select(p => p.Tag).OfType<DisplayServiceStation>());
-        return names;
+        Assert.Equal(stations, map.Pins.Select(p => p.Tag).OfType<DisplayServiceStation>());
+        return stations;
     });
 
     private static Task<Label> EmptyStage(Phone phone) =>
