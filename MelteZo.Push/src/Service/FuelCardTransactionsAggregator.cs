@@ -17,7 +17,7 @@ public class FuelCardTransactionsAggregator
     /// Test variant: fetches pages of ten with no customer or card filter, blocking on the task
     /// with Result, and keeps transactions whose IsHybrid differs from isFuel.
     /// </summary>
-    public (int startingPage, IEnumerable<FuelCardTransaction>) AggregateLoadedTransactionsTest(bool isFuel, int startingPage)
+    public (int lastPage, IEnumerable<FuelCardTransaction>) AggregateLoadedTransactionsTest(bool isFuel, int startingPage)
     {
         int page = startingPage;
         var listTransactions = new List<FuelCardTransaction>();
@@ -45,7 +45,7 @@ public class FuelCardTransactionsAggregator
     }
 
     // Obtain the first numberOfTransactions with isFuel true or false starting from the given page
-    public async Task<(int startingPage, IEnumerable<FuelCardTransaction>)> AggregateLoadedTransactions(bool isFuel, int startingPage, string customerId, string fuelCardId, int numberOfTransactions)
+    public async Task<(int lastPage, IEnumerable<FuelCardTransaction>)> AggregateLoadedTransactions(bool isFuel, int startingPage, string customerId, string fuelCardId, int numberOfTransactions)
     {
         var listTransactions = new List<FuelCardTransaction>();
 

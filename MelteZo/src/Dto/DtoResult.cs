@@ -54,10 +54,10 @@ namespace MelteZo.Dto
     /// Bound to the JSON by the property name southwest, so the class name does not affect
     /// deserialization.
     /// </summary>
-    public class StoSouthwest
+    public class DtoSouthwest
     {
         [JsonConstructor]
-        public StoSouthwest()
+        public DtoSouthwest()
         {
         }
 
@@ -78,7 +78,7 @@ namespace MelteZo.Dto
 
         public required DtoNortheast northeast { get; set; }
 
-        public required StoSouthwest southwest { get; set; }
+        public required DtoSouthwest southwest { get; set; }
     }
 
     /// <summary>

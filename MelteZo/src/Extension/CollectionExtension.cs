@@ -8,15 +8,15 @@ namespace MelteZo.Extension
     public static class CollectionExtension
     {
         /// <summary>
-        /// tf must be sorted ascending by selector under Comparer&lt;U&gt;.Default. Returns the
+        /// list must be sorted ascending by selector under Comparer&lt;U&gt;.Default. Returns the
         /// match index, or the complement of the insertion point. For example, keys [2,4,6]
         /// searching 5 give ~2 = -3, and an empty list gives -1. With duplicates, any matching
         /// index may be returned.
         /// </summary>
-        public static int BinarySearch<T, U>(this IList<T> tf, U target, Func<T, U> selector)
+        public static int BinarySearch<T, U>(this IList<T> list, U target, Func<T, U> selector)
         {
             var lower = 0;
-            var upper = tf.Count - 1;
+            var upper = list.Count - 1;
             var comparer = Comparer<U>.Default;
 
             while (lower <= upper)
@@ -25,7 +25,7 @@ namespace MelteZo.Extension
                 // could hit.
                 var middle = lower + ((upper - lower) >> 1);
 
-                var reference = selector(tf[middle]);
+                var reference = selector(list[middle]);
 
                 var result = comparer.Compare(reference, target);
 

@@ -21,10 +21,10 @@ namespace MelteZo.Extension
         {
             if (store.ProfileModule?.State?.CurrentUtilizer != null)
             {
-                var currentCustomer = store.ProfileModule.State.CurrentUtilizer;
+                var currentUtilizer = store.ProfileModule.State.CurrentUtilizer;
                 // Keeps choices made before login, such as search distance, location denial, tips
                 // seen, fuel type order and disclosure.
-                customer = customer.WithAnonymousData(currentCustomer.ServiceStationDistanceKm, currentCustomer.DidDenyLocation, currentCustomer.DidSeeServiceStationTip, currentCustomer.LastKnownLocation, currentCustomer.FuelTypeOrderId, currentCustomer.DirectionFuelTypeOrderId, currentCustomer.DidSeeDisclosure);
+                customer = customer.WithAnonymousData(currentUtilizer.ServiceStationDistanceKm, currentUtilizer.DidDenyLocation, currentUtilizer.DidSeeServiceStationTip, currentUtilizer.LastKnownLocation, currentUtilizer.FuelTypeOrderId, currentUtilizer.DirectionFuelTypeOrderId, currentUtilizer.DidSeeDisclosure);
             }
             // Whatever the provider returns replaces the merged customer and is what gets
             // committed.

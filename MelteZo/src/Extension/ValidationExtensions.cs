@@ -36,23 +36,23 @@ namespace MelteZo.Extension
 
         public static bool IsValidSecurityCode(this string securityCode)
         {
-            return !string.IsNullOrEmpty(securityCode) && MyRegex().IsMatch(securityCode);
+            return !string.IsNullOrEmpty(securityCode) && SecurityCodeRegex().IsMatch(securityCode);
         }
 
         public static bool IsValidCardNumber(this string cardNumber)
         {
-            return !string.IsNullOrEmpty(cardNumber) && MyRegex1().IsMatch(cardNumber);
+            return !string.IsNullOrEmpty(cardNumber) && CardNumberRegex().IsMatch(cardNumber);
         }
 
         /// <summary>
         /// Matches exactly six digits.
         /// </summary>
         [GeneratedRegex(@"^\d{6}$")]
-        private static partial Regex MyRegex();
+        private static partial Regex SecurityCodeRegex();
         /// <summary>
         /// Matches exactly seventeen digits.
         /// </summary>
         [GeneratedRegex(@"^\d{17}$")]
-        private static partial Regex MyRegex1();
+        private static partial Regex CardNumberRegex();
     }
 }

@@ -10,7 +10,7 @@ namespace MelteZo.Model;
 /// </summary>
 public class DisplayFuelPrice : LocalizableElement, INotifyPropertyChanged
 {
-    private bool _isOutsideWeek = false;
+    private bool _isObsoletePrice = false;
     private decimal _Price = 0;
     private DateTime _UpdateDate;
     private string _HumanizedUpdateDate = null!;
@@ -24,12 +24,12 @@ public class DisplayFuelPrice : LocalizableElement, INotifyPropertyChanged
 
     public bool IsObsoletePrice
     {
-        get => _isOutsideWeek;
+        get => _isObsoletePrice;
         set
         {
-            if (_isOutsideWeek == value)
+            if (_isObsoletePrice == value)
                 return;
-            _isOutsideWeek = value;
+            _isObsoletePrice = value;
             OnPropertyChanged("IsObsoletePrice");
         }
     }

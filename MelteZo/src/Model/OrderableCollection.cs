@@ -26,22 +26,22 @@ public class OrderableCollection<T> : ObservableCollection<T>, IOrderable
     /// </summary>
     public void ChangeOrdinal(int oldIndex, int newIndex)
     {
-        var movingItemNewIndex = oldIndex;
-        var sourceIndex = newIndex;
+        var removeIndex = oldIndex;
+        var insertIndex = newIndex;
         
         var instance = Items[oldIndex];
         
         if (newIndex < oldIndex)
         {
-            movingItemNewIndex++;
+            removeIndex++;
         }
         else
         {
-            sourceIndex++;
+            insertIndex++;
         }
         
-        Items.Insert(sourceIndex, instance);
-        Items.RemoveAt(movingItemNewIndex);
+        Items.Insert(insertIndex, instance);
+        Items.RemoveAt(removeIndex);
         
         // OrderChanged is raised before the Move notification, so its handlers run before bound
         // views update.

@@ -4,11 +4,8 @@ public class PasswordRecoverResult
 {
     public bool DidRecoverPassword { get; }
 
-    /// <summary>
-    /// The didSignup argument sets DidRecoverPassword.
-    /// </summary>
-    public PasswordRecoverResult(bool didSignup)
+    public PasswordRecoverResult(bool didRecoverPassword)
     {
-        DidRecoverPassword = didSignup;
+        DidRecoverPassword = didRecoverPassword;
     }
 }

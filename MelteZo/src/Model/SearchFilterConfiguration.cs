@@ -65,13 +65,13 @@ namespace MelteZo.Model
                                                   filterConfiguration.connectorTypeIds.Contains(item)));
             // String == is ordinal, so ids differing only in case do not match. Two nulls do
             // match.
-            var areSameLocationIds = searchRadiusId == filterConfiguration.searchRadiusId;
+            var areSameSearchRadiusIds = searchRadiusId == filterConfiguration.searchRadiusId;
             var areSameFuelTypeOrder = fuelTypeOrderId == filterConfiguration.fuelTypeOrderId;
             var areSameIsEvSearch = isEvSearch == filterConfiguration.isEvSearch;
             
             // All eight criteria must agree. Each one is computed even after an earlier mismatch.
             return areSameType && areSameFuelTypes && areSameFuelBrands && areSameChargingTypes
-                   && areSameConnectorTypes && areSameLocationIds && areSameFuelTypeOrder && areSameIsEvSearch;
+                   && areSameConnectorTypes && areSameSearchRadiusIds && areSameFuelTypeOrder && areSameIsEvSearch;
         }
 
         /// <summary>

@@ -73,10 +73,10 @@ public class ItineraryDirectionsProvider(
         
         // Prices older than ObsoletePricePastDays days are treated as obsolete in the display
         // conversion; for example 7 gives a seven-day window.
-        TimeSpan noPastRefunProgrammable = TimeSpan.FromDays(configuration.ObsoletePricePastDays);
+        TimeSpan obsoletePriceSpan = TimeSpan.FromDays(configuration.ObsoletePricePastDays);
         
         IEnumerable<DisplayServiceStation> displayServiceStations = serviceStations.ToDisplayServiceStations(
-            itinerary.IsShowingEv, catalog, noPastRefunProgrammable);
+            itinerary.IsShowingEv, catalog, obsoletePriceSpan);
         
         return new DisplayDirectionsItinerary(
             displayItinerary,

@@ -70,13 +70,13 @@ namespace MelteZo.Service
 
                     if (DeviceInfo.Platform == DevicePlatform.iOS)
                     {
-                        var didAllow = await RequestAsync_Fixed<Permissions.LocationWhenInUse>();
-                        permissionStatus = (ServicePermissionStatus)Enum.Parse(typeof(ServicePermissionStatus), didAllow.ToString());
+                        var grantStatus = await RequestAsync_Fixed<Permissions.LocationWhenInUse>();
+                        permissionStatus = (ServicePermissionStatus)Enum.Parse(typeof(ServicePermissionStatus), grantStatus.ToString());
                     }
                     else
                     {
-                        var didAllow = await Permissions.RequestAsync<Permissions.LocationWhenInUse>();
-                        permissionStatus = (ServicePermissionStatus)Enum.Parse(typeof(ServicePermissionStatus), didAllow.ToString());
+                        var grantStatus = await Permissions.RequestAsync<Permissions.LocationWhenInUse>();
+                        permissionStatus = (ServicePermissionStatus)Enum.Parse(typeof(ServicePermissionStatus), grantStatus.ToString());
                     }
 
                     status = status.WithWhenInUsePermission(permissionStatus);

@@ -61,11 +61,11 @@ public class MessengerPopup : Messenger
         }
             // Only a CardsComponent gets the "Carte" label; any other requested component,
             // including null, is described as "Profilo".
-            var activity = (await CatalogProvider.GetLocalCatalog()).GetString(requestedComponent is CardsComponent ? "Carte" : "Profilo");
+            var sectionName = (await CatalogProvider.GetLocalCatalog()).GetString(requestedComponent is CardsComponent ? "Carte" : "Profilo");
             var autenticationRequiredComponent = ComponentFactory.CreateComponent<AutenticationRequiredComponent>();
             // Unlike the other popups this one does not check popupContainer.Container for null
             // before presenting.
-            result = await autenticationRequiredComponent.Present(popupContainer.Container, activity);
+            result = await autenticationRequiredComponent.Present(popupContainer.Container, sectionName);
 
         return result;
     }

@@ -10,7 +10,7 @@ public partial class CardsPage : ContentPage, LocalizableElement, PopupContainer
 	/// <summary>
 	/// Use a data template to prevent the empty transactions placeholder from being shared for all rows
 	/// </summary>
-	object LoadDataTemplate()
+	object CreateEmptyTransactionsCell()
 	{
 		// Builds a new cell and placeholder on every call, because one view instance can have only
 		// one parent cell.

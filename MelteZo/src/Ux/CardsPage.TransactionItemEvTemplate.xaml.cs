@@ -7,7 +7,7 @@ public partial class CardsPage : ContentPage, LocalizableElement, PopupContainer
   /// <summary>
   /// The factory runs once per realized row, so each cell gets its own TransactionItemEv.
   /// </summary>
-  private readonly DataTemplate transactionItemTemplate = new(() => new ViewCell {
+  private readonly DataTemplate TransactionItemEvTemplate = new(() => new ViewCell {
     View = new TransactionItemEv()
   });
 }

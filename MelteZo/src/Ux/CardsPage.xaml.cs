@@ -275,8 +275,8 @@ public partial class CardsPage : ContentPage, LocalizableElement, PopupContainer
         var transactionsTemplateSelector = (TransactionsTemplateSelector)ListBody.ItemTemplate;
         transactionsTemplateSelector.TransactionPlaceholderTemplate = CreateTransactionPlaceholderTemplate();
         transactionsTemplateSelector.TransactionItemTemplate = TransactionItemTemplate;
-        transactionsTemplateSelector.TransactionItemEvTemplate = transactionItemTemplate;
-        transactionsTemplateSelector.EmptyTransactionsTemplate = new DataTemplate(LoadDataTemplate);
+        transactionsTemplateSelector.TransactionItemEvTemplate = TransactionItemEvTemplate;
+        transactionsTemplateSelector.EmptyTransactionsTemplate = new DataTemplate(CreateEmptyTransactionsCell);
         transactionsTemplateSelector.PendingAuthorizationCardTemplate = CreatePendingAuthorizationItemTemplate();
 
         if (CardsHeaderControl != null)

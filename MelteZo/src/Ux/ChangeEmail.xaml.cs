@@ -46,13 +46,13 @@ public partial class ChangeEmail : WizardStep, LocalizableElement
     private (bool success, string? error) ValidateEmail()
     {
         // The stored customer is the baseline; if the binding context is not the settings wizard
-        // context, wasEmail is null and only the format check applies.
-        var wasEmail = ((this.BindingContext as SettingsWizardPage.Context)?.ForgetfulCustomer)?.Email;
-        var isEmail = this.Email.Text;
+        // context, currentEmail is null and only the format check applies.
+        var currentEmail = ((this.BindingContext as SettingsWizardPage.Context)?.ForgetfulCustomer)?.Email;
+        var newEmail = this.Email.Text;
 
         // The error text is returned even on success; callers must check success before showing
         // it.
-        return (isEmail.IsValidEmail() && isEmail != wasEmail, this.EmailErrorDescription);
+        return (newEmail.IsValidEmail() && newEmail != currentEmail, this.EmailErrorDescription);
     }
 
     private Action<AbsoluteLayout, bool>? ActOnBack
@@ -246,11 +246,11 @@ public partial class ChangeEmail : WizardStep, LocalizableElement
             var inputMethodManager = activity.GetSystemService(Android.Content.Context.InputMethodService) as Android.Views.InputMethods.InputMethodManager;
             // The decor view's window token is what the input method manager needs to hide the
             // soft keyboard.
-            var heightView = activity.Window?.DecorView?.WindowToken;
+            var windowToken = activity.Window?.DecorView?.WindowToken;
 
-            if (heightView is not null && inputMethodManager is not null)
+            if (windowToken is not null && inputMethodManager is not null)
             {
-                inputMethodManager.HideSoftInputFromWindow(heightView, Android.Views.InputMethods.HideSoftInputFlags.None);
+                inputMethodManager.HideSoftInputFromWindow(windowToken, Android.Views.InputMethods.HideSoftInputFlags.None);
             }
         }
 #endif

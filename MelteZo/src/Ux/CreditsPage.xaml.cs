@@ -23,7 +23,7 @@ public partial class CreditsPage : WizardStep, LocalizableElement
         PageTitle.Text = catalog.GetString("Credits");
     }
     
-    private void SetPagePanning()
+    private void SetPagePadding()
     {
         if (DeviceInfo.Platform != DevicePlatform.iOS)
         {
@@ -153,20 +153,20 @@ public partial class CreditsPage : WizardStep, LocalizableElement
                 string fileName = $"MelteZo.i18n.Credits_{lang.ToLower()}_{platform.ToLower()}.html";
                 
                 // Obtiene el recurso Embedded en el ensamblado de la app.
-                var serStream = GetType().Assembly.GetManifestResourceStream(fileName);
+                var creditsStream = GetType().Assembly.GetManifestResourceStream(fileName);
 
                 // The fallback keeps the same platform. If neither resource exists, the WebView
                 // keeps its current source.
-                if (serStream == null) {
+                if (creditsStream == null) {
                     fileName = $"MelteZo.i18n.Credits_{langFallback.ToLower()}_{platform.ToLower()}.html";
-                    serStream = GetType().Assembly.GetManifestResourceStream(fileName);
+                    creditsStream = GetType().Assembly.GetManifestResourceStream(fileName);
                 }
 
-                if (serStream != null) {
+                if (creditsStream != null) {
                     // Lee el archivo HTML
-                    var htmlString = await new StreamReader(serStream).ReadToEndAsync();
+                    var htmlString = await new StreamReader(creditsStream).ReadToEndAsync();
                 
-                    await serStream.DisposeAsync();
+                    await creditsStream.DisposeAsync();
                 
                     // Configura HTML en el WebView
                     var source = new HtmlWebViewSource { Html = htmlString };
@@ -180,7 +180,7 @@ public partial class CreditsPage : WizardStep, LocalizableElement
     public override async void OnAppearing() {
         // The padding is applied only after the HTML has loaded.
         await Initialize();
-        SetPagePanning();
+        SetPagePadding();
     }
 
     public override void OnDisappearing() {}

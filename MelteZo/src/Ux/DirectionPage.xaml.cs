@@ -295,11 +295,11 @@ public partial class DirectionPage : PushablePage, DirectionVisual, LocalizableE
             // The soft keyboard is hidden through the window token of the current activity. If
             // there is no activity, service or token, nothing happens.
             var inputMethodManager = activity.GetSystemService(Android.Content.Context.InputMethodService) as InputMethodManager;
-            var currentFocus = activity.Window?.DecorView?.WindowToken;
-            if (currentFocus != null && inputMethodManager != null)
+            var windowToken = activity.Window?.DecorView?.WindowToken;
+            if (windowToken != null && inputMethodManager != null)
             {
                 inputMethodManager.HideSoftInputFromWindow(
-                    currentFocus, 0);
+                    windowToken, 0);
             }
         }
 #endif

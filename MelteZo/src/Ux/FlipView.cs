@@ -15,10 +15,10 @@ public class FlipView : ContentView
         defaultValue: null,
         propertyChanged: (bindable, old, newVal) =>
         {
-            View? temp1 = null, temp2 = null;
-            if (old is View temp3) temp1 = temp3;
-            if (newVal is View temp4) temp2 = temp4;
-            HandleFrontViewChanged(bindable, temp1, temp2);
+            View? oldView = null, newView = null;
+            if (old is View oldValue) oldView = oldValue;
+            if (newVal is View newValue) newView = newValue;
+            HandleFrontViewChanged(bindable, oldView, newView);
         }
     );
     
@@ -44,9 +44,9 @@ public class FlipView : ContentView
         defaultValue: null,
         propertyChanged: (bindable, _, newVal) =>
         {
-            View? temp = null;
-            if (newVal is View temp2) temp = temp2;
-            HandleBackViewChanged(bindable, temp);
+            View? newView = null;
+            if (newVal is View newValue) newView = newValue;
+            HandleBackViewChanged(bindable, newView);
         }
     );
 

@@ -17,31 +17,31 @@ namespace MelteZo.Ux;
 
 public partial class ItineraryPage : PushablePage, LocalizableElement
 {
-    private AppConfigurationProvider cab;
+    private AppConfigurationProvider _appConfigurationProvider;
 
-    private ItineraryMap cac;
+    private ItineraryMap _map;
 
-    private Action<string> cad;
+    private Action<string> _actOnCarouselItemTapped;
 
-    private Action<DisplayServiceStation> cae;
+    private Action<DisplayServiceStation> _actOnPinTapped;
 
-    private Func<List<string>, List<string>, List<string>, List<string>, List<string>, Task> caf;
+    private Func<List<string>, List<string>, List<string>, List<string>, List<string>, Task> _actOnFiltersApply;
 
-    private SearchFilterConfiguration cag;
+    private SearchFilterConfiguration _currentSearchFilterConfiguration;
 
-    private double? cah;
+    private double? _mapZoomLevel;
 
-    private TimeSpan cai;
+    private TimeSpan _notAvailableElapsedTime;
 
     /// <summary> Gets or Sets AppConfigurationProvider </summary>
     private AppConfigurationProvider AppConfigurationProvider
     {
-        get => cab;
+        get => _appConfigurationProvider;
         set
         {
-            if (Equals(cab, value))
+            if (Equals(_appConfigurationProvider, value))
                 return;
-            cab = value;
+            _appConfigurationProvider = value;
             this.OnPropertyChanged();
         }
     }
@@ -49,12 +49,12 @@ public partial class ItineraryPage : PushablePage, LocalizableElement
     /// <summary> Gets or Sets Map </summary>
     private ItineraryMap Map
     {
-        get => cac;
+        get => _map;
         set
         {
-            if (Equals(cac, value))
+            if (Equals(_map, value))
                 return;
-            cac = value;
+            _map = value;
             // MapRegion reads from Map, so replacing Map also raises a change for MapRegion.
             this.OnPropertyChanged(nameof(MapRegion));
             this.OnPropertyChanged();
@@ -64,12 +64,12 @@ public partial class ItineraryPage : PushablePage, LocalizableElement
     /// <summary> Gets or Sets ActOnCarouselItemTapped </summary>
     private Action<string> ActOnCarouselItemTapped
     {
-        get => cad;
+        get => _actOnCarouselItemTapped;
         set
         {
-            if (Equals(cad, value))
+            if (Equals(_actOnCarouselItemTapped, value))
                 return;
-            cad = value;
+            _actOnCarouselItemTapped = value;
             this.OnPropertyChanged();
         }
     }
@@ -77,12 +77,12 @@ public partial class ItineraryPage : PushablePage, LocalizableElement
     /// <summary> Gets or Sets ActOnPinTapped </summary>
     private Action<DisplayServiceStation> ActOnPinTapped
     {
-        get => cae;
+        get => _actOnPinTapped;
         set
         {
-            if (Equals(cae, value))
+            if (Equals(_actOnPinTapped, value))
                 return;
-            cae = value;
+            _actOnPinTapped = value;
             this.OnPropertyChanged();
         }
     }
@@ -90,12 +90,12 @@ public partial class ItineraryPage : PushablePage, LocalizableElement
     /// <summary> Gets or Sets ActOnFiltersApply </summary>
     private Func<List<string>, List<string>, List<string>, List<string>, List<string>, Task> ActOnFiltersApply
     {
-        get => caf;
+        get => _actOnFiltersApply;
         set
         {
-            if (Equals(caf, value))
+            if (Equals(_actOnFiltersApply, value))
                 return;
-            caf = value;
+            _actOnFiltersApply = value;
             this.OnPropertyChanged();
         }
     }
@@ -103,12 +103,12 @@ public partial class ItineraryPage : PushablePage, LocalizableElement
     /// <summary> Gets or Sets CurrentSearchFilterConfiguration </summary>
     private SearchFilterConfiguration CurrentSearchFilterConfiguration
     {
-        get => cag;
+        get => _currentSearchFilterConfiguration;
         set
         {
-            if (Equals(cag, value))
+            if (Equals(_currentSearchFilterConfiguration, value))
                 return;
-            cag = value;
+            _currentSearchFilterConfiguration = value;
             this.OnPropertyChanged();
         }
     }
@@ -116,12 +116,12 @@ public partial class ItineraryPage : PushablePage, LocalizableElement
     /// <summary> Gets or Sets MapZoomLevel </summary>
     public double? MapZoomLevel
     {
-        get => cah;
+        get => _mapZoomLevel;
         private set
         {
-            if (cah == value)
+            if (_mapZoomLevel == value)
                 return;
-            cah = value;
+            _mapZoomLevel = value;
             this.OnPropertyChanged();
         }
     }
@@ -129,12 +129,12 @@ public partial class ItineraryPage : PushablePage, LocalizableElement
     /// <summary> Gets or Sets NotAvailableElapsedTime </summary>
     private TimeSpan NotAvailableElapsedTime
     {
-        get => cai;
+        get => _notAvailableElapsedTime;
         set
         {
-            if (Equals(cai, value))
+            if (Equals(_notAvailableElapsedTime, value))
                 return;
-            cai = value;
+            _notAvailableElapsedTime = value;
             this.OnPropertyChanged();
         }
     }

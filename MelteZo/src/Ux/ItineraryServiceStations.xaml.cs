@@ -14,7 +14,7 @@ public partial class ItineraryServiceStations : CollectionView
     private IEnumerable<DisplayServiceStation> _latestQueuedServiceStationsUpdate;
     private Action<DisplayServiceStation> _actOnServiceStationSelected;
     private Action<int, int> _actOnServiceStationCarouselScrolled;
-    private DateTime? _scrollTimespan;
+    private DateTime? _scrollTime;
     private Action<DisplayServiceStation> ActOnServiceStationSelected
     {
         get => _actOnServiceStationSelected;

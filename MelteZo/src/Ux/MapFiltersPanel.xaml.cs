@@ -724,8 +724,8 @@ public partial class MapFiltersPanel : Frame
 
 			if (SafeAreaInsetsInfo is not null) 
 			{
-				var forceHeight = (finalHeight + SafeAreaInsetsInfo.GetSafeAreaInsetsInfo().Bottom);
-				TranslationY = forceHeight;
+				var offScreenTranslationY = (finalHeight + SafeAreaInsetsInfo.GetSafeAreaInsetsInfo().Bottom);
+				TranslationY = offScreenTranslationY;
 			}
 			await Task.Delay(100);
 			await this.TranslateTo(0, 0, 250);

@@ -261,11 +261,11 @@ public partial class NearbyPageMap : Map
             // icons update.
             MainThread.BeginInvokeOnMainThread(() =>
             {
-                var previoslySelectedPins = Pins.Where(p => p.Type == PinType.Place).Except(new[] { pin });
+                var otherStationPins = Pins.Where(p => p.Type == PinType.Place).Except(new[] { pin });
 
-                foreach (var previoslySelectedPin in previoslySelectedPins)
+                foreach (var otherStationPin in otherStationPins)
                 {
-                    if (previoslySelectedPin is ServiceStationPin serviceStationPin)
+                    if (otherStationPin is ServiceStationPin serviceStationPin)
                         serviceStationPin.SetIcon("transparent_pin.png");
                 }
 

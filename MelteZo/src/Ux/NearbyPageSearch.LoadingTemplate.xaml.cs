@@ -9,7 +9,7 @@ public partial class NearbyPageSearch : StackLayout, LocalizableElement
     /// <summary>
     /// Builds one item of the search results list: the title on top and a separator line below it.
     /// </summary>
-    private Grid LoadSearchResultItemTemplate()
+    private Grid CreateLoadingRow()
     {
         var itemGrid = new Grid
         {

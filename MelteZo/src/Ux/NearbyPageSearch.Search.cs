@@ -143,7 +143,7 @@ public partial class NearbyPageSearch : StackLayout, LocalizableElement
     private object LoadServiceStationTemplate() =>
         CreateSearchResultRow(nameof(DisplayServiceStation.ActualName), nameof(DisplayServiceStation.Address), HandleStationSearchResultTapped, null);
 
-    private object LoadLoadingTemplate() => LoadSearchResultItemTemplate();
+    private object LoadLoadingTemplate() => CreateLoadingRow();
 
     /// <summary>
     /// One result row, SearchResultItemHeight high: the item's Icon, its name over its

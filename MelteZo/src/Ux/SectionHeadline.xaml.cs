@@ -17,10 +17,10 @@ public partial class SectionHeadline : StackLayout, LocalizableElement
     {
     }
 
-    public void Configure(SectionHeadlineElement fuelCardHeadlineElement)
+    public void Configure(SectionHeadlineElement sectionHeadlineElement)
     {
         // Title, link, margin, colours and the loading state all bind to this element.
-        BindingContext = fuelCardHeadlineElement;
+        BindingContext = sectionHeadlineElement;
     }
 
     public void Initialize()

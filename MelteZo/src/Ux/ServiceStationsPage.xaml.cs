@@ -518,12 +518,12 @@ namespace MelteZo.Ux
 			var center = new Maui.GoogleMaps.Position(latitude, longitude);
 
 			var topRightCorner = new Microsoft.Maui.Devices.Sensors.Location(appConfiguration.MapPlaceholderTopRightLatitude, appConfiguration.MapPlaceholderTopRightLongitude);
-			var topLeftCorner = new Microsoft.Maui.Devices.Sensors.Location(appConfiguration.MapPlaceholderBottomLeftLatitude, appConfiguration.MapPlaceholderBottomLeftLongitude);
+			var bottomLeftCorner = new Microsoft.Maui.Devices.Sensors.Location(appConfiguration.MapPlaceholderBottomLeftLatitude, appConfiguration.MapPlaceholderBottomLeftLongitude);
 
 			var centerLocation = new Microsoft.Maui.Devices.Sensors.Location(latitude, longitude);
 
 			var distanceToTopRight = Microsoft.Maui.Devices.Sensors.LocationExtensions.CalculateDistance(centerLocation, topRightCorner, Microsoft.Maui.Devices.Sensors.DistanceUnits.Kilometers);
-			var distanceToBottomLeft = Microsoft.Maui.Devices.Sensors.LocationExtensions.CalculateDistance(centerLocation, topLeftCorner, Microsoft.Maui.Devices.Sensors.DistanceUnits.Kilometers);
+			var distanceToBottomLeft = Microsoft.Maui.Devices.Sensors.LocationExtensions.CalculateDistance(centerLocation, bottomLeftCorner, Microsoft.Maui.Devices.Sensors.DistanceUnits.Kilometers);
 			var radius = Maui.GoogleMaps.Distance.FromKilometers(Math.Max(distanceToTopRight, distanceToBottomLeft));
 
 			var mapSpan = Maui.GoogleMaps.MapSpan.FromCenterAndRadius(center, radius);
@@ -931,10 +931,10 @@ namespace MelteZo.Ux
 					// height and page height minus the collapsed height. Out-of-range moves are
 					// dropped, not clamped. Example: page 800, expanded 700 and collapsed 100
 					// allow only values in (100, 700).
-					var maxY = PageContent.Height - NearbyPagePanel.GetEpxandedRequestedHeight();
-					var minY = PageContent.Height - NearbyPagePanel.GetCollapsedRequestedHeight();
+					var expandedY = PageContent.Height - NearbyPagePanel.GetEpxandedRequestedHeight();
+					var collapsedY = PageContent.Height - NearbyPagePanel.GetCollapsedRequestedHeight();
 					var desiredY = PanelInitialTranslationY + e.TotalDistance.Y;
-					if (maxY < desiredY && minY > desiredY)
+					if (expandedY < desiredY && collapsedY > desiredY)
 					{
 						NearbyPagePanel.TranslationY = desiredY;
 					}

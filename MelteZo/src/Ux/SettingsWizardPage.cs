@@ -260,7 +260,7 @@ public class SettingsWizardPage : WizardPage
     [SuppressPropertyChangedWarnings]
     public void Initialize(Type firstStepType,
         ForgetfulCustomer forgetfulCustomer,
-        DisplayNotificationPreferences notificationsCustomer,
+        DisplayNotificationPreferences notificationPreferences,
         BiometricAuthenticationType biometricAuthenticationType,
         bool shouldUseBiometricLogin)
     {
@@ -305,7 +305,7 @@ public class SettingsWizardPage : WizardPage
         if (Steps.First(s => s is NotificationSettingsPage) is NotificationSettingsPage notificationSettingsPage)
         {
             notificationSettingsPage.Initialize(
-                notificationsCustomer);
+                notificationPreferences);
         }
     }
 

@@ -12,11 +12,11 @@ namespace MelteZo.Ux;
 
 public partial class SigninBiometric: WizardStep, LocalizableElement
 {
-	private DisplayCustomer cwt;
+	private DisplayCustomer _displayCustomer;
 	/// <summary>
 	/// Equal values are ignored, so setting the same customer again raises no change notification.
 	/// </summary>
-	private DisplayCustomer DisplayCustomer { get => cwt; set { if (Equals(cwt, value)) { return; } cwt = value; OnPropertyChanged(); } }
+	private DisplayCustomer DisplayCustomer { get => _displayCustomer; set { if (Equals(_displayCustomer, value)) { return; } _displayCustomer = value; OnPropertyChanged(); } }
 
 	public SigninBiometric()
 	{

@@ -11,18 +11,18 @@ namespace MelteZo.Ux
     {
         private Action ActOnClose
         {
-            get => dcd;
+            get => _actOnClose;
             set
             {
                 // Assigning the same delegate again returns early, so no property-changed
                 // notification fires for a repeated Configure call.
-                if (Equals(dcd, value)) return;
-                dcd = value;
+                if (Equals(_actOnClose, value)) return;
+                _actOnClose = value;
                 OnPropertyChanged();
             }
         }
 
-        private Action dcd;
+        private Action _actOnClose;
 
         public Snackbar()
         {

@@ -16,14 +16,14 @@ public class WebPasswordRecoverWizardPage : WizardPage
         Steps = steps;
     }
 
-    public void Configure(string signupPage, Action<string> actOnNavigating, Action<AbsoluteLayout, bool> actOnSubmitOrBack)
+    public void Configure(string recoverPage, Action<string> actOnNavigating, Action<AbsoluteLayout, bool> actOnSubmitOrBack)
     {
         if (Steps is null)
         {
             return;
         }
 
-        (Steps.First(s => s is WebPasswordRecover) as WebPasswordRecover)?.Configure(signupPage, actOnNavigating, actOnSubmitOrBack);
+        (Steps.First(s => s is WebPasswordRecover) as WebPasswordRecover)?.Configure(recoverPage, actOnNavigating, actOnSubmitOrBack);
 
         (Steps.First(s => s is PasswordRecoverSuccess) as PasswordRecoverSuccess)?.Configure(actOnSubmitOrBack);
     }

@@ -61,17 +61,17 @@ public partial class WebSignup : WizardStep, Model.Core.LocalizableElement {
         }
 
         var queryString = string.Empty;
-        var queryVar = string.Empty;
+        var separator = string.Empty;
         foreach (var abstractAgreement in agreements) {
             if (abstractAgreement is Model.DisplayAgreement agreement) {
                 // A null IsOn counts as not agreed. bool.ToString gives "True"/"False", so it is
                 // lowered to match the literal "false".
-                var isSelected = agreement.IsOn.HasValue ? agreement.IsOn.Value.ToString().ToLower() : "false";
+                var isOnText = agreement.IsOn.HasValue ? agreement.IsOn.Value.ToString().ToLower() : "false";
 
-                queryString += $"{queryVar}{agreement.Id}={isSelected}";
+                queryString += $"{separator}{agreement.Id}={isOnText}";
                 // The separator is empty before the first pair and "&" after it, so agreement Ids
                 // a (on) and b (unset) give "a=true&b=false".
-                queryVar = @"&";
+                separator = @"&";
             }
         }
 

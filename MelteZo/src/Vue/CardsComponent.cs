@@ -49,7 +49,7 @@ namespace MelteZo.Vue
 		private AppConfigurationProvider ConfigurationProvider { get; }
 		private CardsPage CardsPage { get; set; }
 		private string CurrentLoadedFuelCardId { get; set; }
-		private DateTime CardChangedEventTimespan { get; set; }
+		private DateTime CardChangedEventTimestamp { get; set; }
 		private bool IsActing { get; set; }
 		private FuelCardTransactionsAggregator FuelCardTransactionsAggregator { get; }
 
@@ -453,8 +453,8 @@ namespace MelteZo.Vue
 				// Every carousel event restamps this time. Only the call whose full delay passes
 				// with no newer event does any work (see the check after the delay). Older calls
 				// find a newer stamp and fall through.
-				CardChangedEventTimespan = DateTime.Now;
-				var cardChangedEventTimespan = CardChangedEventTimespan;
+				CardChangedEventTimestamp = DateTime.Now;
+				var cardChangedEventTimestamp = CardChangedEventTimestamp;
 
 				// Events that arrive during a Load are dropped. The timestamp above is still
 				// updated, so a call already waiting also stands down.
@@ -484,7 +484,7 @@ namespace MelteZo.Vue
 				// Example: with SelectedCardDelayMs = 300, a swipe at 0 ms and another at 200 ms.
 				// The first call wakes at 300 ms and finds the second swipe's stamp, so it does
 				// nothing. The second wakes at 500 ms, finds its own stamp and loads.
-				if (CardChangedEventTimespan == cardChangedEventTimespan)
+				if (CardChangedEventTimestamp == cardChangedEventTimestamp)
 				{
 					// A different card needs a full reload, so the snapshot is discarded rather
 					// than restored.

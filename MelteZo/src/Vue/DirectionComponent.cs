@@ -408,7 +408,7 @@ public class DirectionComponent : PushableComponent<ItineraryInput>, Component, 
     {
         try
         {
-            var isCurrentGpsPosition = Store.State?.ProfileState?.CurrentUtilizer;
+            var currentUtilizer = Store.State?.ProfileState?.CurrentUtilizer;
             var stages = DirectionPage?.GetStages()?.ToList();
 
             if (stages == null)
@@ -424,8 +424,8 @@ public class DirectionComponent : PushableComponent<ItineraryInput>, Component, 
 
             // First throws on an empty stage list, which the catch below turns into the failure
             // result.
-            var foundStages = stages.First();
-            var takeFromCurrentPosition = foundStages.IsCurrentUtilizerPosition;
+            var firstStage = stages.First();
+            var takeFromCurrentPosition = firstStage.IsCurrentUtilizerPosition;
 
             var optimalRadius = filterConfiguration.Range;
             var mustTakeOnlyHighwayStations = filterConfiguration.MustTakeOnlyHighwayStations;
@@ -437,10 +437,10 @@ public class DirectionComponent : PushableComponent<ItineraryInput>, Component, 
             
             // Saves the chosen fuel type on the current utilizer only when it changed. It updates
             // both the provider and the store so they stay in step.
-            if (isCurrentGpsPosition?.DirectionFuelTypeOrderId != fuelTypeId)
+            if (currentUtilizer?.DirectionFuelTypeOrderId != fuelTypeId)
             {
                 var newUtilizer =
-                    isCurrentGpsPosition?.WithDirectionFilterRelatedPreferences(fuelTypeId);
+                    currentUtilizer?.WithDirectionFilterRelatedPreferences(fuelTypeId);
                 
                 if (newUtilizer != null)
                 {
@@ -494,28 +494,28 @@ public class DirectionComponent : PushableComponent<ItineraryInput>, Component, 
     
     private async Task HandleAddNewStage()
     {
-        var itineraryStagesPopulation = DirectionPage?.GetStages()?.ToList();
+        var currentStages = DirectionPage?.GetStages()?.ToList();
         // The flag is true only when the page holds no stages. A null stage list also gives false.
-        bool isAWaypoint = itineraryStagesPopulation?.Count == 0;
+        bool isStartingPosition = currentStages?.Count == 0;
 
-        var newStage = await Router.PushComponent<AddNewDirectionStageComponent, DisplayItineraryPlace>(isAWaypoint);
+        var newStage = await Router.PushComponent<AddNewDirectionStageComponent, DisplayItineraryPlace>(isStartingPosition);
         
         if (newStage != null)
         {
             // The picked stage always goes to the end of the list, then every stage is renumbered.
-            IEnumerable<DisplayItineraryPlace> lasterItineraryStages = new List<DisplayItineraryPlace>();
+            IEnumerable<DisplayItineraryPlace> updatedStages = new List<DisplayItineraryPlace>();
 
-            if (itineraryStagesPopulation != null)
+            if (currentStages != null)
             {
-                (lasterItineraryStages as List<DisplayItineraryPlace>)?.AddRange(itineraryStagesPopulation);
+                (updatedStages as List<DisplayItineraryPlace>)?.AddRange(currentStages);
             }
             
-            (lasterItineraryStages as List<DisplayItineraryPlace>)
+            (updatedStages as List<DisplayItineraryPlace>)
                 ?.Add(newStage);
             
-            lasterItineraryStages = ComputeNewStages(lasterItineraryStages);
+            updatedStages = ComputeNewStages(updatedStages);
             
-            DirectionPage?.Update(lasterItineraryStages);
+            DirectionPage?.Update(updatedStages);
         }
     }
 
@@ -563,9 +563,9 @@ public class DirectionComponent : PushableComponent<ItineraryInput>, Component, 
         var desiredIndex = stageClicked.IndexInItinerary;
         // A click on index 0 opens the picker with the flag set to true; any other stage opens it
         // with false.
-        var isAWaypoint = desiredIndex == 0;
+        var isStartingPosition = desiredIndex == 0;
         
-        var newStage = await Router.PushComponent<AddNewDirectionStageComponent, DisplayItineraryPlace>(isAWaypoint);
+        var newStage = await Router.PushComponent<AddNewDirectionStageComponent, DisplayItineraryPlace>(isStartingPosition);
 
         if (newStage != null)
         {

@@ -13,9 +13,9 @@ public class InfoComponent : MountableComponent
     public InfoComponent(CatalogProvider catalogProvider)
     {
         CatalogProvider = catalogProvider;
-        RouteCalculationFailedPopup = new Popup();
+        InfoPopup = new Popup();
         // No cancel handler is passed because this popup only offers a single done button.
-        RouteCalculationFailedPopup.Configure(null, HandleDoneButtonClicked, HandleClosePopupClicked, null);
+        InfoPopup.Configure(null, HandleDoneButtonClicked, HandleClosePopupClicked, null);
     }
 
     public Task<bool> Present(AbsoluteLayout parent)
@@ -36,11 +36,11 @@ public class InfoComponent : MountableComponent
         string text = catalog.GetString("In fase di convalida delle transazioni recenti, potrebbe verificarsi una visualizzazione doppia delle stesse. Ti informiamo che non si tratta di un errore, ma di una temporanea attività di allineamento sui nostri sistemi. In caso di dubbi o prolungata visualizzazione doppia delle transazioni, scrivici a clienti.cartecarburante-it@veltalix.com");
         string doneButtonText = catalog.GetString("Ok").ToUpper();
         // Unlike the expired-code popup, this one passes no cancel text and only the done button.
-        RouteCalculationFailedPopup.Initialize(parent, title, text, false, false, null, true, "info.png", 80, false, null, true, doneButtonText, false);
-        RouteCalculationFailedPopup.Show();
+        InfoPopup.Initialize(parent, title, text, false, false, null, true, "info.png", 80, false, null, true, doneButtonText, false);
+        InfoPopup.Show();
     }
 
-    private Popup RouteCalculationFailedPopup { get; set; }
+    private Popup InfoPopup { get; set; }
 
     private TaskCompletionSource<bool> TaskCompletionSource { get; set; }
 
@@ -65,7 +65,7 @@ public class InfoComponent : MountableComponent
 
     private void HandleDoneButtonClicked()
     {
-        RouteCalculationFailedPopup.Hide();
+        InfoPopup.Hide();
         TaskCompletionSource?.TrySetResult(true);
     }
 
@@ -75,7 +75,7 @@ public class InfoComponent : MountableComponent
     /// </summary>
     private void HandleClosePopupClicked()
     {
-        RouteCalculationFailedPopup.Hide();
+        InfoPopup.Hide();
         TaskCompletionSource?.TrySetResult(true);
     }
 }

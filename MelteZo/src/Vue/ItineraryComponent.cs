@@ -262,13 +262,13 @@ public class ItineraryComponent : PushableComponent<bool>, LocalizableElement
             
             var appConfig = await AppConfigurationProvider.GetAppConfiguration();
 
-            var obsoletePricePastDays = TimeSpan.FromDays(appConfig.ObsoletePricePastDays);
+            var obsoletePriceSpan = TimeSpan.FromDays(appConfig.ObsoletePricePastDays);
             
             // Without a route the page is never initialized, but the station search still starts
             // and finds nothing to show.
             if (ChosenRoute != null)
             {
-                ItineraryPage?.Initialize(ChosenRoute, displayItinerary, BaseUrl, fuelTypes, fuelBrands, chargingTypes, connectorTypes, searchRadiuses, filterConfiguration, obsoletePricePastDays);
+                ItineraryPage?.Initialize(ChosenRoute, displayItinerary, BaseUrl, fuelTypes, fuelBrands, chargingTypes, connectorTypes, searchRadiuses, filterConfiguration, obsoletePriceSpan);
             }
 
             //fetch service stations
@@ -622,11 +622,11 @@ public class ItineraryComponent : PushableComponent<bool>, LocalizableElement
                         //get config for obsolete days
                         var appConfig = await AppConfigurationProvider.GetAppConfiguration();
 
-                        var obsoletePricePastDays = TimeSpan.FromDays(appConfig.ObsoletePricePastDays);
+                        var obsoletePriceSpan = TimeSpan.FromDays(appConfig.ObsoletePricePastDays);
 
                         ItineraryPage?.SelectPinFromServiceStation(serviceStation);
 
-                        ItineraryPage?.PresentServiceStationDetailPanel(serviceStation, obsoletePricePastDays);
+                        ItineraryPage?.PresentServiceStationDetailPanel(serviceStation, obsoletePriceSpan);
 
                         //to be able to press the same pin again in the future
                         serviceStation = null;

@@ -897,7 +897,7 @@ namespace MelteZo.Vue
 		{
 
 			bool isUserSignedIn = false;
-			bool singlePersonCompany = false;
+			bool hasMoreThanOneCard = false;
 			DisplayFuelCard favoriteFuelCard = null;
 			DisplayFuelCardBalance favoriteCardBalance = null;
 
@@ -927,7 +927,7 @@ namespace MelteZo.Vue
 					if (loadCardsResult == CallResult.Successful)
 					{
 						// This is true when the store holds more than one card.
-						singlePersonCompany = MelteZoStore.State?.CardState?.Cards?.Count > 1;
+						hasMoreThanOneCard = MelteZoStore.State?.CardState?.Cards?.Count > 1;
 
 						if (MelteZoStore.State is {ProfileState: not null, CardState: not null})
 						{
@@ -956,11 +956,11 @@ namespace MelteZo.Vue
 
 #pragma warning restore CS8602
 
-				ServiceStationsPage?.InitializeHeader(isUserSignedIn, favoriteFuelCard, favoriteCardBalance, singlePersonCompany);
+				ServiceStationsPage?.InitializeHeader(isUserSignedIn, favoriteFuelCard, favoriteCardBalance, hasMoreThanOneCard);
 			}
 			catch (Exception)
 			{
-				ServiceStationsPage?.InitializeHeader(isUserSignedIn, favoriteFuelCard, favoriteCardBalance, singlePersonCompany);
+				ServiceStationsPage?.InitializeHeader(isUserSignedIn, favoriteFuelCard, favoriteCardBalance, hasMoreThanOneCard);
 			}
 		}
 
@@ -1054,11 +1054,11 @@ namespace MelteZo.Vue
 			if (currentUtilizer == null)
 				return geolocationStatus;
 
-			var userWasAskedPermissionPreviously = await this.GeolocationAgent.GetDidUserDenyPermissionPermanently ();
+			var didUserDenyPermissionPermanently = await this.GeolocationAgent.GetDidUserDenyPermissionPermanently ();
 
 			// Once the OS reports a permanent denial, no request is made and the status stays
 			// unchanged.
-			if (userWasAskedPermissionPreviously)
+			if (didUserDenyPermissionPermanently)
 				return geolocationStatus;
 
 			geolocationStatus = await this.GeolocationAgent.RequestWhenInUsePermission ();
@@ -1222,10 +1222,10 @@ namespace MelteZo.Vue
 				boundServiceStation.RaiseServiceStationDetailRequested (this.AnalyticsProvider);
 
 				var configuration = await this.AppConfigurationProvider.GetAppConfiguration();
-				var itcSpan = TimeSpan.FromDays(configuration.ObsoletePricePastDays);
+				var obsoletePriceSpan = TimeSpan.FromDays(configuration.ObsoletePricePastDays);
 
 				if (this.ServiceStationsPage != null)
-					await this.ServiceStationsPage.PresentServiceStationDetailPanel (boundServiceStation, itcSpan);
+					await this.ServiceStationsPage.PresentServiceStationDetailPanel (boundServiceStation, obsoletePriceSpan);
 			}
 		}
 
@@ -1656,14 +1656,14 @@ namespace MelteZo.Vue
 		Task HandleFilterChanged (SearchFilterConfiguration filterConfiguration, bool isOrderingRequest)
 		{
 
-			var usesServerSideSorting = false;
+			var shouldOnlyApplyClientSideFilter = false;
 
-			// On the fuel side, and for ordering changes, the usesServerSideSorting value (false
+			// On the fuel side, and for ordering changes, the shouldOnlyApplyClientSideFilter value (false
 			// here) is passed as shouldOnlyApplyClientSideFilter, so a full search is always run.
 			if (!this.IsShowingEv || isOrderingRequest)
 			{
 				TriggerHandler.HandleTrigger(new LastSearchFuel(DateTime.Now, filterConfiguration.FuelTypeIds?.FirstOrDefault() ?? "", filterConfiguration.FuelBrandIds ?? Array.Empty<string>()));
-				return this.PerformNewSearchAfterFilterChanged(filterConfiguration, usesServerSideSorting, isOrderingRequest);
+				return this.PerformNewSearchAfterFilterChanged(filterConfiguration, shouldOnlyApplyClientSideFilter, isOrderingRequest);
 			}
 
 			// The following logic pertains to EV filter changes.
@@ -1672,23 +1672,23 @@ namespace MelteZo.Vue
 
 			// In EV mode the flag is true by default, so the filter is applied to the stations
 			// already loaded. Only a radius change resets it to false and forces a new request.
-			usesServerSideSorting = true;
+			shouldOnlyApplyClientSideFilter = true;
 
 			if (!this.LastSearchContext.HasValue)
 			{
-				return this.PerformNewSearchAfterFilterChanged(filterConfiguration, usesServerSideSorting, isOrderingRequest);
+				return this.PerformNewSearchAfterFilterChanged(filterConfiguration, shouldOnlyApplyClientSideFilter, isOrderingRequest);
 			}
 			else
 			{
 				var oldSearchRadiusId = this.LastSearchContext.Value.SearchFilterConfiguration?.SearchRadiusId;
 				if (oldSearchRadiusId != null && filterConfiguration != null && filterConfiguration.SearchRadiusId != oldSearchRadiusId)
 				{
-					usesServerSideSorting = false;
+					shouldOnlyApplyClientSideFilter = false;
 				}
 
 				// Radius changes make a new search mandatory, whereas other filters are covered locally.
 
-				return this.PerformNewSearchAfterFilterChanged(filterConfiguration, usesServerSideSorting, isOrderingRequest);
+				return this.PerformNewSearchAfterFilterChanged(filterConfiguration, shouldOnlyApplyClientSideFilter, isOrderingRequest);
 			}
 		}
 
@@ -1702,7 +1702,7 @@ namespace MelteZo.Vue
 				// User is going back to srv.
 				// Ensure we are preserving the latest brand chosen by the user.
 
-				var emptyServerFilterConfiguration = await this.EmbeddedServiceStationProvider.GetInitialSearchFilterConfiguration(true);
+				var emptyEvFilterConfiguration = await this.EmbeddedServiceStationProvider.GetInitialSearchFilterConfiguration(true);
 
 				// Our header panels may be null when toggling mode before view is ready.
 
@@ -1712,7 +1712,7 @@ namespace MelteZo.Vue
 
 					// Configurations equal to the initial one are not kept, so the mode is
 					// restored to its defaults.
-					if (currentEvConfiguration != null && !currentEvConfiguration.IsSemanticallyEquals(emptyServerFilterConfiguration))
+					if (currentEvConfiguration != null && !currentEvConfiguration.IsSemanticallyEquals(emptyEvFilterConfiguration))
 					{
 						this._latestEvSearchConfiguration = currentEvConfiguration;
 					}
@@ -1736,10 +1736,10 @@ namespace MelteZo.Vue
 
 				// Our header panels may be null when toggling mode before view is ready.
 
-				var emptyEvFilterConfiguration = await this.EmbeddedServiceStationProvider.GetInitialSearchFilterConfiguration(false);
+				var emptyFuelFilterConfiguration = await this.EmbeddedServiceStationProvider.GetInitialSearchFilterConfiguration(false);
 				var currentSrvConfiguration = this.ServiceStationsPage?.GetFiltersConfigurationFromPanels();
 
-				if (currentSrvConfiguration != null && !currentSrvConfiguration.IsSemanticallyEquals(emptyEvFilterConfiguration))
+				if (currentSrvConfiguration != null && !currentSrvConfiguration.IsSemanticallyEquals(emptyFuelFilterConfiguration))
 				{
 					this._latestSrvSearchConfiguration = currentSrvConfiguration;
 				}

@@ -269,7 +269,7 @@ namespace MelteZo.Xform
             foreach (var item in chargingPointsGroupedByType)
             {
                 var first = item.First();
-                var displayChargingPoint = new DisplayConnectorType
+                var displayConnectorType = new DisplayConnectorType
                 {
                     Id = item.Key,
                     Name = first.ConnectorType.Name,
@@ -278,9 +278,9 @@ namespace MelteZo.Xform
                     Multiplicity = item.Count()
                 };
 
-                displayChargingPoint.ApplyLocalization(catalog);
+                displayConnectorType.ApplyLocalization(catalog);
                     
-                displayConnectorTypes.Add(displayChargingPoint);
+                displayConnectorTypes.Add(displayConnectorType);
             }
 
             var display = new DisplayChargingStation

@@ -46,7 +46,7 @@ namespace MelteZo.Ux.Pages.Cards_Components
         }
 
         public void Configure(
-            SectionHeadlineElement fuelCardHeadlineElement,
+            SectionHeadlineElement sectionHeadlineElement,
             CardInfoElement cardInfoElement,
             SectionHeadlineElement transactionsHeadlineElement,
             Func<Task> actOnReloadCardInfo,
@@ -54,7 +54,7 @@ namespace MelteZo.Ux.Pages.Cards_Components
         {
             // Each child control needs its element before Initialize runs; the carousel is
             // configured separately through the other overload.
-            SectionHeadline.Configure(fuelCardHeadlineElement);
+            SectionHeadline.Configure(sectionHeadlineElement);
             CardInfoBox.Configure(cardInfoElement, actOnReloadCardInfo);
             TransactionsHeadline.Configure(transactionsHeadlineElement, actOnReloadTransactions);
         }

@@ -8,7 +8,7 @@ namespace MelteZo.Ux.Pages.Settings_Components
 {
     public partial class NotificationSettingsPage : WizardStep, LocalizableElement
     {
-        private DisplayNotificationPreferences _notificationsCustomer;
+        private DisplayNotificationPreferences _notificationPreferences;
         private Messenger _messenger;
 
         /// <summary>
@@ -30,17 +30,17 @@ namespace MelteZo.Ux.Pages.Settings_Components
             SaveButton.ButtonText = catalog.GetString("Salva").ToUpper();
         }
 
-        private DisplayNotificationPreferences notificationsCustomer
+        private DisplayNotificationPreferences notificationPreferences
         {
             set
             {
                 // Skips the change notification when the value is unchanged.
-                if (Equals(_notificationsCustomer, value))
+                if (Equals(_notificationPreferences, value))
                     return;
-                _notificationsCustomer = value;
-                OnPropertyChanged(nameof(notificationsCustomer));
+                _notificationPreferences = value;
+                OnPropertyChanged(nameof(notificationPreferences));
             }
-            get => _notificationsCustomer;
+            get => _notificationPreferences;
         }
         private System.Action<AbsoluteLayout, bool> ActOnBack { set; get; }
         private System.Func<Task> ActOnSaveChanges { set; get; }
