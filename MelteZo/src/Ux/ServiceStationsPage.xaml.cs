@@ -635,7 +635,7 @@ namespace MelteZo.Ux
 			var fromPanelConfiguration = NearbyPagePanel.GetFiltersConfiguration();
 			CurrentSearchFilterConfiguration.FuelTypeOrderId = fromPanelConfiguration.FuelTypeOrderId;
 			CurrentSearchFilterConfiguration.SearchType = fromPanelConfiguration.SearchType;
-			CheckPassSearchFilterConfiguration();
+			FillEmptyFuelFiltersWithWildcard();
 			SyncBadgeNumber();
 
 			if (ActOnFilterChanged != null)
@@ -644,7 +644,7 @@ namespace MelteZo.Ux
 			}
 		}
 
-		void CheckPassSearchFilterConfiguration()
+		void FillEmptyFuelFiltersWithWildcard()
 		{
 			// An empty or null brand or fuel list becomes the single wildcard "*". SyncBadgeNumber
 			// ignores "*", so a wildcard-only list adds 0 to the badge. Brands become an array and
@@ -760,7 +760,7 @@ namespace MelteZo.Ux
 				SearchType = fromPanelConfiguration.SearchType
 			};
 
-			CheckPassSearchFilterConfiguration();
+			FillEmptyFuelFiltersWithWildcard();
 			SyncBadgeNumber();
 			NearbyPagePanel.SelectOrderingType(fuelTypeOrderId);
 			// The dismiss fade is not awaited, so it runs while the filter callback executes. This

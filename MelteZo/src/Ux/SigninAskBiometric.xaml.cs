@@ -16,7 +16,7 @@ public partial class SigninAskBiometric : WizardStep, LocalizableElement
     private BiometricAuthenticationType biometricAuthenticationType;
     private string faceIdSensorDescription;
     private string touchIdSensorDescription;
-    private string enableButtonSuffix;
+    private string enableButtonPrefix;
     #endregion
 
     #region Properties
@@ -64,13 +64,13 @@ public partial class SigninAskBiometric : WizardStep, LocalizableElement
         }
     }
 
-    private string EnableButtonSuffix
+    private string EnableButtonPrefix
     {
-        get => enableButtonSuffix;
+        get => enableButtonPrefix;
         set {
-            if (string.Equals(enableButtonSuffix, value, StringComparison.Ordinal))
+            if (string.Equals(enableButtonPrefix, value, StringComparison.Ordinal))
                 return;
-            enableButtonSuffix = value;
+            enableButtonPrefix = value;
             OnPropertyChanged();
         }
     }
@@ -88,7 +88,7 @@ public partial class SigninAskBiometric : WizardStep, LocalizableElement
         // Here the {0} is "Touch ID" on iOS and "Fingerprint" elsewhere. This string is only shown for
         // TouchId.
         TouchIdSensorDescription = catalog.GetString("MelteZo Mobility utilizza il {0} per permetterti di accedere più facilmente all’app", sensorType);
-        EnableButtonSuffix = catalog.GetString("Abilita");
+        EnableButtonPrefix = catalog.GetString("Abilita");
         DoNotAskAgain.Text = catalog.GetString("Non chiedermelo più");
         MaybeLater.Text = catalog.GetString("Magari più tardi").ToUpper();
     }
@@ -133,13 +133,13 @@ public partial class SigninAskBiometric : WizardStep, LocalizableElement
                 // Falls back to empty when ApplyLocalization has not run yet.
                 SensorDescription.Text = FaceIdSensorDescription ?? string.Empty;
                 // Example: suffix "Abilita" with "Face ID" gives "ABILITA FACE ID".
-                EnableButton.Text = $"{EnableButtonSuffix} {sensorType}".ToUpper();
+                EnableButton.Text = $"{EnableButtonPrefix} {sensorType}".ToUpper();
                 break;
             case BiometricAuthenticationType.TouchId:
                 SensorIcon.IsVisible = true;
                 SensorIcon.Source = ImageSource.FromFile("biometric_finger_print_big_icon_b");
                 SensorDescription.Text = TouchIdSensorDescription ?? string.Empty;
-                EnableButton.Text = $"{EnableButtonSuffix} {sensorType}".ToUpper();
+                EnableButton.Text = $"{EnableButtonPrefix} {sensorType}".ToUpper();
                 break;
             case BiometricAuthenticationType.None:
             default:
@@ -147,7 +147,7 @@ public partial class SigninAskBiometric : WizardStep, LocalizableElement
                 SensorDescription.Text = string.Empty;
                 // With no sensor the button shows only the uppercased suffix, or nothing if
                 // localization has not run.
-                EnableButton.Text = EnableButtonSuffix?.ToUpper() ?? string.Empty;
+                EnableButton.Text = EnableButtonPrefix?.ToUpper() ?? string.Empty;
                 break;
         }
     }
