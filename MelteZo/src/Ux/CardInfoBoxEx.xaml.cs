@@ -47,7 +47,7 @@ public partial class CardInfoBoxEx : StackLayout, LocalizableElement
             this.CircularProgress.Animate(
                 "ProgressAnimation",
                 new Animation(
-                    v => this.CircularProgress.Progress = (double)v,
+                    v => this.CircularProgress.Progress = v,
                     this.CircularProgress.Progress,    // valor inicial (double)
                     normalized),                       // valor final   (double)
                 16,                                 // intervalo entre quadros em ms

@@ -426,7 +426,7 @@ public partial class MapFiltersPanel : Frame
 		ChargingFiltersPanelContent?.SetSelectedFiltersByIds((configuration.ChargingTypeIds ?? Array.Empty<string>()).ToList());
         ConnectorFiltersPanelContent?.SetSelectedFiltersByIds((configuration.ConnectorTypeIds ?? Array.Empty<string>()).ToList());
         FuelFiltersPanelContent?.SetSelectedFiltersByIds((configuration.FuelTypeIds ?? Array.Empty<string>()).ToList());
-		BrandFiltersPanelContent?.SetSelectedFiltersByIds(((IEnumerable<string>?)configuration.FuelBrandIds ?? Array.Empty<string>()).ToList());
+		BrandFiltersPanelContent?.SetSelectedFiltersByIds((configuration.FuelBrandIds ?? Array.Empty<string>()).ToList());
         DistanceFiltersPanelContent?.SetSelectedFiltersByIds(
             [
                 configuration.SearchRadiusId ?? string.Empty

@@ -263,7 +263,6 @@ namespace MelteZo.Ux
             TappedEnergyTypeCommand = new Command<AbstractEnergyType>(HandleTappedFuelTypeFilter)
         };
         BindingContext = OwnContext;
-        var d = DeviceDisplay.MainDisplayInfo;
     }
     public void ApplyLocalization(ICatalog catalog)
     {
@@ -519,7 +518,7 @@ namespace MelteZo.Ux
         {
             if (Tabs.Y > touchStart)
                 result = PanelVisualComponents.DragRegion;
-            else if (ServiceStationListContainer.Y + 0 > touchStart)
+            else if (ServiceStationListContainer.Y > touchStart)
                 result = PanelVisualComponents.Filters;
             else
                 result = PanelVisualComponents.List;

@@ -329,7 +329,7 @@ public partial class SigninFull: WizardStep, LocalizableElement
             // translate and the form at Y = 250, half the keyboard is 300, which becomes 250, so
             // the form ends at Y = 0.
             if ( maxOffset >= FormContainer.Y )
-                maxOffset -= ( maxOffset - (double)FormContainer.Y );
+                maxOffset -= ( maxOffset - FormContainer.Y );
 
             var translateForm = FormContainer.TranslateTo( 0, -maxOffset, keyboardAnimationDurationMs );
             tasks.Add( translateForm );

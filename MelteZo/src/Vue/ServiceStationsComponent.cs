@@ -525,8 +525,7 @@ namespace MelteZo.Vue
 
 		SearchFilterConfiguration GetCurrentFilterConfiguration () 
 		{
-			var sfc = this.LastSearchContext?.SearchFilterConfiguration ?? this.ServiceStationsPage?.GetFiltersConfigurationFromPanels();
-			return sfc;
+			return this.LastSearchContext?.SearchFilterConfiguration ?? this.ServiceStationsPage?.GetFiltersConfigurationFromPanels();
 		}
 
 		/// <summary>
@@ -889,7 +888,7 @@ namespace MelteZo.Vue
 
 			var appConfiguration = await this.AppConfigurationProvider.GetAppConfiguration ();
 
-			var mapAnchorVisibleRegion = MapSpan.FromCenterAndRadius(this.UtilizerLocations.MapCenterPosition, Distance.FromMeters((double)appConfiguration.DefaultMapRadiusM));
+			var mapAnchorVisibleRegion = MapSpan.FromCenterAndRadius(this.UtilizerLocations.MapCenterPosition, Distance.FromMeters(appConfiguration.DefaultMapRadiusM));
 			await this.EnqueueMapUpdate(new MapUpdateContext(mapAnchorVisibleRegion, MapUpdateTrigger.UserLocation));
 		}
 
