@@ -74,11 +74,6 @@ namespace MelteZo.Vue
             return Task.CompletedTask;
         }
 
-        private async void ApplyLocalization()
-        {
-            ApplyLocalization(await CatalogProvider.GetLocalCatalog());
-        }
-
         /// <summary>
         /// The popup is hidden before the result is set, so the caller continues with the popup
         /// already gone.
