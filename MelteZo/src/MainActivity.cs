@@ -27,6 +27,10 @@ public class MainActivity : MauiAppCompatActivity
 
     protected override void OnCreate(Bundle? savedInstanceState)
     {
+        // The current activity from the start, as the app's window and the services that read it
+        // are created in base.OnCreate.
+        Instance = this;
+
         // Enforce Autopilot takeoff
         if (ApplicationContext is not null)
         {
@@ -47,8 +51,6 @@ public class MainActivity : MauiAppCompatActivity
             uiModeManager.SetApplicationNightMode((int)UiNightMode.No);
         }
 
-        // Set before the container is built here, which reads this activity.
-        Instance = this;
         Window?.SetStatusBarColor(Android.Graphics.Color.White);
 
         if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
@@ -77,7 +79,7 @@ public class MainActivity : MauiAppCompatActivity
     {
         var autofacBuilder = new ContainerBuilder();
 
-        var container = new AndroidContainer(this);
+        var container = new AndroidContainer(() => this);
         container.Build(autofacBuilder);
 
         IContainer buildContainer = autofacBuilder.Build();

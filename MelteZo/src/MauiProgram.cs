@@ -53,16 +53,16 @@ public static class MauiProgram
                 new AutofacServiceProviderFactory(),
                 autofacBuilder =>
                 {
-                    // Relies on MainActivity.Instance, which is only set inside
-                    // MainActivity.OnCreate; if this runs earlier the container receives null.
-                    var container = new AndroidContainer(MainActivity.Instance);
-                    // The fingerprint plugin asks for the current activity on each call instead of
-                    // keeping one captured at startup.
+                    // The container is built when the application starts, before MainActivity
+                    // exists, so it and the fingerprint plugin ask for the current activity when
+                    // they need it instead of keeping one captured at startup.
 #if ANDROID
-                    CrossFingerprint.SetCurrentActivityResolver(() => Microsoft.Maui.ApplicationModel.Platform.CurrentActivity);
+                    Func<Android.App.Activity> currentActivity = () => Microsoft.Maui.ApplicationModel.Platform.CurrentActivity;
 #else
-                    CrossFingerprint.SetCurrentActivityResolver(() => MainActivity.Instance);
+                    Func<Android.App.Activity> currentActivity = () => MainActivity.Instance;
 #endif
+                    var container = new AndroidContainer(currentActivity);
+                    CrossFingerprint.SetCurrentActivityResolver(currentActivity);
                     container.Build(autofacBuilder);
                 });
 

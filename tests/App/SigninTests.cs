@@ -2,9 +2,12 @@ using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.RegularExpressions;
+using Android.Content;
+using Android.Views.InputMethods;
 using Host;
 using MelteZo.Model;
 using MelteZo.Provider.Core;
+using MelteZo.Service.Core;
 using MelteZo.Ux;
 using MelteZo.Vue;
 using Microsoft.Maui.Controls;
@@ -49,6 +52,15 @@ public class SigninTests
         var full = await Step(phone);
         Assert.IsType<SigninFull>(full);
         Assert.All(await phone.Read(() => Ui.Descendants(full).OfType<Entry>().ToList()), entry => Assert.True(string.IsNullOrEmpty(entry.Text)));
+
+        // The keyboard shown over the form reaches the listener that the sign-in button follows.
+        var keyboardShown = false;
+        await phone.Looper.Run(() =>
+        {
+            ((KeyboardListener)phone.Services.GetService(typeof(KeyboardListener))!).KeyboardWillShow += (_, _) => keyboardShown = true;
+            ((InputMethodManager)phone.Activity.GetSystemService(Context.InputMethodService)!).ShowSoftInput(null, ShowFlags.None);
+        });
+        Assert.True(keyboardShown);
     }
 
     [Fact]

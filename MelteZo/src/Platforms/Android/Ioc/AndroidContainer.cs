@@ -10,9 +10,9 @@ namespace MelteZo.Platforms.Android.Ioc;
 
 public class AndroidContainer : SharedContainer
 {
-    private Activity Activity { get; }
+    private Func<Activity> Activity { get; }
 
-    public AndroidContainer(Activity activity)
+    public AndroidContainer(Func<Activity> activity)
     {
         Activity = activity;
     }
@@ -25,13 +25,11 @@ public class AndroidContainer : SharedContainer
     {
         base.BuildInternal(builder);
 
-        // Status bar info and the keyboard listener are built once around this activity and reused
-        // for every resolve.
-        var statusBarInfo = new StatusBarInfoAndroid(Activity);
-        builder.RegisterInstance(statusBarInfo).As<StatusBarInfo>();
+        // Status bar info and the keyboard listener are built once, at their first resolve, around
+        // the activity then current, and reused for every resolve.
+        builder.Register(_ => new StatusBarInfoAndroid(Activity())).As<StatusBarInfo>().SingleInstance();
         builder.RegisterType<SafeAreaInsetsInfoAndroid>().As<SafeAreaInsetsInfo>();
-        var keyboardListener = new KeyboardListenerAndroid(Activity);
-        builder.RegisterInstance(keyboardListener).As<KeyboardListener>();
+        builder.Register(_ => new KeyboardListenerAndroid(Activity())).As<KeyboardListener>().SingleInstance();
         builder.RegisterType<SystemAppLevelSettingsAndroid>().As<SystemAppLevelSettings>();
         builder.RegisterType<BaseUrlAndroid>().As<BaseUrl>().SingleInstance();
         builder.RegisterType<MessengerPopup>().As<Messenger>().SingleInstance();

@@ -23,7 +23,7 @@ public class KeyboardListenerAndroid : KeyboardListener
     {
         Activity = activity;
 
-        // A container built before the activity exists gets no activity; nothing is watched then.
+        // A listener resolved before the activity exists gets no activity; nothing is watched then.
         if (activity != null)
         {
             activity.Window.DecorView.ViewTreeObserver.GlobalLayout += HandleGlobalLayout;
