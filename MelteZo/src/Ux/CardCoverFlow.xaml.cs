@@ -32,15 +32,16 @@ public partial class CardCoverFlow : CoverFlowView
 
         // The factory runs once per item view PanCardView creates, and each run replaces
         // CardCoverFlowDataTemplate, so the property always holds the most recently built
-        // template.
+        // template; a card's icon flips the template it sits on.
         this.ItemTemplate = new DataTemplate(() =>
         {
-            this.CardCoverFlowDataTemplate = new CardCoverFlowDataTemplate();
+            var cardCoverFlowDataTemplate = new CardCoverFlowDataTemplate();
+            this.CardCoverFlowDataTemplate = cardCoverFlowDataTemplate;
 
             // The corner icon flips an active card and opens the action sheet of any other; the
             // back face asks for PIN authorization or opens the action sheet.
             this.CardCoverFlowDataTemplate.Configure(
-                HandleCardIconTapped,
+                () => HandleCardIconTapped(cardCoverFlowDataTemplate),
                 HandleShowPinTapped,
                 HandleOpenOtherActionsTapped
             );
@@ -75,7 +76,7 @@ public partial class CardCoverFlow : CoverFlowView
         vm.ActOnOpenCardActionSheet?.Invoke(card, card.IsBlocked);
     }
 
-	private void HandleCardIconTapped()
+	private void HandleCardIconTapped(CardCoverFlowDataTemplate cardCoverFlowDataTemplate)
     {
         if (SelectedItem is not DisplayFuelCard card)
             return;
@@ -87,7 +88,7 @@ public partial class CardCoverFlow : CoverFlowView
         // state.
         if (card.IsActive)
         {
-            this.CardCoverFlowDataTemplate?.FlipCommand?.Execute(null);
+            cardCoverFlowDataTemplate.FlipCommand?.Execute(null);
         }
         else 
         {
