@@ -646,39 +646,40 @@ public partial class CardsPage : ContentPage, LocalizableElement, PopupContainer
                     TransactionsHeadlineElement.Show();
                     TransactionsHeadlineElement.UpdateState("Error");
                 }
-            }
-        );
 
-        
-        CardsHeaderControl.BoxViewSkeleton.IsVisible = false;
-        // Enumerates transactions a second time; a lazy sequence is evaluated again here.
-        if (transactions.Count() > 0)
-        {
-            CardsHeaderControl.TransactionsHeadlineControl.IsVisible = true;
-        }
-
-        // For electric the balance box stays hidden and the iOS header height is left as it is.
-        if (!_isEletric)
-        {
-            CardsHeaderControl.CardInfoBoxControl.IsVisible = true;
-
-            if (DeviceInfo.Platform == DevicePlatform.iOS)
-            {
-                // Fixed iOS header heights: 630 when the buttons row is visible, 550 when it is
-                // not.
-                if (CardsHeaderControl.ButtonsContainerControl.IsVisible)
+                CardsHeaderControl.BoxViewSkeleton.IsVisible = false;
+                // Enumerates transactions a second time; a lazy sequence is evaluated again here.
+                // A failed load may hand in none.
+                if (transactions?.Count() > 0)
                 {
-                    ((CardsHeader)ListBody.Header).HeightRequest = 630;
+                    CardsHeaderControl.TransactionsHeadlineControl.IsVisible = true;
                 }
-                else
+
+                // For electric the balance box stays hidden and the iOS header height is left as it
+                // is.
+                if (!_isEletric)
                 {
-                    ((CardsHeader)ListBody.Header).HeightRequest = 550;
+                    CardsHeaderControl.CardInfoBoxControl.IsVisible = true;
+
+                    if (DeviceInfo.Platform == DevicePlatform.iOS)
+                    {
+                        // Fixed iOS header heights: 630 when the buttons row is visible, 550 when it
+                        // is not.
+                        if (CardsHeaderControl.ButtonsContainerControl.IsVisible)
+                        {
+                            ((CardsHeader)ListBody.Header).HeightRequest = 630;
+                        }
+                        else
+                        {
+                            ((CardsHeader)ListBody.Header).HeightRequest = 550;
+                        }
+                        ListBody.InvalidateMeasure();
+                    }
                 }
+
                 ListBody.InvalidateMeasure();
             }
-        }
-        
-        ListBody.InvalidateMeasure();
+        );
     }
 
     public void PresentPendingAuthCardTemplate(bool newRequestSended = false)
