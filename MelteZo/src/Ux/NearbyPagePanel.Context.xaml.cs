@@ -165,6 +165,13 @@ public partial class NearbyPagePanel : Frame, LocalizableElement
         }
     }
 
+    private double _serviceStationListScrollY;
+
+    private void HandleServiceStationListScrolled(object sender, ScrolledEventArgs e)
+    {
+        _serviceStationListScrollY = e.ScrollY;
+    }
+
     /// <summary>
     /// async void: any exception, including one from ActOnServiceStationTapped, is swallowed by the
     /// empty catch below and never reaches the caller.
@@ -185,7 +192,8 @@ public partial class NearbyPagePanel : Frame, LocalizableElement
             if (VisualState != NearbyPagePanelVisualState.Normal)
                 return;
 
-            double y = e.Center.Y;
+            // The tap is on the list's visible part; its rows are laid out from the list's top.
+            double y = e.Center.Y + _serviceStationListScrollY;
             // Rows are reached through reflection on the list's "TemplatedItems" property. When
             // that property is absent the container is null, nothing is matched and the tap is
             // ignored.
@@ -212,8 +220,8 @@ public partial class NearbyPagePanel : Frame, LocalizableElement
                             {
                                 // Row bounds assume every row has the same height as the current
                                 // one: row n covers [n*h, (n+1)*h). With 60-unit rows, a tap at
-                                // y=130 falls in row 2 (120..180). Uneven row heights or a
-                                // scrolled list would map the tap to a different row.
+                                // y=130 falls in row 2 (120..180). Uneven row heights would map
+                                // the tap to a different row.
                                 var minY = listViewItem.Bounds.Height * count;
                                 var maxY = minY + listViewItem.Bounds.Height;
                                 if (y >= minY && y < maxY)

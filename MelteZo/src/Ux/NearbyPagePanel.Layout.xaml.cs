@@ -315,6 +315,7 @@ public partial class NearbyPagePanel : Frame, LocalizableElement
         AbsoluteLayout.SetLayoutFlags(ServiceStationList, AbsoluteLayoutFlags.All);
         ServiceStationList.SetValue(ListView.ItemTemplateProperty, serviceStationSelector);
         ServiceStationList.SetBinding(ListView.ItemsSourceProperty, "ServiceStations");
+        ServiceStationList.Scrolled += HandleServiceStationListScrolled;
         ServiceStationListContainer.Children.Add(ServiceStationList);
         VisibleContainer.Children.Add(ServiceStationListContainer);
 
