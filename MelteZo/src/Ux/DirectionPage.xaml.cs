@@ -137,38 +137,37 @@ public partial class DirectionPage : PushablePage, DirectionVisual, LocalizableE
         )
     {
         DistanceFiltersPanelContent.Configure(searchRadiiAbstract);
-        // Each panel is configured and preselected only if every panel before it had a first entry
-        // with a non-null id. A null id in an earlier list leaves all later panels unconfigured.
-        // Every list must have at least one element, or indexing it throws.
+        // Each panel is preselected with its first entry when that entry has an id. Every list
+        // must have at least one element, or indexing it throws.
         if (searchRadiiAbstract[0].Id != null)
         {
             DistanceFiltersPanelContent.SetSelectedFiltersByIds(
                 [searchRadiiAbstract[0].Id!]
             );
+        }
 
-            FuelFiltersPanelContent.Configure(fuelTypesAbstract);
-            if (fuelTypesAbstract[0].Id != null)
-            {
-                FuelFiltersPanelContent.SetSelectedFiltersByIds(
-                    [fuelTypesAbstract[0].Id!]
-                );
+        FuelFiltersPanelContent.Configure(fuelTypesAbstract);
+        if (fuelTypesAbstract[0].Id != null)
+        {
+            FuelFiltersPanelContent.SetSelectedFiltersByIds(
+                [fuelTypesAbstract[0].Id!]
+            );
+        }
 
-                ChargingTypeFiltersPanelContent.Configure(chargingTypesAbstract);
-                if (chargingTypesAbstract[0].Id != null)
-                {
-                    ChargingTypeFiltersPanelContent.SetSelectedFiltersByIds(
-                        [chargingTypesAbstract[0].Id!]
-                    );
+        ChargingTypeFiltersPanelContent.Configure(chargingTypesAbstract);
+        if (chargingTypesAbstract[0].Id != null)
+        {
+            ChargingTypeFiltersPanelContent.SetSelectedFiltersByIds(
+                [chargingTypesAbstract[0].Id!]
+            );
+        }
 
-                    ConnectorTypeFiltersPanelContent.Configure(connectorTypesAbstract);
-                    if (connectorTypesAbstract[0].Id != null)
-                    {
-                        ConnectorTypeFiltersPanelContent.SetSelectedFiltersByIds(
-                            [connectorTypesAbstract[0].Id!]
-                        );
-                    }
-                }
-            }
+        ConnectorTypeFiltersPanelContent.Configure(connectorTypesAbstract);
+        if (connectorTypesAbstract[0].Id != null)
+        {
+            ConnectorTypeFiltersPanelContent.SetSelectedFiltersByIds(
+                [connectorTypesAbstract[0].Id!]
+            );
         }
 
         HighwaySegmentChoice.Configure();
