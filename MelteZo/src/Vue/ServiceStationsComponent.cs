@@ -333,7 +333,8 @@ namespace MelteZo.Vue
 								if (connectorType != null)
 								{
 									chargingPoint.Status = changedAvailability.Status;
-									connectorType.Status = GetAggregateChargingPointStatus(chargingStation.ChargingPoints);
+									connectorType.Status = GetAggregateChargingPointStatus(
+										chargingStation.ChargingPoints.Where(x => x.ConnectorTypeId == connectorType.Id));
 									chargingPoints[i] = chargingPoint;
 
 									try 
